@@ -1,0 +1,708 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Facebook.Unity;
+using GameSparks.Api.Responses;
+using GameSparks.Core;
+using LitJson;
+using RSG;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+ 
+/// <summary>
+/// Leaderboard screen: submits the high score, then loads global and friend rankings and lazily
+/// loads friends' profile pictures into a per-screen cache.
+/// </summary>
+public class LeaderboardMenu : MenuHandler
+{
+    private bool authed = false;
+
+    private bool connected = false;
+
+    private bool dataGot = false;
+
+    private GridLayoutData playerGrid;
+
+    private bool canRetry = true;
+
+    private int retryCount = 0;
+
+    /// <summary>
+    /// Mirrors the literal 5 in both retry checks; changing one without the others makes them
+    /// disagree.
+    /// </summary>
+    private const int RETRY_LIMIT = 5;
+
+    private List<EntryInfo> globalLeaderboard;
+
+    private List<EntryInfo> aroundMeLeaderboard;
+
+    private List<EntryInfo> friendLeaderboard;
+
+    private List<EntryInfo> friendAroundLeaderboard;
+
+    private GameObject globalButton;
+
+    private GameObject friendButton;
+
+    private bool canFetch;
+
+    public long GLOBAL_LIMIT = 25;
+
+    public long FRIEND_LIMIT = 25;
+
+    /// <summary>
+    /// Only passed to no request; the around-me request always asks for one entry on each side.
+    /// </summary>
+    public long AROUND_AMOUNT = 1;
+
+    private int playersLoaded;
+
+    private bool fetchedFriendInfo;
+
+    private GameObject socialMessage;
+
+    private Dictionary<string, Sprite> fbImageCache;
+
+    /// <summary>
+    /// Called every frame from Update, so whatever it does runs per frame while the screen is open.
+    /// </summary>
+    private BannerBodger bannerBodger = new BannerBodger();
+
+    protected override void MenuLoaded(GameObject menu)
+    {
+        base.MenuLoaded(menu);
+        SetDefaults();
+        InitLeaderboard();
+        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+    }
+
+    /// <summary>
+    /// Requires MenuLoaded to have set dsp and mainMenuDDS first, since both are used immediately.
+    /// </summary>
+    private void InitLeaderboard()
+    {
+        fbImageCache = new Dictionary<string, Sprite>();
+        friendButton = (dsp.GetObjectWithSourceField("OnFriendsClick") as GameObject);
+        globalButton = (dsp.GetObjectWithSourceField("OnGlobalClick") as GameObject);
+        ((Selectable)globalButton.GetComponent<Button>()).interactable = false;
+        ((Selectable)friendButton.GetComponent<Button>()).interactable = true;
+        globalLeaderboard = new List<EntryInfo>();
+        aroundMeLeaderboard = new List<EntryInfo>();
+        friendLeaderboard = new List<EntryInfo>();
+        friendAroundLeaderboard = new List<EntryInfo>();
+        mainMenuDDS.SetData("CurrencyAmount", SingletonBehaviour<PlayerDataManager>.Instance.currency.ToString());
+        playerGrid = new GridLayoutData();
+        playerGrid.prefab = (mainMenuDDS.GetData<SkadiPrefab>("PlayerEntry") as SkadiPrefab);
+        playerGrid.data.Clear();
+        // Without GameSparks nothing is fetched, canFetch stays false and both tab buttons do
+        // nothing.
+        if (SingletonBehaviour<BaaSManager>.Instance.GameSparksAvail())
+        {
+            ConnectToLeaderboards();
+        }
+        // The welcome popup is shown once per player; the flag is set before the popup is closed,
+        // so an early exit still counts as seen.
+        if (!SingletonBehaviour<PlayerDataManager>.Instance.SeenLeaderboard)
+        {
+            dsp.OnTrigger(mainMenuDDS, "LeaderboardPopup", (GameObject obj) =>
+            {
+                socialMessage = obj;
+            });
+            mainMenuDDS.SetData("SocialMessage", "MNU_SocialWelcome");
+            SingletonBehaviour<PlayerDataManager>.Instance.SeenLeaderboard = true;
+        }
+    }
+
+    private void ClearLeaderboards()
+    {
+        globalLeaderboard.Clear();
+        aroundMeLeaderboard.Clear();
+        friendLeaderboard.Clear();
+        friendAroundLeaderboard.Clear();
+    }
+
+    /// <summary>
+    /// Full load for a Facebook user: init check, login, score submit, then all four boards in
+    /// parallel. Any failure rejects the sequence.
+    /// </summary>
+    private void ConnectToAll()
+    {
+        // Blocks tab clicks until every row has run its finish callback, which sets this back to
+        // true.
+        canFetch = false;
+        ClearLeaderboards();
+        // Order matters: the score must be posted before reading boards, or the player's new best
+        // would be missing from them.
+        Promise.Sequence(new Func<IPromise>[4]
+        {
+            FacebookInitialized,
+            FacebookLoggedIn,
+            SendScore,
+            delegate
+            {
+                return Promise.All(GetLeaderBoard(globalLeaderboard, false, GLOBAL_LIMIT), GetLeaderBoardAroundMe(aroundMeLeaderboard, false, GLOBAL_LIMIT), GetLeaderBoard(friendLeaderboard, true, FRIEND_LIMIT), GetLeaderBoardAroundMe(friendAroundLeaderboard, true, FRIEND_LIMIT)).Then(delegate
+                {
+                    PostLoad(true);
+                }).Catch(delegate(Exception exception)
+                {
+                    Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
+                    // canRetry is cleared by a failed Facebook login so a refused login is not
+                    // retried. With limit 5, at most six attempts run in total.
+                    if (retryCount < 5 && canRetry)
+                    {
+                        retryCount++;
+                        // Rows from a partial load are dropped so the retry does not show
+                        // duplicates.
+                        ClearPlayers();
+                        ConnectToLeaderboards();
+                    }
+                    else
+                    {
+                        mainMenuDDS.SetData("Message", "Connection Failed");
+                    }
+                });
+            }
+        });
+    }
+
+    /// <summary>
+    /// Used when not logged into Facebook: no score submit and no friend boards, so
+    /// fetchedFriendInfo ends false.
+    /// </summary>
+    private void ConnectToGlobalOnly()
+    {
+        canFetch = false;
+        ClearLeaderboards();
+        GetLeaderBoard(globalLeaderboard, false, GLOBAL_LIMIT).Then(delegate
+        {
+            PostLoad(false);
+        }).Catch((Action<Exception>)delegate(Exception exception)
+        {
+            Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
+            if (retryCount < 5 && canRetry)
+            {
+                retryCount++;
+                ClearPlayers();
+                ConnectToLeaderboards();
+            }
+            else
+            {
+                mainMenuDDS.SetData("Message", "Connection Failed");
+            }
+        });
+    }
+
+    private void ConnectToLeaderboards()
+    {
+        if (FB.IsLoggedIn)
+        {
+            ConnectToAll();
+        }
+        else
+        {
+            ConnectToGlobalOnly();
+        }
+    }
+
+    /// <summary>
+    /// fetchedFriendsP tells OnFriendsClick whether friend lists are ready or a full reconnect is
+    /// needed.
+    /// </summary>
+    private void PostLoad(bool fetchedFriendsP)
+    {
+        fetchedFriendInfo = fetchedFriendsP;
+        mainMenu.Search<Transform>("LoadingText").gameObject.SetActive(false);
+        LoadGlobalLeaderboard();
+    }
+
+    /// <summary>
+    /// Top entries first, then the player's nearby entries; around-me skips entries already inside
+    /// the top list.
+    /// </summary>
+    private void LoadGlobalLeaderboard()
+    {
+        ClearPlayers();
+        for (int i = 0; i < globalLeaderboard.Count; i++)
+        {
+            EntryInfo entry = globalLeaderboard[i];
+            AddPlayerToList(playerGrid, entry.rank, entry.name, entry.score, entry.fbID);
+        }
+        for (int j = 0; j < aroundMeLeaderboard.Count; j++)
+        {
+            EntryInfo entry2 = aroundMeLeaderboard[j];
+            AddPlayerToList(playerGrid, entry2.rank, entry2.name, entry2.score, entry2.fbID);
+        }
+        mainMenuDDS.SetData("players", playerGrid);
+        dsp.OnRefresh(null);
+    }
+
+    private void LoadFriendLeaderboard()
+    {
+        ClearPlayers();
+        for (int i = 0; i < friendLeaderboard.Count; i++)
+        {
+            EntryInfo entry = friendLeaderboard[i];
+            AddPlayerToList(playerGrid, entry.rank, entry.name, entry.score, entry.fbID);
+        }
+        for (int j = 0; j < friendAroundLeaderboard.Count; j++)
+        {
+            EntryInfo entry2 = friendAroundLeaderboard[j];
+            AddPlayerToList(playerGrid, entry2.rank, entry2.name, entry2.score, entry2.fbID);
+        }
+        mainMenuDDS.SetData("players", playerGrid);
+        dsp.OnRefresh(null);
+    }
+
+    private void ClearPlayers()
+    {
+        playersLoaded = 0;
+        playerGrid.data.Clear();
+        // A new key makes the grid treat the data as a fresh list instead of reusing old rows.
+        playerGrid.key = Guid.NewGuid().ToString();
+    }
+
+    /// <summary>
+    /// Builds one grid row. Rank, name and score are display strings; an empty fbID means no avatar
+    /// is fetched.
+    /// </summary>
+    private void AddPlayerToList(GridLayoutData grid, string rankP, string nameP, string scoreP, string fbID)
+    {
+        DynamicDataSource dynamicDataSource = new DynamicDataSource();
+        StringDataSourceType stringDataSourceType = new StringDataSourceType();
+        stringDataSourceType.Key = "Rank";
+        stringDataSourceType.Value = rankP;
+        stringDataSourceType.Updatable = true;
+        dynamicDataSource.stringFields.Add(stringDataSourceType);
+        StringDataSourceType stringDataSourceType2 = new StringDataSourceType();
+        stringDataSourceType2.Key = "Name";
+        stringDataSourceType2.Value = nameP;
+        stringDataSourceType2.Updatable = true;
+        dynamicDataSource.stringFields.Add(stringDataSourceType2);
+        StringDataSourceType stringDataSourceType3 = new StringDataSourceType();
+        stringDataSourceType3.Key = "Score";
+        stringDataSourceType3.Value = scoreP;
+        stringDataSourceType3.Updatable = true;
+        dynamicDataSource.stringFields.Add(stringDataSourceType3);
+        ColourDataSourceType colourDataSourceType = new ColourDataSourceType();
+        colourDataSourceType.Key = "BoardNumber";
+        colourDataSourceType.Value = mainMenuDDS.GetColourData("BoardNumber");
+        dynamicDataSource.colourFields.Add(colourDataSourceType);
+        ColourDataSourceType colourDataSourceType2 = new ColourDataSourceType();
+        colourDataSourceType2.Key = "BoardSquare";
+        colourDataSourceType2.Value = mainMenuDDS.GetColourData("BoardSquare");
+        dynamicDataSource.colourFields.Add(colourDataSourceType2);
+        ColourDataSourceType colourDataSourceType3 = new ColourDataSourceType();
+        colourDataSourceType3.Key = "BoardSquareUsed";
+        colourDataSourceType3.Value = mainMenuDDS.GetColourData("BoardSquareUsed");
+        dynamicDataSource.colourFields.Add(colourDataSourceType3);
+        GridDataObject item = new GridDataObject();
+        item.dds = dynamicDataSource;
+        // Runs once the row's view exists; the view may already be gone, hence the null check.
+        item.ToDoWhenFinished = delegate
+        {
+            if ((UnityEngine.Object)item.obj != null && !fbID.IsNullOrEmpty())
+            {
+                string key = fbID;
+                Transform transform = item.obj.Search<Transform>("img_PlayerSprite");
+                // Cached sprites are shown at full alpha; otherwise the picture is requested and
+                // the image stays as is until it arrives.
+                if (fbImageCache.ContainsKey(key))
+                {
+                    transform.gameObject.SetImageOnComponent("img_PlayerSprite", fbImageCache[key], false);
+                    Color color = transform.gameObject.GetComponent<Image>().color;
+                    transform.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 1f);
+                }
+                else
+                {
+                    // With redirect=false the Graph API returns JSON holding the real picture URL
+                    // rather than the image, which ImageRequestCoroutine parses.
+                    string url = "https://graph.facebook.com/" + key + "/picture?g&redirect=false&type=large";
+                    Debug.Log((object)("Getting from ID:" + url));
+                    ImageRequest(url, key, ((Component)transform).gameObject, "img_PlayerSprite", false, delegate
+                    {
+                        Debug.Log((object)"Panic");
+                    });
+                }
+                // Only rows with an fbID and a live view are counted, so canFetch is set only if
+                // every row in the grid has an fbID.
+                playersLoaded++;
+                if (playersLoaded >= grid.data.Count)
+                {
+                    canFetch = true;
+                }
+            }
+        };
+        grid.data.Add(item);
+    }
+
+    /// <summary>
+    /// Rejects when the SDK is not ready, after starting device authentication as a fallback.
+    /// </summary>
+    private IPromise FacebookInitialized()
+    {
+        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        {
+            if (FB.IsInitialized)
+            {
+                resolve.Invoke();
+            }
+            else
+            {
+                SingletonBehaviour<BaaSManager>.Instance.AuthenticateViaDevice();
+                reject.Invoke(new Exception("FB Not Initialized"));
+            }
+        });
+        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+    }
+
+    private IPromise FacebookLoggedIn()
+    {
+        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        {
+            if (SingletonBehaviour<BaaSManager>.Instance.connectedToFacebook)
+            {
+                resolve.Invoke();
+            }
+            else
+            {
+                // A refused login turns off retries so the user is not prompted again in a loop.
+                SingletonBehaviour<BaaSManager>.Instance.FacebookLogin().Then(resolve).Catch(delegate(Exception exception)
+                {
+                    canRetry = false;
+                    reject.Invoke(exception);
+                });
+            }
+        });
+        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+    }
+
+    private void SetDefaults()
+    {
+        authed = false;
+        connected = false;
+        dataGot = false;
+    }
+
+    /// <summary>
+    /// Escape doubles as the Android back button here.
+    /// </summary>
+    protected override void Update()
+    {
+        base.Update();
+        if (Input.GetKeyUp(KeyCode.Escape))
+        {
+            OnHomeClick();
+        }
+        bannerBodger.DoBodge("bse_X2", 100f);
+    }
+
+    protected override void RegisterUIInteractions()
+    {
+        if (mainMenuDDS != null)
+        {
+            mainMenuDDS.RegisterUIInteraction("OnHomeClick", OnHomeClick);
+            mainMenuDDS.RegisterUIInteraction("OnGlobalClick", OnGlobalClick);
+            mainMenuDDS.RegisterUIInteraction("OnFriendsClick", OnFriendsClick);
+            mainMenuDDS.RegisterUIInteraction("OnPopupCloseClick", OnPopupCloseClick);
+            mainMenuDDS.RegisterUIInteraction("OnPopupFacebookClick", OnPopupFacebookClick);
+        }
+    }
+
+    protected override void UnRegisterUIInteractions()
+    {
+        if (mainMenuDDS != null)
+        {
+            mainMenuDDS.UnRegisterUIInteraction("OnHomeClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnGlobalClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnFriendsClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnPopupCloseClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnPopupFacebookClick");
+        }
+    }
+
+    private void OnHomeClick()
+    {
+        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+    }
+
+    private void OnGlobalClick()
+    {
+        if (canFetch)
+        {
+            LoadGlobalLeaderboard();
+            ((Selectable)globalButton.GetComponent<Button>()).interactable = false;
+            ((Selectable)friendButton.GetComponent<Button>()).interactable = true;
+        }
+    }
+
+    private void OnFriendsClick()
+    {
+        if (canFetch)
+        {
+            // Friend data is reloaded through ConnectToAll when not logged in or when the last
+            // load was global only.
+            if (!FB.IsLoggedIn || !fetchedFriendInfo)
+            {
+                ConnectToAll();
+            }
+            else
+            {
+                LoadFriendLeaderboard();
+                ((Selectable)friendButton.GetComponent<Button>()).interactable = false;
+                ((Selectable)globalButton.GetComponent<Button>()).interactable = true;
+            }
+        }
+    }
+
+    private void OnPopupCloseClick()
+    {
+        UnityEngine.Object.Destroy(socialMessage);
+    }
+
+    /// <summary>
+    /// If data is already loaded this goes straight to the friend tab; otherwise it only logs in
+    /// and posts the score without refreshing the boards.
+    /// </summary>
+    private void OnPopupFacebookClick()
+    {
+        UnityEngine.Object.Destroy(socialMessage);
+        if (canFetch)
+        {
+            OnFriendsClick();
+            return;
+        }
+        Promise.Sequence(new Func<IPromise>[3]
+        {
+            FacebookInitialized,
+            FacebookLoggedIn,
+            SendScore
+        }).Catch(delegate(Exception exception)
+        {
+            Debug.Log((object)("Exception while connecting to Facebook:" + exception.Message));
+            mainMenuDDS.SetData("Message", "Connection Failed");
+        });
+    }
+
+    public IPromise SendScore()
+    {
+        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        {
+            // A zero high score is not submitted and counts as success, so later steps still run.
+            if (SingletonBehaviour<PlayerDataManager>.Instance.highScore > 0uL)
+            {
+                string score = SingletonBehaviour<PlayerDataManager>.Instance.highScore.ToString();
+                Debug.Log((object)"Posting Score To Leaderboard...");
+                ((GSTypedRequest<GameSparks.Api.Requests.LogEventRequest, LogEventResponse>)new GameSparks.Api.Requests.LogEventRequest().SetEventKey("SUBMITSCORE").SetEventAttribute("SCORE", score)).Send(delegate(LogEventResponse response)
+                {
+                    if (!((GSTypedResponse)response).HasErrors)
+                    {
+                        Debug.Log((object)"Score Posted Sucessfully...");
+                        resolve.Invoke();
+                    }
+                    else
+                    {
+                        Debug.Log((object)"Error Posting Score...");
+                        reject.Invoke(new Exception("Error posting score"));
+                    }
+                });
+            }
+            else
+            {
+                resolve.Invoke();
+            }
+        });
+        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+    }
+
+    public IPromise GetLeaderBoard(List<EntryInfo> listToAddTo, bool friendsOnly, long amount)
+    {
+        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        {
+            ((GSTypedRequest<GameSparks.Api.Requests.LeaderboardDataRequest, GameSparks.Api.Responses.LeaderboardDataResponse>)new GameSparks.Api.Requests.LeaderboardDataRequest().SetSocial(friendsOnly).SetLeaderboardShortCode("SCORE").SetEntryCount(amount)).Send(delegate(LeaderboardDataResponse response)
+            {
+                if (!((GSTypedResponse)response).HasErrors)
+                {
+                    Debug.Log((object)"Found Leaderboard Data...");
+                    foreach (GameSparks.Api.Responses.LeaderboardDataResponse._LeaderboardData entryData in response.Data)
+                    {
+                        // Rank is read with .Value, so an entry without a rank throws inside the
+                        // callback.
+                        int rankNumber = (int)entryData.Rank.Value;
+                        string userName = entryData.UserName;
+                        string score = ((IDictionary<string, object>)((GSTypedResponse)entryData).JSONData)["SCORE"].ToString();
+                        if (userName.IsNullOrEmpty())
+                        {
+                            userName = StringUtil.GetLocalizedString("MNU_Anonymous");
+                        }
+                        string fbID = string.Empty;
+                        if (entryData.ExternalIds.ContainsKey("FB"))
+                        {
+                            fbID = ((IDictionary<string, object>)entryData.ExternalIds.BaseData)["FB"].ToString();
+                        }
+                        EntryInfo item = new EntryInfo(rankNumber.ToString(), userName, score, fbID);
+                        listToAddTo.Add(item);
+                        Debug.Log((object)("Rank:" + rankNumber + " Name:" + userName + " \n Score:" + score));
+                    }
+                    resolve.Invoke();
+                }
+                else if (((GSTypedResponse)response).Errors.ContainsKey("currentUser") && ((GSTypedResponse)response).Errors.GetString("currentUser").Equals("NOTSOCIAL"))
+                {
+                    int ownRank = 1;
+                    string playerName = SingletonBehaviour<BaaSManager>.Instance.socialPlayerName;
+                    string playerScore = SingletonBehaviour<PlayerDataManager>.Instance.highScore.ToString();
+                    string playerFbID = SingletonBehaviour<BaaSManager>.Instance.fbID;
+                    if (playerName.IsNullOrEmpty())
+                    {
+                        playerName = StringUtil.GetLocalizedString("MNU_You");
+                    }
+                    EntryInfo ownEntry = new EntryInfo(ownRank.ToString(), playerName, playerScore, playerFbID);
+                    listToAddTo.Add(ownEntry);
+                    Debug.Log((object)("Rank:" + ownRank + " Name:" + playerName + " \n Score:" + playerScore));
+                    resolve.Invoke();
+                }
+                else
+                {
+                    Debug.Log((object)"Error Retrieving Leaderboard Data...");
+                    reject.Invoke(new Exception("Error Retrieving Leaderboard Data..."));
+                }
+            });
+        });
+        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+    }
+
+    /// <summary>
+    /// globalAmount is the top-list size; entries at or below it are already shown there and are
+    /// skipped.
+    /// </summary>
+    public IPromise GetLeaderBoardAroundMe(List<EntryInfo> listToAddTo, bool friendsOnly, long globalAmount)
+    {
+        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        {
+            ((GSTypedRequest<GameSparks.Api.Requests.AroundMeLeaderboardRequest, AroundMeLeaderboardResponse>)new GameSparks.Api.Requests.AroundMeLeaderboardRequest().SetSocial(friendsOnly).SetLeaderboardShortCode("SCORE").SetEntryCount(1L)).Send(delegate(AroundMeLeaderboardResponse response)
+            {
+                if (!((GSTypedResponse)response).HasErrors)
+                {
+                    Debug.Log((object)"Found Leaderboard Data...");
+                    foreach (GameSparks.Api.Responses.AroundMeLeaderboardResponse._LeaderboardData entryData in response.Data)
+                    {
+                        int rankNumber = (int)entryData.Rank.Value;
+                        string userName = entryData.UserName;
+                        string score = ((IDictionary<string, object>)((GSTypedResponse)entryData).JSONData)["SCORE"].ToString();
+                        string fbID = string.Empty;
+                        if (entryData.ExternalIds.ContainsKey("FB"))
+                        {
+                            fbID = ((IDictionary<string, object>)entryData.ExternalIds.BaseData)["FB"].ToString();
+                        }
+                        long? rank = entryData.Rank;
+                        if (rank.HasValue && rank.GetValueOrDefault() <= globalAmount)
+                        {
+                            // Reaching the player inside the top list stops the loop, so entries
+                            // after them are not added.
+                            if (entryData.UserId == SingletonBehaviour<BaaSManager>.Instance.UserId)
+                            {
+                                break;
+                            }
+                        }
+                        else
+                        {
+                            EntryInfo item = new EntryInfo(rankNumber.ToString(), userName, score, fbID);
+                            listToAddTo.Add(item);
+                        }
+                        Debug.Log((object)("Rank:" + rankNumber + " Name:" + userName + " \n Score:" + score));
+                    }
+                    resolve.Invoke();
+                }
+                else if ((((GSTypedResponse)response).Errors.ContainsKey("currentUser") && ((GSTypedResponse)response).Errors.GetString("currentUser").Equals("NOTSOCIAL")) || (((GSTypedResponse)response).Errors.ContainsKey("leaderboardShortCode") && ((GSTypedResponse)response).Errors.GetString("leaderboardShortCode").Equals("NO_ENTRY")))
+                {
+                    resolve.Invoke();
+                }
+                else
+                {
+                    Debug.Log((object)"Error Retrieving Leaderboard Data...");
+                    reject.Invoke(new Exception("Error Retrieving Leaderboard Data..."));
+                }
+            });
+        });
+        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+    }
+
+    public void ImageRequest(string url, string fbID, GameObject container, string target, bool disableContainer = false, Action failCallback = null)
+    {
+        StartCoroutine(ImageRequestCoroutine(url, fbID, container, target, disableContainer, failCallback));
+    }
+
+    /// <summary>
+    /// First step of an avatar load: fetch the JSON from the Graph picture endpoint. Errors are
+    /// only logged; failCallback is not called here.
+    /// </summary>
+    private IEnumerator ImageRequestCoroutine(string url, string fbID, GameObject container, string target, bool disableContainer = false, Action failCallback = null)
+    {
+        using (UnityWebRequest www = UnityWebRequest.Get(url))
+        {
+            yield return (object)www.Send();
+            if (www.isNetworkError || www.isHttpError)
+            {
+                Debug.Log((object)www.error);
+            }
+            else
+            {
+                JsonData jsonStuff = JsonMapper.ToObject(www.downloadHandler.text);
+                if (jsonStuff["data"] != null)
+                {
+                    JsonData data = jsonStuff["data"];
+                    if (data["url"] != null)
+                    {
+                        string avatarUrl = data["url"].ToString();
+                        SetImageToSocialAvatar(avatarUrl, fbID, container, target, disableContainer, failCallback);
+                    }
+                }
+            }
+        }
+    }
+
+    public void SetImageToSocialAvatar(string url, string fbID, GameObject container, string target, bool disableContainer = false, Action failCallback = null)
+    {
+        StartCoroutine(SetImageToSocialAvatarCoroutine(url, fbID, container, target, disableContainer, failCallback));
+    }
+
+    private IEnumerator SetImageToSocialAvatarCoroutine(string url, string fbID, GameObject container, string target, bool disableContainer, Action failCallback)
+    {
+        WWW www = new WWW(url);
+        yield return www;
+        // The row may be destroyed while downloading; a dead container skips the update.
+        if ((bool)container)
+        {
+            Color color = container.GetComponent<Image>().color;
+            // Hidden first, so a failed download leaves the image transparent instead of showing a
+            // stale picture.
+            container.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 0f);
+            if (www.texture == null || www.texture.width == 0 || www.texture.height == 0)
+            {
+                Debug.LogError((object)("SetImageToSocialAvatarCoroutine failed to acquire valid texture from url: " + url));
+                if (failCallback != null)
+                {
+                    failCallback();
+                }
+                yield break;
+            }
+            else
+            {
+                Debug.Log((object)("avatar received for:" + url));
+                Rect position = new Rect(0f, 0f, (float)www.texture.width, (float)www.texture.height);
+                // Pivot at the centre, 100 pixels per unit.
+                Sprite sprite = Sprite.Create(www.texture, position, new Vector2(0.5f, 0.5f), 100f);
+                // Cached only on success, so a failed ID is requested again next time its row is
+                // built.
+                fbImageCache[fbID] = sprite;
+                container.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 1f);
+                container.SetImageOnComponent(target, sprite, false);
+            }
+        }
+        www.Dispose();
+        www = null;
+    }
+}

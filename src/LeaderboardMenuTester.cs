@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+
+/// <summary>
+/// Runs the screen from inspector data instead of the skin loader; MenuLoaded then connects as
+/// usual.
+/// </summary>
+public class LeaderboardMenuTester : LeaderboardMenu
+{
+    public DataSourceDynamicProvider dspExposed;
+
+    public DynamicDataSource dynamicDataSource;
+
+    protected override void Start()
+    {
+        // A copy, so runtime SetData calls do not change the asset.
+        mainMenuDDS = Object.Instantiate<DynamicDataSource>(dynamicDataSource);
+        MenuLoaded(dspExposed.gameObject);
+    }
+}

@@ -1,0 +1,192 @@
+using UnityEngine;
+using UnityEngine.UI;
+using SelvaVikExtensions;
+
+/// <summary>
+/// Menu for buying ad removal; the buy panel shows either the buy prefab or a message prefab, never
+/// both.
+/// </summary>
+public class NoAdsMenu : MenuHandler
+{
+    DynamicDataSource buyPanelSource;
+    bool buyPanelLoaded = false;
+    bool alreadyGotNoAds = false;
+    bool killedPurchaseRestoreButton = false;
+    bool waitingForIapToInitialise = true;
+
+    /// <summary>
+    /// Scene is reported ready only after defaults are set, so the first frame already shows the
+    /// owned message if it applies.
+    /// </summary>
+    protected override void MenuLoaded(GameObject menu)
+    {
+        base.MenuLoaded(menu);
+        SetDefaults();
+        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+    }
+   
+    void SetDefaults()
+    {
+        alreadyGotNoAds = SingletonBehaviour<PlayerDataManager>.Instance.OwnsNoAds;
+        // Re-armed on every load so Update swaps in the buy panel once the store finishes
+        // initialising.
+        waitingForIapToInitialise = true;
+        buyPanelLoaded = false;
+        
+        if (alreadyGotNoAds)
+        {
+            ShowMessage( "MNU_YouAlreadyBoughtNoAds", true);
+        }
+
+        // Clears any restore flag left over from an earlier screen.
+        SingletonBehaviour<IAPManager>.Instance.RestoringPurchases = false;
+    }
+
+    void SetEnableOkButton(bool enable)
+    {      
+        Transform okButton = GameObject.Find("btn_Ok").transform;
+        okButton.gameObject.SetActive(enable);
+    }
+    
+    protected override void RegisterUIInteractions()
+    {
+        if (mainMenuDDS)
+        {
+            mainMenuDDS.RegisterUIInteraction("OnHomeClick", OnHomeClick);
+            mainMenuDDS.RegisterUIInteraction("OnBuyClick", OnBuyClick);
+            // The OK button shares the buy handler; once ad removal is owned that handler just
+            // returns home.
+            mainMenuDDS.RegisterUIInteraction("OnOkClick", OnBuyClick);
+            mainMenuDDS.RegisterUIInteraction("OnPurchaseRestoreClick", OnPurchaseRestoreClick);
+        }
+    }
+
+    protected override void UnRegisterUIInteractions()
+    {
+        if (mainMenuDDS)
+        {
+            mainMenuDDS.UnRegisterUIInteraction("OnHomeClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnBuyClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnOkClick");
+            mainMenuDDS.UnRegisterUIInteraction("OnPurchaseRestoreClick");
+        }
+    }
+
+    void OnHomeClick()
+    {
+        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+    }
+    
+    /// <summary>
+    /// Buys ad removal, or returns home if it is already owned.
+    /// </summary>
+    void OnBuyClick()
+    {
+        if (alreadyGotNoAds)
+        {
+            SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        }
+        else
+        {
+            bool buySuccess = SingletonBehaviour<IAPManager>.Instance.BuyProductID(
+                        SingletonBehaviour<IAPManager>.Instance.GetProductIdByKey("noads"),
+                        BuySucceed,
+                        BuyFail);
+
+            // A false return means the request never started, so neither callback will fire and
+            // the error is shown here.
+            if (!buySuccess)
+            {
+                ShowMessage("MNU_IAPError", true);
+                return;
+            }
+        }
+    }
+
+    void OnPurchaseRestoreClick()
+    {
+        SingletonBehaviour<IAPManager>.Instance.RestorePurchases();
+    }
+
+    /// <summary>
+    /// Owner flag is set on the player data and locally so a later store initialisation cannot
+    /// bring the buy panel back.
+    /// </summary>
+    void BuySucceed()
+    {
+        SingletonBehaviour<PlayerDataManager>.Instance.OwnsNoAds = true;
+        alreadyGotNoAds = true;
+        SingletonBehaviour<AdManager>.Instance.KillBanner();
+
+        ShowMessage("MNU_NoAdsSuccess", true);
+    }
+
+    void BuyFail()
+    {
+        ShowMessage("MNU_IAPError", true);
+    }
+
+    /// <summary>
+    /// Empties the panel container so a new prefab never stacks on an old one.
+    /// </summary>
+    void KillBuyPanelPrefab()
+    {
+        Transform buyPanelContainer = GameObject.Find("ctn_NoAdsBuyPanel").transform;
+
+        foreach (Transform childTransform in buyPanelContainer)
+        {
+            Destroy(childTransform.gameObject);
+        }
+    }
+
+    /// <summary>
+    /// Message and OK visibility are applied in the trigger callback because the message prefab
+    /// only exists once it has loaded.
+    /// </summary>
+    void ShowMessage(string message, bool showOkButton)
+    {  
+        KillBuyPanelPrefab();
+        mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("IAPMessage") as SolberexPrefab);
+        dsp.OnTrigger(mainMenuDDS, "NoAdsBuyPanel", (obj) =>
+        {
+            buyPanelLoaded = true;
+            mainMenuDDS.SetData("Message", message);
+            SetEnableOkButton(showOkButton);
+        });
+    }
+
+    protected override void Update()
+    {
+        base.Update();
+
+        if (Input.GetKeyUp(KeyCode.Escape))
+        {
+            OnHomeClick();
+        }
+
+        if (dsp)
+        {
+            dsp.Update();
+
+            // Runs once per menu load, on the first frame the store reports initialised.
+            if (waitingForIapToInitialise && SingletonBehaviour<IAPManager>.Instance.IsInitialized())
+            {
+                waitingForIapToInitialise = false;
+
+                // Both flags are checked because a purchase or restore may have finished while
+                // waiting.
+                if(!SingletonBehaviour<PlayerDataManager>.Instance.OwnsNoAds && !alreadyGotNoAds)
+                {
+                    KillBuyPanelPrefab();
+                    mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("NoAdsBuy") as SolberexPrefab);
+                    dsp.OnTrigger(mainMenuDDS, "NoAdsBuyPanel", null);
+
+                    // Price comes from the store after initialisation so it is shown in the local
+                    // currency.
+                    string priceString = SingletonBehaviour<IAPManager>.Instance.GetLocalisedPriceForIapByKey("noads");
+                    mainMenuDDS.SetData("NoAdsPrice", priceString);
+                }
+            }
+        }
+    }
+}

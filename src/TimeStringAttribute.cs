@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute only; it has no members.
+/// </summary>
+public class TimeStringAttribute : PropertyAttribute
+{
+}

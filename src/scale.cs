@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty animator state behaviour.
+/// </summary>
+public class scale : StateMachineBehaviour
+{
+}
