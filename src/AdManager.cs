@@ -176,7 +176,7 @@ public class AdManager : SingletonBehaviour<AdManager>
 	private void HandleOnAdOpening(object sender, EventArgs args){
 		SendAdEvent("InterstitialShown");
 		if (!AudioManager.Instance.Muted) {
-			AudioManager.Instance.MuteAudio (applyMutationToGlobal:false);
+			AudioManager.Instance.MuteAudio (savePrefs:false);
 		}
 	}
 
@@ -186,7 +186,7 @@ public class AdManager : SingletonBehaviour<AdManager>
 		ShowBanner();
 		// This condition reads Muted after the opening handler has already muted the audio.
 		if (!AudioManager.Instance.Muted) {
-			AudioManager.Instance.UnmuteAudio (applyMutationToGlobal:false);
+			AudioManager.Instance.UnmuteAudio (savePrefs:false);
 		}
 	}
 
@@ -245,7 +245,7 @@ public class AdManager : SingletonBehaviour<AdManager>
 		SendAdEvent("VideoOpening");
 
 		if (!AudioManager.Instance.Muted) {
-			AudioManager.Instance.MuteAudio (applyMutationToGlobal:false);
+			AudioManager.Instance.MuteAudio (savePrefs:false);
 		}
 	}
 
@@ -259,7 +259,7 @@ public class AdManager : SingletonBehaviour<AdManager>
 		RequestVideoAd(VideoType.COINAGE);
 
 		if (!AudioManager.Instance.Muted) {
-			AudioManager.Instance.UnmuteAudio (applyMutationToGlobal:false);
+			AudioManager.Instance.UnmuteAudio (savePrefs:false);
 		}
 
 	}

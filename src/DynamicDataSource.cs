@@ -303,7 +303,7 @@ public class DynamicDataSource : ScriptableObject
     /// A local colour entry overrides a palette entry with the same key. A missing key logs and
     /// returns white, and an empty name returns white silently, so this never returns null.
     /// </summary>
-    public object GetColourData(string _fieldName)
+    public Color GetColourData(string _fieldName)
     {
         if (!string.IsNullOrEmpty(_fieldName)) {
             object dataToReturn = null;
@@ -322,7 +322,7 @@ public class DynamicDataSource : ScriptableObject
                 }
             }
             if (dataToReturn != null) {
-                return dataToReturn;
+                return (Color)dataToReturn;
             }
             Debug.LogError("Data Source " + name + " does not contain a value for the key: " + _fieldName);
         }

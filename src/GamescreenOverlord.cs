@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Skadi;
-using SkadiDataFields;
 using UnityEngine;
 using UnityEngine.UI;
 

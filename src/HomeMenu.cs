@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using TMPro;
 
-using StoresManaged;
-using Tapjoy;
 using UnityEngine.Purchasing;
 
 /// <summary>

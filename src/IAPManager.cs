@@ -1,5 +1,4 @@
 using System;
-using Skadi;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
@@ -166,7 +165,7 @@ public class IAPManager : SingletonBehaviour<IAPManager>, IStoreListener
     //iterate through the buyable objectss and returns the string bla
     public string GetProductIdByKey(string key)
     {
-        for (int i = 0; i < iapDef.buyables.Length; i++)
+        for (int i = 0; i < iapDef.buyables.Count; i++)
         {
             if (iapDef.buyables[i].prefsKey == key) return iapDef.buyables[i].productId;
         }

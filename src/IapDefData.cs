@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 [Serializable]
 public class IapDefData : ScriptableObject
 {
-    // definitions are in an array - easier to set up and see commonalities
+    // definitions are in a list - easier to set up and see commonalities
     public List<Buyable> buyables;
 
     [Serializable]

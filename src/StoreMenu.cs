@@ -92,7 +92,7 @@ public class StoreMenu : MenuHandler
 		{
 			// Copied so the async callback keeps this entry's index.
 			int index = createdSkinEntries;
-            SolberexData skinsToLoad = SingletonBehaviour<SkinManager>.Instance.GetSkinSolberexDataByIndex(index, "Store");
+            SolberexData skinsToLoad = SingletonBehaviour<SkinManager>.Instance.GetSkinSkadiDataByIndex(index, "Store");
 			skinsToLoad.SetAssetAsync<DynamicDataSource>((o) =>
 			{
 				LoadSkinEntryData(index, o as DynamicDataSource);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class VarTable : ScopedSingleton<VarTable>
+public class VarTable : ScopedSingleton<VarTable>, IScopedSingleton
 {
 
     private Dictionary<string, int> intData = new Dictionary<string, int>();

@@ -1,0 +1,6 @@
+/// <summary>
+/// Data that travels with a server message to its callbacks.
+/// </summary>
+public interface IMessageData
+{
+}

@@ -1,0 +1,2 @@
+// The menus import this namespace; nothing in it is used.
+namespace SelvaVikExtensions { }
