@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.CompilerServices;
-using UnityEngine.Purchasing.StandIn;
+using UnityEngine.Purchasing.Security;
 using UnityEngine.StandIn;
 
 [assembly: InternalsVisibleTo("Elevenz.Tests")]
@@ -141,7 +141,8 @@ namespace UnityEngine.Purchasing
 	}
 }
 
-namespace UnityEngine.Purchasing.StandIn
+// The stand-in's own billing check, in the namespace the game names for purchase security.
+namespace UnityEngine.Purchasing.Security
 {
 	public static class Billing
 	{
