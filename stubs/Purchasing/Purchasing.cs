@@ -146,7 +146,7 @@ namespace UnityEngine.Purchasing.Security
 {
 	public static class Billing
 	{
-		// Unpaid unless a test sets it; nothing in the game, the host or the content can.
+		// Unpaid unless a test sets it: internal, and only the test assembly Elevenz.Tests sees the internals (top of file).
 		internal static bool Pay;
 
 		public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>(); // by product id
