@@ -8,11 +8,11 @@ namespace AssetBundles
 {
     /// <summary>
     /// Hands out assets from the bundles in StreamingAssets. A bundle is opened the first time an
-    /// asset of it is asked for and stays open until UnloadAssetBundle.
+    /// asset of it is asked for and stays open until UnloadAssetBundle or the manager goes.
     /// </summary>
     public class AssetBundleManager : SingletonBehaviour<AssetBundleManager>
     {
-        private static Dictionary<string, AssetBundleCreateRequest> bundles = new Dictionary<string, AssetBundleCreateRequest>();
+        private Dictionary<string, AssetBundleCreateRequest> bundles = new Dictionary<string, AssetBundleCreateRequest>();
 
         /// <summary>
         /// With a local server DLCManager does not queue the bundles the manifest lists; they are
@@ -53,9 +53,9 @@ namespace AssetBundles
         internal static AssetBundleCreateRequest LoadAssetBundle(string bundleName)
         {
             AssetBundleCreateRequest request;
-            if (!bundles.TryGetValue(bundleName, out request) || (request.isDone && request.assetBundle == null)) {
+            if (!Instance.bundles.TryGetValue(bundleName, out request) || (request.isDone && request.assetBundle == null)) {
                 request = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath, bundleName));
-                bundles[bundleName] = request;
+                Instance.bundles[bundleName] = request;
             }
             return request;
         }
@@ -66,8 +66,8 @@ namespace AssetBundles
         public static void UnloadAssetBundle(string bundleName, bool unloadAllLoadedObjects)
         {
             AssetBundleCreateRequest request;
-            if (bundles.TryGetValue(bundleName, out request)) {
-                bundles.Remove(bundleName);
+            if (Instance.bundles.TryGetValue(bundleName, out request)) {
+                Instance.bundles.Remove(bundleName);
                 if (request.assetBundle != null) {
                     request.assetBundle.Unload(unloadAllLoadedObjects);
                 }
