@@ -20,7 +20,8 @@ namespace QConsole
         /// </summary>
         public static bool StringToBool(string s, out bool result)
         {
-            if (s == "1" || s == "0") {
+            if (s == "1" || s == "0")
+            {
                 result = s == "1";
                 return true;
             }
