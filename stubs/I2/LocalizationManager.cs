@@ -57,7 +57,7 @@ namespace I2.Loc
 			}
 		}
 
-		public static bool HasLanguage(string Language, bool AllowDiscartingRegion = true, bool Initialize = true)
+		public static bool HasLanguage(string Language, bool AllowDiscartingRegion, bool Initialize)
 		{
 			return Language != null && Languages.ContainsKey(Language);
 		}

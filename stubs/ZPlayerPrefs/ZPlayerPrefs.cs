@@ -1,4 +1,4 @@
-// Stand-in for ZPlayerPrefs (PlayerPrefs with encrypted keys and values): here kept plain in PlayerPrefs.
+// Stand-in for ZPlayerPrefs (a secured PlayerPrefs): keys and values are kept plain in UnityEngine.PlayerPrefs.
 using System.Globalization;
 using UnityEngine;
 
