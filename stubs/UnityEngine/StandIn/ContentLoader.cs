@@ -89,7 +89,7 @@ namespace UnityEngine.StandIn
 			return go;
 		}
 
-		/// <summary>Sets the fields (and, for stand-in types, settable properties) that e names.</summary>
+		/// <summary>Sets the serialized fields, and settable properties of stand-in classes, that e names.</summary>
 		internal static void Fill(object obj, JsonElement e, GameObject root)
 		{
 			var type = obj.GetType();
@@ -98,7 +98,8 @@ namespace UnityEngine.StandIn
 				bool named = p.Name == "name" && obj is Object && !(obj is Component);
 				if (named) ((Object)obj).name = p.Value.GetString();
 				var f = Serialization.Fields(type).FirstOrDefault(x => x.Name == p.Name);
-				var prop = f != null || type.Assembly != typeof(Object).Assembly ? null : type.GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == p.Name && x.CanWrite);
+				var prop = f != null ? null : type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+					.FirstOrDefault(x => x.Name == p.Name && x.CanWrite && x.DeclaringType.Assembly == typeof(Object).Assembly);
 				try {
 					if (f != null) f.SetValue(obj, Value(p.Value, f.FieldType, root, f.GetValue(obj)));
 					else if (prop != null) prop.SetValue(obj, Value(p.Value, prop.PropertyType, root, prop.CanRead ? prop.GetValue(obj) : null));
