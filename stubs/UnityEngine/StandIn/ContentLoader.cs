@@ -161,11 +161,11 @@ namespace UnityEngine.StandIn
 		static Type TypeOf(JsonElement e)
 		{
 			if (!e.TryGetProperty("$type", out var t)) throw new JsonException("no $type");
-			return FindType(t.GetString()) ?? throw new JsonException("unknown $type " + t.GetString());
+			return FindType(t.GetString()) ?? throw new JsonException("unknown or ambiguous $type " + t.GetString());
 		}
 
 		/// <summary>A class of the game or the stand-ins by name, or by full name where the name is taken twice.</summary>
-		internal static Type FindType(string name)
+		static Type FindType(string name)
 		{
 			if (types == null) {
 				try { Assembly.Load("Elevenz"); } catch (IOException) { }
