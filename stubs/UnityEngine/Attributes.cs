@@ -46,11 +46,3 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName) { }
 	}
 }
-
-namespace UnityEngine.Assertions
-{
-}
-
-namespace UnityEngine.Profiling
-{
-}

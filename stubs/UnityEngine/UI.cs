@@ -197,7 +197,3 @@ namespace UnityEngine.UI
 	{
 	}
 }
-
-namespace UnityEngine.UI.Extensions
-{
-}
