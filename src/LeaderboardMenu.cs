@@ -10,7 +10,6 @@ using RSG;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
  
 /// <summary>
 /// Leaderboard screen: submits the high score, then loads global and friend rankings and lazily

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 
 /// <summary>
 /// Runs the screen from inspector data instead of the skin loader; MenuLoaded then connects as

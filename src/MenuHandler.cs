@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 
 /// <summary>
 /// Base for data-driven menus: Start loads the data source by dataID, then builds the menu prefab,
