@@ -108,6 +108,22 @@ namespace UnityEngine.StandIn
 					throw new JsonException(type.Name + "." + p.Name + ": " + ex.Message, ex);
 				}
 			}
+			Defaults(obj, 0);
+		}
+
+		/// <summary>As Unity's serializer, leaves no serialized string, list or [Serializable] object null.</summary>
+		static void Defaults(object obj, int depth)
+		{
+			foreach (var f in Serialization.Fields(obj.GetType())) {
+				var t = f.FieldType;
+				if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(t) || depth > 6) continue;
+				object value = t == typeof(string) ? string.Empty
+					: t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+					: t.IsClass && t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : null;
+				if (value == null) continue;
+				if (!(value is string) && !(value is IList)) Defaults(value, depth + 1);
+				f.SetValue(obj, value);
+			}
 		}
 
 		static object Value(JsonElement e, Type type, GameObject root, object current)
