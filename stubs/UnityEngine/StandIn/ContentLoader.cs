@@ -22,6 +22,7 @@ namespace UnityEngine.StandIn
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		internal static readonly List<Object> loaded = new List<Object>();
 		static Dictionary<string, Type> types;
+		static readonly JsonDocumentOptions options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 
 		static ContentLoader() { Engine.Resetting += () => { cache.Clear(); loaded.Clear(); }; }
 
@@ -31,7 +32,6 @@ namespace UnityEngine.StandIn
 			path = Path.GetFullPath(path);
 			if (cache.TryGetValue(path, out var o) && o != null) return o;
 			if (!File.Exists(path + ".json")) return null;
-			var options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 			try {
 				using (var doc = JsonDocument.Parse(File.ReadAllText(path + ".json"), options))
 					return Make(doc.RootElement, path, null);
@@ -84,9 +84,16 @@ namespace UnityEngine.StandIn
 				}
 			if (e.TryGetProperty("children", out var children))
 				foreach (var c in children.EnumerateArray())
-					Build(c, root, fills).transform.SetParent(go.transform, false);
+					(c.TryGetProperty("$ref", out var r) ? Nested(r.GetString(), fills) : Build(c, root, fills)).transform.SetParent(go.transform, false);
 			if (e.TryGetProperty("active", out var active) && !active.GetBoolean()) go.SetActive(false);
 			return go;
+		}
+
+		/// <summary>A child {"$ref": "bundle/asset" or "Resources/path"}: a copy of that prefab (a prefab instance), whose "#" refs are to itself.</summary>
+		static GameObject Nested(string path, List<Action> fills)
+		{
+			var file = Path.Combine(path.StartsWith("Resources/") ? Engine.DataPath : Application.streamingAssetsPath, path) + ".json";
+			return Build(JsonDocument.Parse(File.ReadAllText(file), options).RootElement, null, fills);
 		}
 
 		/// <summary>Sets the serialized fields, and settable properties of stand-in classes, that e names.</summary>
