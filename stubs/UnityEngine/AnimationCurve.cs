@@ -39,7 +39,7 @@ namespace UnityEngine
 				// An infinite tangent makes a step: the left key's value holds until the next key.
 				if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
 				float dt = b.time - a.time, s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
-				return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent + (3 * s2 - 2 * s3) * b.value + (s3 - s2) * dt * b.inTangent;
+				return a.value + (3 * s2 - 2 * s3) * (b.value - a.value) + (s3 - 2 * s2 + s) * dt * a.outTangent + (s3 - s2) * dt * b.inTangent;
 			}
 			return keys[keys.Length - 1].value;
 		}
