@@ -73,6 +73,7 @@ public static class ClientServerStatusCheck
 
 	public static void ShowMaintenanceMenu(Action retryAction)
 	{
+		retryAction();
 	}
 
 	static bool ShouldShowBlackBackground()

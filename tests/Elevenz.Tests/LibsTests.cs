@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using FullSerializer;
+using I2.Loc;
+using UnityEngine;
+using Xunit;
+
+public class LibsTests
+{
+	// StringUtil is internal to the game's assembly.
+	static string StringUtil(string method, params object[] args) =>
+		(string)typeof(TimeUtil).Assembly.GetType("StringUtil").GetMethod(method).Invoke(null, args);
+
+	[Fact]
+	public void TermsGiveTheirEnglishTextAndUnknownKeysThemselves()
+	{
+		Game.Reset();
+		// No term of the language source holds a {0}: the argument finds nothing to fill.
+		Assert.Equal("You", StringUtil("GetLocalizedString", "MNU_You", new object[] { 3 }));
+		Assert.Equal("Anonymous", LocalisationUtil.GetLocalizedString("MNU_Anonymous", 3));
+		Assert.Equal("NO_SUCH_TERM", StringUtil("TryGetLocalizedString", "NO_SUCH_TERM"));
+		Assert.Equal("NO_SUCH_TERM", LocalisationUtil.TryGetLocalizedString("NO_SUCH_TERM"));
+	}
+
+	[Fact]
+	public void SetLanguageSwitchesOnlyToALanguageTheSourceHas()
+	{
+		Game.Reset();
+		var set = new GameObject("Language", typeof(SetLanguage)).GetComponent<SetLanguage>();
+		Assert.Equal("English", LocalizationManager.CurrentLanguage);
+		set._Language = "French";
+		set.ApplyLanguage();
+		Assert.Equal("French", LocalizationManager.CurrentLanguage);
+		Assert.Equal("Vous", LocalisationUtil.GetLocalizedString("MNU_You"));
+		set._Language = "Klingon";
+		set.ApplyLanguage();
+		Assert.Equal("French", LocalizationManager.CurrentLanguage);
+	}
+
+	[Fact]
+	public void MergeOverwritesOnlyTheFieldsTheStatusDataNames()
+	{
+		var config = new ClientServerConfig { storeUrl = "store", rateUrl = "rate", offersEnabled = true };
+		var merged = config;
+		ClientServerConfigExtensions.Merge(config, fsJsonParser.Parse("{\"maintenance\":true,\"rateUrl\":\"new\"}"), ref merged);
+		Assert.True(merged.maintenance && merged.offersEnabled && !merged.updateRequired);
+		Assert.Equal("store new", merged.storeUrl + " " + merged.rateUrl);
+		Assert.False(config.maintenance);
+	}
+
+	[Fact]
+	public void AFileStorageSaveResolvesAndAMissingDocumentRejects()
+	{
+		Game.Reset();
+		string dir = Path.Combine(Game.NewFolder(), "world");
+		var storage = new FileGameWorldStorage(dir, false);
+		bool saved = false;
+		Exception missing = null;
+		storage.PushDataToPath("level.json", "{\"level\":3}").Then(r => saved = r.value);
+		storage.FetchDocumentAtPath("nothing", null).Catch(e => missing = e);
+		Assert.True(saved);
+		Assert.Equal("{\n    \"level\" : 3\n}", File.ReadAllText(Path.Combine(dir, "level.txt")).Trim().ReplaceLineEndings("\n"));
+		Assert.IsType<FileNotFoundException>(missing);
+	}
+}

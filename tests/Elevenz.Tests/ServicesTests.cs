@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using GameSparks.StandIn;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class ServicesTests
+{
+	static string Row(EntryInfo e) { return e.rank + " " + e.name + " " + e.score; }
+
+	[Fact]
+	public void BaaSManagerSignsInByDeviceOnceTheServerIsAvailable()
+	{
+		Game.Reset();
+		Server.Reset();
+		var baas = SingletonBehaviour<BaaSManager>.Instance;
+		Assert.False(baas.Connected);
+		Player.Frames(3);
+		Assert.True(baas.Connected);
+		string me = baas.UserId;
+		Assert.NotEmpty(me);
+
+		baas.deviceIdOverride = "another phone";
+		baas.AuthenticateViaDevice();
+		Player.Frames(1);
+		Assert.NotEqual(me, baas.UserId);
+
+		baas.deviceIdOverride = string.Empty;
+		baas.AuthenticateViaDevice();
+		Player.Frames(1);
+		Assert.Equal(me, baas.UserId);
+	}
+
+	[Fact]
+	public void SubmittedScoresComeBackRankedAndTheSocialBoardWithoutFacebookIsThePlayersOwn()
+	{
+		var baas = BackendTests.SignedIn();
+		var menu = new GameObject("Leaderboard", typeof(LeaderboardMenu)).GetComponent<LeaderboardMenu>();
+		var data = SingletonBehaviour<PlayerDataManager>.Instance;
+		foreach (var (device, score) in new[] { ("phone a", 40UL), ("phone b", 75UL) }) {
+			baas.deviceIdOverride = device;
+			baas.AuthenticateViaDevice();
+			Player.Frames(1);
+			data.highScore = score;
+			menu.SendScore();
+			Player.Frames(1);
+		}
+
+		var global = new List<EntryInfo>();
+		var friends = new List<EntryInfo>();
+		menu.GetLeaderBoard(global, false, 25);
+		menu.GetLeaderBoard(friends, true, 25);
+		Player.Frames(1);
+		Assert.Equal(new[] { "1 Anonymous 75", "2 Anonymous 40" }, global.ConvertAll(Row));
+		Assert.Equal(new[] { "1 You 75" }, friends.ConvertAll(Row));
+	}
+
+	[Fact]
+	public void APurchaseFailsUnpaidAndSetsItsKeyOnlyOnceBillingPays()
+	{
+		Game.Reset();
+		var def = ScriptableObject.CreateInstance<IapDefData>();
+		def.buyables = new List<IapDefData.Buyable> { new IapDefData.Buyable { productId = "elevenz.noads", productType = ProductType.NonConsumable, prefsKey = "noads" } };
+		var iap = SingletonBehaviour<IAPManager>.Instance;
+		iap.InitializePurchasing(def);
+		Player.Frames(1);
+		var data = SingletonBehaviour<PlayerDataManager>.Instance;
+		string outcome = "";
+		try {
+			Assert.True(iap.BuyProductID("elevenz.noads", () => outcome += "paid ", () => outcome += "failed "));
+			Player.Frames(1);
+			Assert.False(data.HasKey("noads") || data.OwnsNoAds);
+
+			Billing.Pay = true;
+			iap.BuyProductID("elevenz.noads", () => outcome += "paid ", () => outcome += "failed ");
+			Player.Frames(1);
+		} finally {
+			Billing.Pay = false;
+		}
+		Assert.Equal("failed paid ", outcome);
+		Assert.True(data.HasKey("noads") && data.OwnsNoAds);
+	}
+
+	[Fact]
+	public void ARewardedVideoAddsItsCoins()
+	{
+		string folder = Game.NewFolder();
+		Game.Reset(folder);
+		var ads = SingletonBehaviour<AdManager>.Instance;
+		var data = SingletonBehaviour<PlayerDataManager>.Instance;
+		Player.Frames(2);
+		Assert.True(ads.VideoIsAvailable);
+		bool rewarded = false;
+		ads.ShowVideoAd(() => rewarded = true);
+		Player.Frames(2);
+		Assert.True(rewarded);
+		Assert.Equal(15, data.currency);
+
+		Game.Reset(folder);
+		Assert.Equal(15, SingletonBehaviour<PlayerDataManager>.Instance.currency);
+	}
+}
