@@ -56,7 +56,24 @@ namespace UnityEngine.StandIn
 			foreach (var root in scenes.Append(dontDestroy).SelectMany(s => s.roots).ToList())
 				DestroyNow(root);
 			Clear();
+			RestoreStatics();
 			if (Resetting != null) Resetting();
+		}
+
+		static List<(FieldInfo field, object value)> statics;
+
+		/// <summary>A restart is a new process: the game's static fields go back to the values they started with.</summary>
+		static void RestoreStatics()
+		{
+			if (statics == null) {
+				var types = AppDomain.CurrentDomain.GetAssemblies()
+					.Where(a => a != typeof(Engine).Assembly && a.GetTypes().Any(t => typeof(Object).IsAssignableFrom(t)))
+					.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition).ToList();
+				types.AddRange(types.Select(t => t.BaseType).Where(b => b != null && b.IsConstructedGenericType && b.Assembly != typeof(Engine).Assembly).ToList());
+				statics = types.Distinct().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+			}
+			foreach (var (field, value) in statics) field.SetValue(null, value);
 		}
 
 		static void Clear()
