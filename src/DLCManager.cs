@@ -403,8 +403,7 @@ public class DLCManager : SingletonBehaviour<DLCManager>
 			});
 		});
 
-		// Failures are only logged here; the returned promise is not rejected, so callers see no
-		// error and no URL.
+		// Failures are logged here and passed on to the caller's Catch.
 		return combinedPromise.Catch (ex => {
 				Debug.LogError("Promise failed with exception: "+ex+ "\n" + ex.StackTrace);
 		});

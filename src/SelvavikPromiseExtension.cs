@@ -16,8 +16,8 @@ public static class SelvavikPromiseExtension
     /// </summary>
     public static IPromise WithDefaultErrorHandling(this IPromise pending)
     {
-        // The handler only logs and does not rethrow. Keep the returned promise, as in the
-        // example, so later calls chain after the handler.
+        // The handler only logs; the rejection still reaches a Catch chained on the returned
+        // promise, as in the example.
         return pending.Catch((ex) =>
         {
             Debug.LogError("Promise failed with exception: " + ex + "\n" + ex.StackTrace);

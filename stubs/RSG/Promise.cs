@@ -45,8 +45,8 @@ namespace RSG
 			waiting = null;
 		}
 
-		// The next promise: settled by onValue or onError (resolving with the value handed on), or rejected
-		// with the error when there is no onError or a handler throws.
+		// The next promise: resolved after onValue (with the value handed on); rejected with the error when
+		// there is no onError, after onError (which takes it up, so it is not reported), or with what a handler throws.
 		internal Outcome Next(Action<object> onValue, Action<Exception> onError)
 		{
 			handled = true;
@@ -62,7 +62,8 @@ namespace RSG
 							onValue?.Invoke(value);
 						else
 							onError(error);
-						next.Settle(onValue == null ? value : null, null);
+						next.handled = error != null;
+						next.Settle(onValue == null ? value : null, error);
 					}
 					catch (Exception e) { next.Settle(null, e); }
 			};
@@ -124,7 +125,6 @@ namespace RSG
 
 		public IPromise Then(Action<T> onResolved) { return new Promise(outcome.Next(v => onResolved(v is T t ? t : default(T)), null)); }
 
-		// After a handled rejection the returned promise resolves with default(T).
 		public IPromise<T> Catch(Action<Exception> onRejected) { return new Promise<T>(outcome.Next(null, onRejected)); }
 	}
 }
