@@ -55,10 +55,9 @@ public class BackendTests
 
 		// Loads from a folder that is never saved to, saves (with the postfix) into that same folder.
 		string dir = Path.Combine(Game.NewFolder(), "world");
-		var type = typeof(BaaSManager).Assembly.GetType("DualWorldStorage"); // internal to the game
-		var dual = Activator.CreateInstance(type, new FileGameWorldStorage(dir + "-p", true), new FileGameWorldStorage(dir, false, new Postfix()));
-		type.GetMethod("PushDataToPath").Invoke(dual, new object[] { "level.json", "{\"level\":4}", null, null });
-		((IPromise<string>)type.GetMethod("FetchDocumentAtPath").Invoke(dual, new object[] { "level", null })).Then(s => world = s);
+		var dual = new DualWorldStorage(new FileGameWorldStorage(dir + "-p", true), new FileGameWorldStorage(dir, false, new Postfix()));
+		dual.PushDataToPath("level.json", "{\"level\":4}");
+		dual.FetchDocumentAtPath("level", null).Then(s => world = s);
 		Assert.Contains("\"level\" : 4", world);
 	}
 

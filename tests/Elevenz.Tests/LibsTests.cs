@@ -7,18 +7,14 @@ using Xunit;
 
 public class LibsTests
 {
-	// StringUtil is internal to the game's assembly.
-	static string StringUtil(string method, params object[] args) =>
-		(string)typeof(TimeUtil).Assembly.GetType("StringUtil").GetMethod(method).Invoke(null, args);
-
 	[Fact]
 	public void TermsGiveTheirEnglishTextAndUnknownKeysThemselves()
 	{
 		Game.Reset();
 		// No term of the language source holds a {0}: the argument finds nothing to fill.
-		Assert.Equal("You", StringUtil("GetLocalizedString", "MNU_You", new object[] { 3 }));
+		Assert.Equal("You", StringUtil.GetLocalizedString("MNU_You", 3));
 		Assert.Equal("Anonymous", LocalisationUtil.GetLocalizedString("MNU_Anonymous", 3));
-		Assert.Equal("NO_SUCH_TERM", StringUtil("TryGetLocalizedString", "NO_SUCH_TERM"));
+		Assert.Equal("NO_SUCH_TERM", StringUtil.TryGetLocalizedString("NO_SUCH_TERM"));
 		Assert.Equal("NO_SUCH_TERM", LocalisationUtil.TryGetLocalizedString("NO_SUCH_TERM"));
 	}
 
