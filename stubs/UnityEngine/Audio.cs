@@ -36,6 +36,8 @@ namespace UnityEngine
 
 	public static class AudioListener
 	{
+		static AudioListener() { StandIn.Engine.Resetting += () => volume = 1f; }
+
 		public static float volume = 1f;
 	}
 }
