@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using AssetBundles;
 using UnityEngine;
@@ -16,113 +15,88 @@ public class SelvavikTests
 		return skadi;
 	}
 
-	/// <summary>A copy of the home menu's data source from bundle "default", as MenuHandler makes one.</summary>
-	static DynamicDataSource HomeData(string score)
+	/// <summary>A copy of a data source of bundle "default", as MenuHandler makes one.</summary>
+	static DynamicDataSource Data(string name)
 	{
 		DynamicDataSource dds = null;
-		Skadi<SkadiData>("Home", "default").SetAssetAsync<DynamicDataSource>(d => dds = UnityEngine.Object.Instantiate(d));
+		Skadi<SkadiData>(name, "default").SetAssetAsync<DynamicDataSource>(d => dds = UnityEngine.Object.Instantiate(d));
 		Player.Frames(2);
-		dds.SetData("Score", score);
 		return dds;
 	}
 
-	/// <summary>A menu with a text, two images, a toggle, a prefab and a grid field under its provider; the grid's cells are home menus.</summary>
-	static DataSourceDynamicProvider Menu(DynamicDataSource dds, GridLayoutData rows)
+	static DataSourceDynamicProvider Menu(string prefab)
 	{
-		var menu = new GameObject("Menu");
-		void Field(string name, string key, params Type[] types)
-		{
-			var go = new GameObject(name, types);
-			go.transform.SetParent(menu.transform, false);
-			go.GetComponent<SelvaVik_DataField>().sourceField = key;
-		}
-		Field("txt_Score", "Score", typeof(Text), typeof(TextDataField));
-		Field("img_Icon", "Icon", typeof(Image), typeof(SkadiSpriteDataField));
-		Field("img_Badge", "Badge", typeof(Image), typeof(SkadiSpriteDataField));
-		Field("ctn_Panel", "Panel", typeof(Text), typeof(ToggleDataField));
-		Field("ctn_Popup", "Popup", typeof(PrefabDataField));
-		Field("grd_Rows", "Rows", typeof(GridLayoutGroup), typeof(GridDataField));
-		dds.stringFields.Add(new StringDataSourceType { key = "Score", value = "7", Updatable = true });
-		foreach (var key in new[] { "Icon", "Badge" })
-			dds.spriteFields.Add(new SpriteDataSourceType { key = key, value = Skadi<SkadiSprite>("coin", "art") });
-		dds.prefabFields.Add(new PrefabDataSourceType { key = "Popup", value = Skadi<SkadiPrefab>("FTUEMenu", "ui") });
-		rows.prefab = Skadi<SkadiPrefab>("HomeMenu", "ui");
-		dds.dataFields.Add(new ScriptableObjectDataSourceType { key = "Rows", value = rows });
-		return menu.AddComponent<DataSourceDynamicProvider>();
+		GameObject menu = null;
+		Skadi<SkadiPrefab>(prefab, "ui").SetAssetAsync(p => menu = UnityEngine.Object.Instantiate(p));
+		Player.Frames(2);
+		return menu.GetComponent<DataSourceDynamicProvider>();
 	}
 
 	[Fact]
-	public void AProviderBindsItsFieldsAndRefreshesOneAfterSetData()
+	public void TheGameOverMenuBindsItsTextToggleAndPrefabFields()
 	{
 		Game.Reset();
-		var rows = ScriptableObject.CreateInstance<GridLayoutData>();
-		rows.data.Add(new GridDataObject { dds = HomeData("12") });
-		var dds = ScriptableObject.CreateInstance<DynamicDataSource>();
-		var dsp = Menu(dds, rows);
-		int screenClicks = 0;
-		dds.RegisterUIInteraction("OnScreenClick", () => screenClicks++);
-
+		var dds = Data("GameOver");
+		dds.SetData("Score", "120");
+		var dsp = Menu("GameOverMenu");
 		dsp.SetSource(dds);
-		Assert.False(dsp.IsReady());
-		dsp.OnTrigger(dds, "Popup", null);
-		Player.Frames(3);
-		Assert.True(dsp.IsReady());
 		var screen = Player.Screen();
-		Assert.Contains("txt_Score: \"7\"", screen);
-		Assert.Contains("img_Icon: image coin", screen);
-		Assert.DoesNotContain("ctn_Panel", screen);
-		Assert.Contains("txt_HighScore: \"12\"", screen);
-		Player.Click("btn_Screen");
-		Assert.Equal(1, screenClicks);
+		Assert.Contains("txt_Score: \"120\"", screen);
+		Assert.DoesNotContain("New high score!", screen);
 
-		dsp.OnTrigger(dds, "Panel");
-		dds.SetData("Score", "42");
-		dds.SetData("Icon", Skadi<SkadiSprite>("logo", "art"));
-		dds.SetData("Badge", Skadi<SkadiSprite>("logo", "art"));
-		dsp.OnRefresh("icon");
+		dsp.OnTrigger(dds, "HighScoreToggle", null);
+		GameObject coins = null;
+		dsp.OnTrigger(dds, "coinscorepfb", c => coins = c);
+		Assert.False(dsp.IsReady());
 		Player.Frames(2);
+		Assert.True(dsp.IsReady());
+		Assert.Same(dsp.GetObjectWithSourceField("CoinScorePFB").transform, coins.transform.parent);
+		dds.SetData("CoinsEarnedText", "+12");
+		Player.Frames(1);
 		screen = Player.Screen();
-		Assert.Contains("ctn_Panel", screen);
-		Assert.Contains("txt_Score: \"42\"", screen);
-		Assert.Contains("img_Icon: image logo", screen);
-		Assert.Contains("img_Badge: image coin", screen);
-
-		dsp.ReRegister();
-		dsp.OnRefresh();
-		Player.Frames(2);
-		screen = Player.Screen();
-		Assert.Contains("img_Badge: image logo", screen);
-		Assert.Contains("txt_HighScore: \"12\"", screen);
-		Assert.True(dsp.IsReady()); // the cells' fields stay with the cells' own providers
+		Assert.Contains("New high score!", screen);
+		Assert.Contains("txt_CoinsEarned: \"+12\"", screen);
 	}
 
 	[Fact]
-	public void AGridBuildsOneCellPerEntryAndCallsBackOnceABuild()
+	public void TheStoreGridBuildsOneCellPerEntryAndOnlyTheRefreshedFieldReloads()
 	{
 		Game.Reset();
-		var rows = ScriptableObject.CreateInstance<GridLayoutData>();
-		var done = new int[3];
-		for (int i = 0; i < done.Length; i++) {
+		var dds = Data("Store");
+		var grid = ScriptableObject.CreateInstance<GridLayoutData>();
+		grid.prefab = Skadi<SkadiPrefab>("SkinEntry", "ui");
+		var skins = new[] { "Default", "Dark", "Sunset" };
+		var done = new int[skins.Length];
+		for (int i = 0; i < skins.Length; i++) {
 			int index = i;
-			rows.data.Add(new GridDataObject { dds = HomeData((i * 10).ToString()), ToDoWhenFinished = () => done[index]++ });
+			var entry = Data("SkinEntry");
+			entry.SetData("BuyUse", skins[i]);
+			grid.data.Add(new GridDataObject { dds = entry, ToDoWhenFinished = () => done[index]++ });
 		}
-		var dds = ScriptableObject.CreateInstance<DynamicDataSource>();
-		var dsp = Menu(dds, rows);
-		var loaded = 0;
-		dsp.NotifyCallbackOnAsyncLoadCompleteForSourceField("Rows", (field, obj) => loaded++);
+		dds.SetData("Skins", grid);
+		var dsp = Menu("StoreMenu");
+		int loaded = 0;
+		dsp.NotifyCallbackOnAsyncLoadCompleteForSourceField("Skins", (field, obj) => loaded++);
 
 		dsp.SetSource(dds);
 		Player.Frames(3);
-		var grid = dsp.GetObjectWithSourceField("Rows").transform;
-		Assert.Equal(3, grid.childCount);
-		Assert.Equal(new[] { "0", "10", "20" }, rows.data.Select(d => d.obj.transform.Find("txt_HighScore").GetComponent<Text>().text));
-		Assert.All(rows.data, d => Assert.Same(grid, d.obj.transform.parent));
+		Assert.Contains("img_Background: image bg_default", Player.Screen());
+		var cells = dsp.GetObjectWithSourceField("Skins").transform;
+		Assert.Equal(3, cells.childCount);
+		Assert.All(grid.data, d => Assert.Same(cells, d.obj.transform.parent));
+		Assert.Equal(skins, grid.data.Select(d => d.obj.transform.Find("btn_BuyUse/txt_BuyUse").GetComponent<Text>().text));
 		Assert.Equal(new[] { 1, 1, 1 }, done);
 		Assert.Equal(1, loaded);
 
-		dsp.OnRefresh("Rows");
+		dds.SetData("Background", Skadi<SkadiSprite>("logo", "art"));
+		dsp.OnRefresh("background");
+		Player.Frames(2);
+		Assert.Contains("img_Background: image logo", Player.Screen());
+		Assert.Equal(new[] { 1, 1, 1 }, done);
+
+		dsp.OnRefresh();
 		Player.Frames(3);
-		Assert.Equal(3, grid.childCount);
+		Assert.Equal(3, cells.childCount);
 		Assert.Equal(new[] { 2, 2, 2 }, done);
 		Assert.Equal(2, loaded);
 	}
