@@ -115,12 +115,20 @@ public class ExtrasTests
 	[Fact]
 	public void TheTesterScenesOpenTheirMenus()
 	{
-		foreach (var (scene, shows) in new[] {
-			("FTUEMenuTester", "FTUEMenu\n    HowToPlay1"),
+		foreach (var (scene, menu, shows) in new[] {
+			("Elevenz", "GamescreenMenu", "Gameboard_Number(Clone)"),
+			("FTUEMenuTester", "FTUEMenu", "FTUEMenu\n    HowToPlay1"),
+			("GameOverTester", "GameOverMenu", "btn_Restart"),
+			("LeaderboardMenuTester", "LeaderboardMenu", "LeaderboardPopup(Clone)"),
+			("OptionsMenuTester", "OptionsMenu", "btn_Sound: image sound_on"),
+			("PauseMenuTester", "PauseMenu", "txt_Paused"),
+			("StoreMenuTester", "StoreMenu", "txt_Name: \"Sunset\""),
 		}) {
 			Game.Start(scene);
 			Player.Wait(2);
-			Assert.Contains(scene + "(Clone)\n  " + shows, Player.Screen());
+			var shown = Player.Screen();
+			Assert.Contains(scene + "(Clone)\n  " + menu + "\n", shown);
+			Assert.Contains(shows, shown);
 		}
 
 		Game.Start("SceneLoadTester");
