@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Reflection;
+using GoogleMobileAds.Api;
+using GoogleMobileAds.StandIn;
+using UnityEngine;
+using UnityEngine.Purchasing.Security;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class IapTests : System.IDisposable
+{
+	readonly List<string> logs = new List<string>();
+
+	public IapTests() { Application.logMessageReceived += Log; }
+
+	public void Dispose() { Application.logMessageReceived -= Log; }
+
+	void Log(string text, string stack, LogType type) { logs.Add(text); }
+
+	// Starts the game over the folder (a fresh one by default) and goes on to the home menu. In the player a
+	// restart is a new process, so IAPManager's static store link starts unset; here the test unsets it.
+	static string Home(string folder = null)
+	{
+		foreach (var name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+			typeof(IAPManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		folder = Game.Start("Boot", folder);
+		Player.Wait(3);
+		if (Player.Screen().Contains("HowToPlay1")) {
+			Player.Key(KeyCode.Escape);
+			Player.Wait(2);
+		}
+		Assert.Contains("HomeMenu", Player.Screen());
+		return folder;
+	}
+
+	static string Open(string button)
+	{
+		Player.Click(button);
+		Player.Wait(2);
+		return Player.Screen();
+	}
+
+	[Fact]
+	public void UnpaidPurchasesShowTheErrorAndGrantNothing()
+	{
+		Home();
+		Assert.Contains("txt_Price: \"0.99 USD\"", Open("btn_RemoveAds"));
+		Assert.Contains("The purchase could not be completed.", Open("btn_BuyNoAds"));
+		Assert.DoesNotContain("btn_BuyNoAds", Player.Screen());
+		Player.Click("btn_Restore");
+		Assert.Contains(logs, l => l.StartsWith("RestorePurchases"));
+		Open("btn_Home");
+		Assert.Contains("txt_Price: \"0.99 USD\"", Open("btn_BuyCoinDoubler"));
+		Assert.Contains("The purchase could not be completed.", Open("btn_BuyDoubler"));
+
+		var pdm = PlayerDataManager.Instance;
+		Assert.False(pdm.OwnsNoAds || pdm.OwnsCoinDoubler || pdm.HasKey("noads") || pdm.HasKey("coindoubler"));
+		Assert.Contains("btn_BuyCoinDoubler", Open("btn_Home"));
+	}
+
+	[Fact]
+	public void PaidNoAdsRemovesTheAdsForGood()
+	{
+		var folder = Home();
+		Assert.Contains("banner shown: YOUR_BANNER_AD_UNIT_ID", logs);
+		Open("btn_RemoveAds");
+		Billing.Pay = true;
+		try {
+			Assert.Contains("Ads removed. Thank you!", Open("btn_BuyNoAds"));
+		} finally {
+			Billing.Pay = false;
+		}
+		Assert.True(PlayerDataManager.Instance.OwnsNoAds);
+		Assert.Contains("banner destroyed: YOUR_BANNER_AD_UNIT_ID", logs);
+		Open("btn_Ok");
+
+		Assert.Contains("You have already removed the ads.", Open("btn_RemoveAds"));
+		Assert.Contains("HomeMenu", Open("btn_Ok"));
+
+		logs.Clear();
+		Home(folder);
+		Assert.True(PlayerDataManager.Instance.OwnsNoAds);
+		Assert.DoesNotContain(logs, l => l.StartsWith("banner"));
+		Assert.Contains("You have already removed the ads.", Open("btn_RemoveAds"));
+	}
+
+	[Fact]
+	public void PaidCoinDoublerDoublesForGood()
+	{
+		var folder = Home();
+		Open("btn_BuyCoinDoubler");
+		Billing.Pay = true;
+		try {
+			Assert.Contains("Coin Doubler bought!", Open("btn_BuyDoubler"));
+		} finally {
+			Billing.Pay = false;
+		}
+		Assert.True(PlayerDataManager.Instance.OwnsCoinDoubler);
+		Assert.False(PlayerDataManager.Instance.OwnsNoAds);
+		var screen = Open("btn_Ok");
+		Assert.DoesNotContain("btn_BuyCoinDoubler", screen);
+		Assert.Contains("txt_DoublerStatus: \"x2s\"", screen);
+
+		Home(folder);
+		Assert.True(PlayerDataManager.Instance.OwnsCoinDoubler);
+		Assert.Contains("txt_DoublerStatus: \"x2s\"", Player.Screen());
+	}
+
+	[Fact]
+	public void ARewardedVideoOnTheHomeMenuPaysItsReward()
+	{
+		Ads.Fill = false;
+		try {
+			Home();
+			Assert.Contains("hlg_Buttons_Row02: button (not interactable)", Player.Screen());
+			Ads.Fill = true;
+			Player.Frames(2);
+			Assert.Contains("hlg_Buttons_Row02: button", Player.Screen());
+			Assert.DoesNotContain("hlg_Buttons_Row02: button (", Player.Screen());
+
+			float volumeDuringAd = -1;
+			Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("#VID#")) volumeDuringAd = AudioListener.volume; };
+			Player.Click("hlg_Buttons_Row02");
+			Player.Wait(1);
+			Assert.Equal(0f, volumeDuringAd);
+			Assert.Equal(1f, AudioListener.volume);
+			Assert.Equal(15, PlayerDataManager.Instance.currency);
+			Assert.Contains("txt_Coins: \"15\"", Player.Screen());
+
+			Ads.DefaultReward = new Reward { Type = "seconds", Amount = 125 };
+			Player.Click("hlg_Buttons_Row02");
+			Player.Wait(1);
+			var screen = Player.Screen();
+			Assert.Matches("txt_DoublerStatus: \"x2 2:0[0-5]\"", screen);
+			Assert.DoesNotContain("btn_BuyCoinDoubler", screen);
+			Assert.Equal(15, PlayerDataManager.Instance.currency);
+		} finally {
+			Ads.Fill = true;
+			Ads.DefaultReward = new Reward { Type = "currency", Amount = 15 };
+		}
+	}
+}
