@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.StandIn;
 using UnityEngine;
@@ -17,12 +16,9 @@ public class IapTests : System.IDisposable
 
 	void Log(string text, string stack, LogType type) { logs.Add(text); }
 
-	// Starts the game over the folder (a fresh one by default) and goes on to the home menu. In the player a
-	// restart is a new process, so IAPManager's static store link starts unset; here the test unsets it.
+	// Starts the game over the folder (a fresh one by default) and goes on to the home menu.
 	static string Home(string folder = null)
 	{
-		foreach (var name in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-			typeof(IAPManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		folder = Game.Start("Boot", folder);
 		Player.Wait(3);
 		if (Player.Screen().Contains("HowToPlay1")) {
