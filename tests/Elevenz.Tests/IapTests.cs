@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.StandIn;
 using UnityEngine;
@@ -9,12 +10,17 @@ using Xunit;
 public class IapTests : System.IDisposable
 {
 	readonly List<string> logs = new List<string>();
+	float volumeAtReward = -1;
 
 	public IapTests() { Application.logMessageReceived += Log; }
 
 	public void Dispose() { Application.logMessageReceived -= Log; }
 
-	void Log(string text, string stack, LogType type) { logs.Add(text); }
+	void Log(string text, string stack, LogType type)
+	{
+		logs.Add(text);
+		if (text.StartsWith("#VID# reward")) volumeAtReward = AudioListener.volume;
+	}
 
 	// Starts the game over the folder (a fresh one by default) and goes on to the home menu.
 	static string Home(string folder = null)
@@ -27,6 +33,14 @@ public class IapTests : System.IDisposable
 		}
 		Assert.Contains("HomeMenu", Player.Screen());
 		return folder;
+	}
+
+	// The banner's shows and hides since the last call.
+	string[] Banner()
+	{
+		var seen = logs.Where(l => l.StartsWith("banner ")).Select(l => l.Substring(0, l.IndexOf(':'))).ToArray();
+		logs.Clear();
+		return seen;
 	}
 
 	static string Open(string button)
@@ -55,10 +69,25 @@ public class IapTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheBannerHidesOnPauseAndGameOverWhereTheInterstitialShows()
+	{
+		Home();
+		Assert.Equal(new[] { "banner shown" }, Banner());
+		Player.Click("btn_Play");
+		Player.Wait(2);
+		Player.Click("btn_Pause");
+		Assert.Equal(new[] { "banner hidden" }, Banner());
+		Player.Click("btn_Resume");
+		Player.Wait(70);
+		Assert.Contains("GameOverMenu", Player.Screen());
+		// Hidden as the game ends and for the interstitial, which shows the banner again as it closes.
+		Assert.Equal(new[] { "banner hidden", "banner hidden", "banner shown" }, Banner());
+	}
+
+	[Fact]
 	public void PaidNoAdsRemovesTheAdsForGood()
 	{
 		var folder = Home();
-		Assert.Contains("banner shown: YOUR_BANNER_AD_UNIT_ID", logs);
 		Open("btn_RemoveAds");
 		Billing.Pay = true;
 		try {
@@ -66,22 +95,20 @@ public class IapTests : System.IDisposable
 		} finally {
 			Billing.Pay = false;
 		}
-		Assert.True(PlayerDataManager.Instance.OwnsNoAds);
-		Assert.Contains("banner destroyed: YOUR_BANNER_AD_UNIT_ID", logs);
+		Assert.True(PlayerDataManager.Instance.OwnsNoAds && PlayerDataManager.Instance.HasKey("noads"));
+		Assert.Equal(new[] { "banner shown", "banner hidden", "banner destroyed" }, Banner());
 		Open("btn_Ok");
-
 		Assert.Contains("You have already removed the ads.", Open("btn_RemoveAds"));
 		Assert.Contains("HomeMenu", Open("btn_Ok"));
 
-		logs.Clear();
 		Home(folder);
 		Assert.True(PlayerDataManager.Instance.OwnsNoAds);
-		Assert.DoesNotContain(logs, l => l.StartsWith("banner"));
 		Assert.Contains("You have already removed the ads.", Open("btn_RemoveAds"));
+		Assert.Empty(Banner());
 	}
 
 	[Fact]
-	public void PaidCoinDoublerDoublesForGood()
+	public void PaidCoinDoublerIsOwnedForGood()
 	{
 		var folder = Home();
 		Open("btn_BuyCoinDoubler");
@@ -100,6 +127,9 @@ public class IapTests : System.IDisposable
 		Home(folder);
 		Assert.True(PlayerDataManager.Instance.OwnsCoinDoubler);
 		Assert.Contains("txt_DoublerStatus: \"x2s\"", Player.Screen());
+		Open("btn_Store");
+		Assert.Contains("You already own the Coin Doubler.", Open("btn_CoinDoubler"));
+		Assert.Contains("HomeMenu", Open("btn_Ok"));
 	}
 
 	[Fact]
@@ -114,11 +144,9 @@ public class IapTests : System.IDisposable
 			Assert.Contains("hlg_Buttons_Row02: button", Player.Screen());
 			Assert.DoesNotContain("hlg_Buttons_Row02: button (", Player.Screen());
 
-			float volumeDuringAd = -1;
-			Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("#VID#")) volumeDuringAd = AudioListener.volume; };
 			Player.Click("hlg_Buttons_Row02");
 			Player.Wait(1);
-			Assert.Equal(0f, volumeDuringAd);
+			Assert.Equal(0f, volumeAtReward);
 			Assert.Equal(1f, AudioListener.volume);
 			Assert.Equal(15, PlayerDataManager.Instance.currency);
 			Assert.Contains("txt_Coins: \"15\"", Player.Screen());
