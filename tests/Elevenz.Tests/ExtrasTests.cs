@@ -117,9 +117,11 @@ public class ExtrasTests
 	{
 		foreach (var (scene, menu, shows) in new[] {
 			("Elevenz", "GamescreenMenu", "Gameboard_Number(Clone)"),
+			("CoinDoublerMenuTester", "CoinDoublerMenu", "CDBuy(Clone)"),
 			("FTUEMenuTester", "FTUEMenu", "FTUEMenu\n    HowToPlay1"),
 			("GameOverTester", "GameOverMenu", "btn_Restart"),
 			("LeaderboardMenuTester", "LeaderboardMenu", "LeaderboardPopup(Clone)"),
+			("NoAdsMenuTester", "NoAdsMenu", "NoAdsBuy(Clone)"),
 			("OptionsMenuTester", "OptionsMenu", "btn_Sound: image sound_on"),
 			("PauseMenuTester", "PauseMenu", "txt_Paused"),
 			("StoreMenuTester", "StoreMenu", "txt_Name: \"Sunset\""),
