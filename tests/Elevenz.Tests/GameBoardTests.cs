@@ -5,7 +5,8 @@ public class GameBoardTests
 {
 	static AnimationCurve Flat(float value) { return new AnimationCurve(new Keyframe(0f, value), new Keyframe(1f, value)); }
 
-	static GameBoard NewBoard()
+	/// <summary>A 5 by 5 board of 3s with goal 11 that never spawns a power-up; GameTests plays its rules on it too.</summary>
+	internal static GameBoard NewBoard()
 	{
 		Game.Reset();
 		var data = ScriptableObject.CreateInstance<GameBoardData>();
@@ -15,6 +16,16 @@ public class GameBoardTests
 		data.SecondsPerSquare = 2f;
 		data.MaxTime = 60f;
 		data.NegativeScoreMultiplier = 2f;
+		data.PupScoreMultiplier = 1.5f;
+		data.ClockPupTime = 5f;
+		data.StarPupMin = 2;
+		data.StarPupReduce = 2;
+		data.BoardMultiplierIncrement = 1;
+		data.BoardMultiplierMax = 2;
+		data.EmergencyTimeRemaining = 10f;
+		data.EmergencySquareNumber = 4;
+		data.EmergencyTimeDeduction = 2;
+		data.EmergencyTimeMultiplier = 1.5f;
 		data.RandomNumberCurve = Flat(3f);
 		data.PowerUpSpawnChanceCurve = Flat(-1f);
 		return new GameBoard(data, 0);

@@ -111,30 +111,6 @@ public class GameTests
 		Assert.DoesNotContain("New high score!", Player.Screen());
 	}
 
-	static GameBoard Board()
-	{
-		Game.Reset();
-		var data = ScriptableObject.CreateInstance<GameBoardData>();
-		data.GridSizeX = data.GridSizeY = 5;
-		data.GoalNum = 11;
-		data.StartingTime = 30f;
-		data.SecondsPerSquare = 2f;
-		data.MaxTime = 60f;
-		data.PupScoreMultiplier = 1.5f;
-		data.ClockPupTime = 5f;
-		data.StarPupMin = 2;
-		data.StarPupReduce = 2;
-		data.BoardMultiplierIncrement = 1;
-		data.BoardMultiplierMax = 2;
-		data.EmergencyTimeRemaining = 10f;
-		data.EmergencySquareNumber = 4;
-		data.EmergencyTimeDeduction = 2;
-		data.EmergencyTimeMultiplier = 1.5f;
-		data.RandomNumberCurve = new AnimationCurve(new Keyframe(0f, 3f), new Keyframe(1f, 3f));
-		data.PowerUpSpawnChanceCurve = new AnimationCurve(new Keyframe(0f, -1f), new Keyframe(1f, -1f));
-		return new GameBoard(data, 0);
-	}
-
 	/// <summary>Sets the squares' numbers, enters them as a chain and releases.</summary>
 	static bool Play(GameBoard board, params (int at, int value)[] chain)
 	{
@@ -146,7 +122,7 @@ public class GameTests
 	[Fact]
 	public void PowerUpsBombTheirNeighboursLowerTheNumbersAndAddTime()
 	{
-		var board = Board();
+		var board = GameBoardTests.NewBoard();
 		board.squares[24].SetPowerUp(PowerUpType.BOMB);
 		Assert.True(Play(board, (24, 0), (23, 11)));
 		Assert.Equal(24UL, board.TotalScore); // the corner's 4 squares: 16, times 1.5 for the power-up
@@ -169,7 +145,7 @@ public class GameTests
 	[Fact]
 	public void UsingEverySquareRaisesTheBoardMultiplierUpToItsMaximum()
 	{
-		var board = Board();
+		var board = GameBoardTests.NewBoard();
 		for (int clear = 1; clear <= 2; clear++) {
 			board.squares.ForEach(s => s.hasBeenUsed = true);
 			Assert.True(Play(board, (0, 8), (1, 3)));
@@ -182,7 +158,7 @@ public class GameTests
 	[Fact]
 	public void TimeIsAddedPerSquareWithTheEmergencyBonusAndUpToTheMaximum()
 	{
-		var board = Board();
+		var board = GameBoardTests.NewBoard();
 		board.TimeRemaining = 5f;
 		Assert.True(Play(board, (0, 3), (1, 3), (2, 3), (3, 2)));
 		Assert.Equal(12f, board.TimeRemaining); // 4 squares + (4 - 2) * 1.5
@@ -197,7 +173,7 @@ public class GameTests
 	[Fact]
 	public void GoingBackUndoesTheLastStepAndDiagonalOrUsedSquaresAreRefused()
 	{
-		var board = Board();
+		var board = GameBoardTests.NewBoard();
 		board.squares.ForEach(s => s.Value = 3);
 		foreach (int i in new[] { 0, 1, 2 }) Assert.True(board.SquareEntered(board.squares[i]));
 		Assert.False(board.SquareEntered(board.squares[8]));
