@@ -134,22 +134,4 @@ public class EngineTests
 		Player.Frames(1);
 		Assert.True(wrapper == null && holder == null && anim == null);
 	}
-
-	[Fact]
-	public void AClickRunsTheInteractionRegisteredOnTheDataSource()
-	{
-		Game.Reset();
-		var button = new GameObject("btn_Play", typeof(Image), typeof(Button), typeof(PointerEventDataField));
-		button.GetComponent<PointerEventDataField>().OnPointerDownName = "OnPlayClick";
-		var menu = new GameObject("menu");
-		button.transform.SetParent(menu.transform);
-		var provider = menu.AddComponent<DataSourceDynamicProvider>();
-		var source = ScriptableObject.CreateInstance<DynamicDataSource>();
-		int clicks = 0;
-		source.RegisterUIInteraction("OnPlayClick", () => clicks++);
-		provider.SetSource(source);
-
-		Player.Click("menu/btn_Play");
-		Assert.Equal(1, clicks);
-	}
 }

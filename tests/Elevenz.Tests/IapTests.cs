@@ -137,7 +137,7 @@ public class IapTests : System.IDisposable
 	{
 		Ads.Fill = false;
 		try {
-			Home();
+			var folder = Home();
 			Assert.Contains("hlg_Buttons_Row02: button (not interactable)", Player.Screen());
 			Ads.Fill = true;
 			Player.Frames(2);
@@ -158,6 +158,9 @@ public class IapTests : System.IDisposable
 			Assert.Matches("txt_DoublerStatus: \"x2 2:0[0-5]\"", screen);
 			Assert.DoesNotContain("btn_BuyCoinDoubler", screen);
 			Assert.Equal(15, PlayerDataManager.Instance.currency);
+
+			Game.Reset(folder);
+			Assert.Equal(15, SingletonBehaviour<PlayerDataManager>.Instance.currency);
 		} finally {
 			Ads.Fill = true;
 			Ads.DefaultReward = new Reward { Type = "currency", Amount = 15 };

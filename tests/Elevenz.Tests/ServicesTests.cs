@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GameSparks.StandIn;
 using UnityEngine;
-using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -55,50 +53,5 @@ public class ServicesTests
 		Player.Frames(1);
 		Assert.Equal(new[] { "1 Anonymous 75", "2 Anonymous 40" }, global.ConvertAll(Row));
 		Assert.Equal(new[] { "1 You 75" }, friends.ConvertAll(Row));
-	}
-
-	[Fact]
-	public void APurchaseFailsUnpaidAndSetsItsKeyOnlyOnceBillingPays()
-	{
-		Game.Reset();
-		var def = ScriptableObject.CreateInstance<IapDefData>();
-		def.buyables = new List<IapDefData.Buyable> { new IapDefData.Buyable { productId = "elevenz.noads", productType = ProductType.NonConsumable, prefsKey = "noads" } };
-		var iap = SingletonBehaviour<IAPManager>.Instance;
-		iap.InitializePurchasing(def);
-		Player.Frames(1);
-		var data = SingletonBehaviour<PlayerDataManager>.Instance;
-		string outcome = "";
-		try {
-			Assert.True(iap.BuyProductID("elevenz.noads", () => outcome += "paid ", () => outcome += "failed "));
-			Player.Frames(1);
-			Assert.False(data.HasKey("noads") || data.OwnsNoAds);
-
-			Billing.Pay = true;
-			iap.BuyProductID("elevenz.noads", () => outcome += "paid ", () => outcome += "failed ");
-			Player.Frames(1);
-		} finally {
-			Billing.Pay = false;
-		}
-		Assert.Equal("failed paid ", outcome);
-		Assert.True(data.HasKey("noads") && data.OwnsNoAds);
-	}
-
-	[Fact]
-	public void ARewardedVideoAddsItsCoins()
-	{
-		string folder = Game.NewFolder();
-		Game.Reset(folder);
-		var ads = SingletonBehaviour<AdManager>.Instance;
-		var data = SingletonBehaviour<PlayerDataManager>.Instance;
-		Player.Frames(2);
-		Assert.True(ads.VideoIsAvailable);
-		bool rewarded = false;
-		ads.ShowVideoAd(() => rewarded = true);
-		Player.Frames(2);
-		Assert.True(rewarded);
-		Assert.Equal(15, data.currency);
-
-		Game.Reset(folder);
-		Assert.Equal(15, SingletonBehaviour<PlayerDataManager>.Instance.currency);
 	}
 }
