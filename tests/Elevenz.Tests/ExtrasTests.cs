@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using QConsole;
@@ -84,14 +83,9 @@ public class ExtrasTests
 		Assert.Throws<ArgumentException>(() => Command.Execute(null, method, "3 1", ' '));
 
 		ran = null;
-		var errors = new List<string>();
-		Application.LogCallback log = (text, trace, type) => errors.Add(text);
-		Application.logMessageReceived += log;
-		try {
+		var errors = new Logs();
+		using (errors)
 			Assert.Null(Command.Execute(null, method, "three maybe 2 word Slow red", ' '));
-		} finally {
-			Application.logMessageReceived -= log;
-		}
 		Assert.Null(ran);
 		Assert.Equal(new[] { "#QConsole# The entered value is not a valid int value", "#QConsole# The entered value is not a valid bool value" }, errors);
 	}

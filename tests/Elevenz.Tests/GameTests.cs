@@ -35,18 +35,10 @@ public class GameTests
 		return null;
 	}
 
-	static void Home()
-	{
-		Game.Start();
-		Player.Wait(3);
-		for (int i = 0; i < 3; i++) Player.Click("btn_Screen");
-		Player.Wait(2);
-	}
-
 	[Fact]
 	public void AGameFromTheHomeMenuScoresPausesAndEndsOnTheGameOverScreen()
 	{
-		Home();
+		Game.Home();
 		Random.InitState(11);
 		Player.Click("btn_Play");
 		Player.Wait(2);
@@ -101,7 +93,7 @@ public class GameTests
 	[Fact]
 	public void AGameEarnsAtLeastOneCoinAndTheCoinDoublerDoublesIt()
 	{
-		Home();
+		Game.Home();
 		PlayerDataManager.Instance.OwnsCoinDoubler = true;
 		Player.Click("btn_Play");
 		Player.Wait(1);

@@ -22,19 +22,6 @@ public class IapTests : System.IDisposable
 		if (text.StartsWith("#VID# reward")) volumeAtReward = AudioListener.volume;
 	}
 
-	// Starts the game over the folder (a fresh one by default) and goes on to the home menu.
-	static string Home(string folder = null)
-	{
-		folder = Game.Start("Boot", folder);
-		Player.Wait(3);
-		if (Player.Screen().Contains("HowToPlay1")) {
-			Player.Key(KeyCode.Escape);
-			Player.Wait(2);
-		}
-		Assert.Contains("HomeMenu", Player.Screen());
-		return folder;
-	}
-
 	// The banner's shows and hides since the last call.
 	string[] Banner()
 	{
@@ -43,35 +30,28 @@ public class IapTests : System.IDisposable
 		return seen;
 	}
 
-	static string Open(string button)
-	{
-		Player.Click(button);
-		Player.Wait(2);
-		return Player.Screen();
-	}
-
 	[Fact]
 	public void UnpaidPurchasesShowTheErrorAndGrantNothing()
 	{
-		Home();
-		Assert.Contains("txt_Price: \"0.99 USD\"", Open("btn_RemoveAds"));
-		Assert.Contains("The purchase could not be completed.", Open("btn_BuyNoAds"));
+		Game.Home();
+		Assert.Contains("txt_Price: \"0.99 USD\"", Game.Open("btn_RemoveAds"));
+		Assert.Contains("The purchase could not be completed.", Game.Open("btn_BuyNoAds"));
 		Assert.DoesNotContain("btn_BuyNoAds", Player.Screen());
 		Player.Click("btn_Restore");
 		Assert.Contains(logs, l => l.StartsWith("RestorePurchases"));
-		Open("btn_Home");
-		Assert.Contains("txt_Price: \"0.99 USD\"", Open("btn_BuyCoinDoubler"));
-		Assert.Contains("The purchase could not be completed.", Open("btn_BuyDoubler"));
+		Game.Open("btn_Home");
+		Assert.Contains("txt_Price: \"0.99 USD\"", Game.Open("btn_BuyCoinDoubler"));
+		Assert.Contains("The purchase could not be completed.", Game.Open("btn_BuyDoubler"));
 
 		var pdm = PlayerDataManager.Instance;
 		Assert.False(pdm.OwnsNoAds || pdm.OwnsCoinDoubler || pdm.HasKey("noads") || pdm.HasKey("coindoubler"));
-		Assert.Contains("btn_BuyCoinDoubler", Open("btn_Home"));
+		Assert.Contains("btn_BuyCoinDoubler", Game.Open("btn_Home"));
 	}
 
 	[Fact]
 	public void TheBannerHidesOnPauseAndGameOverWhereTheInterstitialShows()
 	{
-		Home();
+		Game.Home();
 		Assert.Equal(new[] { "banner shown" }, Banner());
 		Player.Click("btn_Play");
 		Player.Wait(2);
@@ -87,49 +67,49 @@ public class IapTests : System.IDisposable
 	[Fact]
 	public void PaidNoAdsRemovesTheAdsForGood()
 	{
-		var folder = Home();
-		Open("btn_RemoveAds");
+		var folder = Game.Home();
+		Game.Open("btn_RemoveAds");
 		Billing.Pay = true;
 		try {
-			Assert.Contains("Ads removed. Thank you!", Open("btn_BuyNoAds"));
+			Assert.Contains("Ads removed. Thank you!", Game.Open("btn_BuyNoAds"));
 		} finally {
 			Billing.Pay = false;
 		}
 		Assert.True(PlayerDataManager.Instance.OwnsNoAds && PlayerDataManager.Instance.HasKey("noads"));
 		Assert.Equal(new[] { "banner shown", "banner hidden", "banner destroyed" }, Banner());
-		Open("btn_Ok");
-		Assert.Contains("You have already removed the ads.", Open("btn_RemoveAds"));
-		Assert.Contains("HomeMenu", Open("btn_Ok"));
+		Game.Open("btn_Ok");
+		Assert.Contains("You have already removed the ads.", Game.Open("btn_RemoveAds"));
+		Assert.Contains("HomeMenu", Game.Open("btn_Ok"));
 
-		Home(folder);
+		Game.Home(folder);
 		Assert.True(PlayerDataManager.Instance.OwnsNoAds);
-		Assert.Contains("You have already removed the ads.", Open("btn_RemoveAds"));
+		Assert.Contains("You have already removed the ads.", Game.Open("btn_RemoveAds"));
 		Assert.Empty(Banner());
 	}
 
 	[Fact]
 	public void PaidCoinDoublerIsOwnedForGood()
 	{
-		var folder = Home();
-		Open("btn_BuyCoinDoubler");
+		var folder = Game.Home();
+		Game.Open("btn_BuyCoinDoubler");
 		Billing.Pay = true;
 		try {
-			Assert.Contains("Coin Doubler bought!", Open("btn_BuyDoubler"));
+			Assert.Contains("Coin Doubler bought!", Game.Open("btn_BuyDoubler"));
 		} finally {
 			Billing.Pay = false;
 		}
 		Assert.True(PlayerDataManager.Instance.OwnsCoinDoubler);
 		Assert.False(PlayerDataManager.Instance.OwnsNoAds);
-		var screen = Open("btn_Ok");
+		var screen = Game.Open("btn_Ok");
 		Assert.DoesNotContain("btn_BuyCoinDoubler", screen);
 		Assert.Contains("txt_DoublerStatus: \"x2s\"", screen);
 
-		Home(folder);
+		Game.Home(folder);
 		Assert.True(PlayerDataManager.Instance.OwnsCoinDoubler);
 		Assert.Contains("txt_DoublerStatus: \"x2s\"", Player.Screen());
-		Open("btn_Store");
-		Assert.Contains("You already own the Coin Doubler.", Open("btn_CoinDoubler"));
-		Assert.Contains("HomeMenu", Open("btn_Ok"));
+		Game.Open("btn_Store");
+		Assert.Contains("You already own the Coin Doubler.", Game.Open("btn_CoinDoubler"));
+		Assert.Contains("HomeMenu", Game.Open("btn_Ok"));
 	}
 
 	[Fact]
@@ -137,7 +117,7 @@ public class IapTests : System.IDisposable
 	{
 		Ads.Fill = false;
 		try {
-			var folder = Home();
+			var folder = Game.Home();
 			Assert.Contains("hlg_Buttons_Row02: button (not interactable)", Player.Screen());
 			Ads.Fill = true;
 			Player.Frames(2);

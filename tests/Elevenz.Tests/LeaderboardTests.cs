@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Facebook.StandIn;
@@ -23,21 +22,11 @@ public class LeaderboardTests
 		return (screen.Contains("btn_Global: button\n") ? "global " : "") + (screen.Contains("btn_Friends: button\n") ? "friends" : "");
 	}
 
-	// A fresh server and player; the second launch opens the home menu, where the leaderboard is opened.
+	// A fresh server and player at the home menu, where the leaderboard is opened.
 	static string Home()
 	{
 		Server.Reset();
-		var folder = Game.Start();
-		Player.Wait(3);
-		Game.Start("Boot", folder);
-		Player.Wait(3);
-		return folder;
-	}
-
-	static void OpenLeaderboard()
-	{
-		Player.Click("btn_Leaderboard");
-		Player.Wait(2);
+		return Game.Home();
 	}
 
 	static void Submit(int score)
@@ -63,7 +52,7 @@ public class LeaderboardTests
 		baas.AuthenticateViaDevice();
 		Player.Frames(1);
 
-		OpenLeaderboard();
+		Game.Open("btn_Leaderboard");
 		Assert.Equal("1 Lee 450, 2 Kim 300, 3 Anonymous 120", Rows());
 		Assert.Contains("txt_SocialMessage: \"Connect to Facebook to see how your friends score.\"", Player.Screen());
 		Assert.DoesNotContain("LoadingText", Player.Screen());
@@ -78,9 +67,8 @@ public class LeaderboardTests
 		Player.Wait(1);
 		Assert.Contains("btn_Leaderboard", Player.Screen());
 
-		Game.Start("Boot", folder);
-		Player.Wait(3);
-		OpenLeaderboard();
+		Game.Home(folder);
+		Game.Open("btn_Leaderboard");
 		Assert.Equal("1 Lee 450, 2 Kim 300, 3 Anonymous 120", Rows());
 		Assert.DoesNotContain("LeaderboardPopup", Player.Screen());
 		Player.Click("btn_Home");
@@ -91,8 +79,6 @@ public class LeaderboardTests
 	[Fact]
 	public void AFacebookPlayerSubmitsTheHighScoreAndSwitchesBetweenTheGlobalAndFriendsBoards()
 	{
-		var log = new List<string>();
-		Application.LogCallback listen = (text, stack, type) => log.Add(text);
 		var device = FacebookUser.Device;
 		try {
 			// Two other Facebook players score; the second is no friend of the player.
@@ -112,11 +98,10 @@ public class LeaderboardTests
 			PlayerDataManager.Instance.highScore = 400;
 			PlayerDataManager.Instance.Save();
 			Player.Frames(1);
-			Game.Start("Boot", folder);
-			Player.Wait(3);
+			Game.Home(folder);
 			Assert.True(SingletonBehaviour<BaaSManager>.Instance.connectedToFacebook);
-			Application.logMessageReceived += listen;
-			OpenLeaderboard();
+			using var log = new Logs();
+			Game.Open("btn_Leaderboard");
 			Assert.Equal("1 Kai 500, 2 Max 400, 3 Sam 300", Rows());
 			Assert.Equal("friends", Tabs());
 			// Each avatar request fails for want of a network; the rows keep their picture.
@@ -136,7 +121,6 @@ public class LeaderboardTests
 			Player.Wait(1);
 			Assert.Equal("1 Max 400, 2 Sam 300", Rows());
 		} finally {
-			Application.logMessageReceived -= listen;
 			FacebookUser.Device = device;
 		}
 	}
@@ -144,14 +128,12 @@ public class LeaderboardTests
 	[Fact]
 	public void WithoutASignInTheWelcomesFacebookButtonAndTheBoardEndInConnectionFailed()
 	{
-		var log = new List<string>();
-		Application.LogCallback listen = (text, stack, type) => log.Add(text);
 		var device = FacebookUser.Device;
-		Application.logMessageReceived += listen;
+		using var log = new Logs();
 		try {
 			// Facebook was never initialised: device authentication starts and the sign-in fails.
 			var folder = Home();
-			OpenLeaderboard();
+			Game.Open("btn_Leaderboard");
 			log.Clear();
 			Player.Click("btn_Facebook");
 			Player.Wait(1);
@@ -163,16 +145,14 @@ public class LeaderboardTests
 			// the board fails, is tried five times more, and the failure shows.
 			PlayerPrefs.SetString("fbconnected", "yes");
 			FacebookUser.Device = null;
-			Game.Start("Boot", folder);
-			Player.Wait(3);
+			Game.Home(folder);
 			log.Clear();
-			OpenLeaderboard();
+			Game.Open("btn_Leaderboard");
 			Assert.Equal(6, log.Count(l => l.StartsWith("Exception while connecting and loading leaderboard")));
 			var screen = Player.Screen();
 			Assert.Contains("LoadingText: \"Loading...\"", screen);
 			Assert.Contains("txt_Message: \"Connection failed\"", screen);
 		} finally {
-			Application.logMessageReceived -= listen;
 			FacebookUser.Device = device;
 		}
 	}

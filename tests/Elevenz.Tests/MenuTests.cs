@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using GameSparks.StandIn;
 using UnityEngine;
@@ -9,36 +7,11 @@ using Xunit;
 
 public class MenuTests
 {
-	/// <summary>The log lines written while it is open.</summary>
-	internal sealed class Logs : List<string>, IDisposable
-	{
-		public Logs() { Application.logMessageReceived += Add; }
-		void Add(string text, string trace, LogType type) { Add(text); }
-		public void Dispose() { Application.logMessageReceived -= Add; }
-	}
-
-	/// <summary>A first launch, through the tutorial to the home menu.</summary>
-	static string Home()
-	{
-		var folder = Game.Start();
-		Player.Wait(3);
-		for (int i = 0; i < 3; i++) Player.Click("btn_Screen");
-		Player.Wait(1.5f);
-		return folder;
-	}
-
-	static string Open(string button)
-	{
-		Player.Click(button);
-		Player.Wait(1.5f);
-		return Player.Screen();
-	}
-
 	[Fact]
 	public void TheHomeMenuShowsItsStatusPlaysMusicAndOpensEveryScene()
 	{
 		using var logs = new Logs();
-		Home();
+		Game.Home();
 		var screen = Player.Screen();
 		Assert.Contains("hlg_Buttons_Row02: button\n", screen);
 		Assert.Contains("txt_AdReward: \"+15\"", screen);
@@ -56,7 +29,7 @@ public class MenuTests
 		var scenes = new[] { ("btn_Play", "GamescreenScene"), ("btn_Options", "OptionsScene"), ("btn_Store", "StoreScene"),
 			("btn_BuyCoinDoubler", "CoinDoublerScene"), ("btn_Leaderboard", "LeaderboardScene"), ("btn_RemoveAds", "NoAdsScene") };
 		foreach (var (button, scene) in scenes) {
-			Open(button);
+			Game.Open(button);
 			Assert.True(SceneManager.GetSceneByName(scene).isLoaded, scene);
 			Assert.False(SceneManager.GetSceneByName("HomeScene").isLoaded);
 			SceneLoader.Instance.LoadScene("HomeScene");
@@ -82,16 +55,15 @@ public class MenuTests
 	public void OptionsMuteOutlivesARestartAndItsButtonsLeadOut()
 	{
 		using var logs = new Logs();
-		var folder = Home();
-		Open("btn_Options");
-		Assert.Contains("btn_Sound: image sound_off", Open("btn_Sound"));
+		var folder = Game.Home();
+		Game.Open("btn_Options");
+		Assert.Contains("btn_Sound: image sound_off", Game.Open("btn_Sound"));
 		Assert.Equal(0f, AudioListener.volume);
 
-		Game.Start("Boot", folder);
-		Player.Wait(3);
+		Game.Home(folder);
 		Assert.True(AudioManager.Instance.Muted);
-		Assert.Contains("btn_Sound: image sound_off", Open("btn_Options"));
-		Assert.Contains("btn_Sound: image sound_on", Open("btn_Sound"));
+		Assert.Contains("btn_Sound: image sound_off", Game.Open("btn_Options"));
+		Assert.Contains("btn_Sound: image sound_on", Game.Open("btn_Sound"));
 		Assert.False(AudioManager.Instance.Muted);
 		Assert.Equal(1f, AudioListener.volume);
 
@@ -102,23 +74,23 @@ public class MenuTests
 		Assert.Contains("OpenURL https://twitter.com/ExampleGamePage", logs);
 		Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", logs);
 
-		Assert.Contains("txt_HighScore", Open("btn_Home"));
-		Open("btn_Options");
+		Assert.Contains("txt_HighScore", Game.Open("btn_Home"));
+		Game.Open("btn_Options");
 		Player.Key(KeyCode.Escape);
 		Player.Wait(1.5f);
 		Assert.Contains("txt_HighScore", Player.Screen());
-		Open("btn_Options");
-		Assert.Contains("HowToPlay1", Open("btn_Help"));
+		Game.Open("btn_Options");
+		Assert.Contains("HowToPlay1", Game.Open("btn_Help"));
 	}
 
 	[Fact]
 	public void TheTutorialStepsForwardAndBackAndEndsAtHome()
 	{
 		using var logs = new Logs();
-		Home();
-		Open("btn_Options");
-		Open("btn_Help");
-		var screen = Open("btn_Screen");
+		Game.Home();
+		Game.Open("btn_Options");
+		Game.Open("btn_Help");
+		var screen = Game.Open("btn_Screen");
 		Assert.Contains("HowToPlay2", screen);
 		Assert.DoesNotContain("HowToPlay1", screen);
 		Player.Key(KeyCode.Escape);
@@ -127,13 +99,13 @@ public class MenuTests
 		Player.Wait(1.5f);
 		Assert.Contains("txt_HighScore", Player.Screen());
 
-		Open("btn_Options");
-		Open("btn_Help");
+		Game.Open("btn_Options");
+		Game.Open("btn_Help");
 		logs.Clear();
-		Open("btn_Screen");
-		Assert.Contains("HowToPlay3", Open("btn_Screen"));
+		Game.Open("btn_Screen");
+		Assert.Contains("HowToPlay3", Game.Open("btn_Screen"));
 		Assert.DoesNotContain("Answers.LogCustom FTUEComplete", logs);
-		Assert.Contains("txt_HighScore", Open("btn_Screen"));
+		Assert.Contains("txt_HighScore", Game.Open("btn_Screen"));
 		Assert.Single(logs, "Answers.LogCustom FTUEComplete");
 	}
 
@@ -141,7 +113,7 @@ public class MenuTests
 	public void AudioPlaysEachIdOnThePoolLogsAMissingOneAndMuteKeepsTheListenerVolume()
 	{
 		using var logs = new Logs();
-		Home();
+		Game.Home();
 		var audio = AudioManager.Instance;
 		var pool = audio.GetComponents<AudioSource>().Append(audio.sfxAudioSource).ToList();
 		Assert.Equal(audio.numAudioSource_sfx, pool.Count);

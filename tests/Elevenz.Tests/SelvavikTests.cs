@@ -104,7 +104,7 @@ public class SelvavikTests
 	[Fact]
 	public void SkadiDescriptorsLoadFromTheirBundleAndOnlyLogAMissingAsset()
 	{
-		using var logs = new MenuTests.Logs();
+		using var logs = new Logs();
 		Game.Reset();
 		IapDefData data = null;
 		GameObject prefab = null;

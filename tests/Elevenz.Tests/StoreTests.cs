@@ -8,13 +8,9 @@ public class StoreTests
 	/// <summary>Starts the game over a new folder, passes the tutorial and opens the store with these coins; the Sunset skin costs 200.</summary>
 	static string OpenStore(int coins)
 	{
-		var folder = Game.Start();
-		Player.Wait(3);
-		for (int i = 0; i < 3; i++) Player.Click("btn_Screen");
-		Player.Wait(3);
+		var folder = Game.Home();
 		PlayerDataManager.Instance.AddCurrency(coins);
-		Player.Click("btn_Store");
-		Player.Wait(3);
+		Game.Open("btn_Store");
 		return folder;
 	}
 
@@ -40,8 +36,7 @@ public class StoreTests
 		Player.Wait(3);
 		Assert.Contains("img_Background: image bg_sunset", Player.Screen());
 
-		Game.Start("Boot", folder);
-		Player.Wait(4);
+		Game.Home(folder);
 		Assert.Contains("HomeMenu", Player.Screen());
 		Assert.Contains("img_Background: image bg_sunset", Player.Screen());
 		Assert.Equal(50, PlayerDataManager.Instance.currency);
@@ -71,13 +66,10 @@ public class StoreTests
 	public void TheHomeButtonAndEscapeLeaveTheStoreForTheHomeMenu()
 	{
 		OpenStore(0);
-		Player.Click("btn_Home");
-		Player.Wait(3);
-		Assert.Contains("HomeMenu", Player.Screen());
-		Assert.DoesNotContain("StoreMenu", Player.Screen());
-		Player.Click("btn_Store");
-		Player.Wait(3);
-		Assert.Contains("StoreMenu", Player.Screen());
+		var screen = Game.Open("btn_Home");
+		Assert.Contains("HomeMenu", screen);
+		Assert.DoesNotContain("StoreMenu", screen);
+		Assert.Contains("StoreMenu", Game.Open("btn_Store"));
 		Player.Key(KeyCode.Escape);
 		Player.Wait(3);
 		Assert.Contains("HomeMenu", Player.Screen());
