@@ -165,7 +165,7 @@ public class IAPManager : SingletonBehaviour<IAPManager>, IStoreListener
     //iterate through the buyable objectss and returns the string bla
     public string GetProductIdByKey(string key)
     {
-        for (int i = 0; i < iapDef.buyables.Count; i++)
+        for (int i = 0; i < iapDef.buyables.Length; i++)
         {
             if (iapDef.buyables[i].prefsKey == key) return iapDef.buyables[i].productId;
         }

@@ -7,8 +7,8 @@ using UnityEngine.Purchasing;
 [Serializable]
 public class IapDefData : ScriptableObject
 {
-    // definitions are in a list - easier to set up and see commonalities
-    public List<Buyable> buyables;
+    // definitions are in an array - easier to set up and see commonalities
+    public Buyable[] buyables;
 
     [Serializable]
     public class Buyable {
