@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Reflection;
+using I2.Loc;
 using QConsole;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -151,6 +152,12 @@ public class ExtrasTests
 			Assert.Contains("txt_Welcome: \"Bienvenue, Alex !\"", screen);
 			Assert.Contains("dd_Player\n    txt: \"Vous\"", screen);
 			Assert.Equal("fr", CultureInfo.CurrentCulture.Name);
+
+			// A language the source lacks is refused.
+			var set = Object.FindObjectOfType<SetLanguage>();
+			set._Language = "Klingon";
+			set.ApplyLanguage();
+			Assert.Equal("French", LocalizationManager.CurrentLanguage);
 		} finally {
 			CultureInfo.CurrentCulture = culture;
 		}

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using FullSerializer;
-using I2.Loc;
-using UnityEngine;
 using Xunit;
 
 public class LibsTests
@@ -16,21 +14,6 @@ public class LibsTests
 		Assert.Equal("Anonymous", LocalisationUtil.GetLocalizedString("MNU_Anonymous", 3));
 		Assert.Equal("NO_SUCH_TERM", StringUtil.TryGetLocalizedString("NO_SUCH_TERM"));
 		Assert.Equal("NO_SUCH_TERM", LocalisationUtil.TryGetLocalizedString("NO_SUCH_TERM"));
-	}
-
-	[Fact]
-	public void SetLanguageSwitchesOnlyToALanguageTheSourceHas()
-	{
-		Game.Reset();
-		var set = new GameObject("Language", typeof(SetLanguage)).GetComponent<SetLanguage>();
-		Assert.Equal("English", LocalizationManager.CurrentLanguage);
-		set._Language = "French";
-		set.ApplyLanguage();
-		Assert.Equal("French", LocalizationManager.CurrentLanguage);
-		Assert.Equal("Vous", LocalisationUtil.GetLocalizedString("MNU_You"));
-		set._Language = "Klingon";
-		set.ApplyLanguage();
-		Assert.Equal("French", LocalizationManager.CurrentLanguage);
 	}
 
 	[Fact]
