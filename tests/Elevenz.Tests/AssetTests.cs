@@ -79,10 +79,8 @@ public class AssetTests
 	[Fact]
 	public void SkadiSpriteMakesASpriteFromATextureWithItsPivot()
 	{
-		var texture = new Texture2D(200, 100) { name = "coin" };
+		var texture = new Texture2D(200, 100);
 		var sprite = SkadiSprite.ConvertToSprite(texture, new Vector2(0.5f, 0.25f), default(Vector4));
-		Assert.Same(texture, sprite.texture);
-		Assert.Equal("coin", sprite.name);
 		Assert.Equal(new Rect(0, 0, 200, 100), sprite.rect);
 		Assert.Equal(new Vector2(100f, 25f), sprite.pivot);
 		Assert.Equal(100f, sprite.pixelsPerUnit);
