@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads plugin (GoogleMobileAds.Api): ads load and show on the next frame, no network; settings in Ads.
 using System;
-using System.Collections.Generic;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.StandIn;
 using UnityEngine;
@@ -71,8 +70,7 @@ namespace GoogleMobileAds.Api
 		public void Show() => Present(() =>
 		{
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
-			var reward = Ads.Rewards.GetValueOrDefault(unitId, Ads.DefaultReward);
-			OnAdRewarded?.Invoke(this, new Reward { Type = reward.Type, Amount = reward.Amount });
+			OnAdRewarded?.Invoke(this, new Reward { Type = Ads.DefaultReward.Type, Amount = Ads.DefaultReward.Amount });
 		});
 	}
 }
@@ -82,7 +80,6 @@ namespace GoogleMobileAds.StandIn
 	public static class Ads
 	{
 		public static bool Fill = true; // false: every load fails with "No fill"
-		public static readonly Dictionary<string, Reward> Rewards = new Dictionary<string, Reward>(); // by ad unit id
 		public static Reward DefaultReward = new Reward { Type = "currency", Amount = 15 };
 	}
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a store that answers unpaid unless a test's own call has set Billing.Pay.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Runtime.CompilerServices;
 using UnityEngine.Purchasing.Security;
 using UnityEngine.StandIn;
@@ -10,7 +9,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { NonConsumable }
 
 	public enum PurchaseProcessingResult { Complete }
 
@@ -89,12 +88,10 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{
-			var price = Billing.Prices.GetValueOrDefault(id, Billing.DefaultPrice);
 			products.all.Add(new Product
 			{
 				definition = new ProductDefinition { id = id, storeSpecificId = id },
-				metadata = new ProductMetadata { localizedPrice = price, isoCurrencyCode = Billing.Currency,
-					localizedPriceString = price.ToString("0.00", CultureInfo.InvariantCulture) + " " + Billing.Currency },
+				metadata = new ProductMetadata { localizedPrice = 0.99m, isoCurrencyCode = "USD", localizedPriceString = "0.99 USD" },
 				availableToPurchase = true
 			});
 			return this;
@@ -148,10 +145,6 @@ namespace UnityEngine.Purchasing.Security
 	{
 		// Unpaid unless a test sets it: internal, and only the test assembly Elevenz.Tests sees the internals (top of file).
 		internal static bool Pay;
-
-		public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>(); // by product id
-		public static decimal DefaultPrice = 0.99m;
-		public static string Currency = "USD";
 
 		internal static void Later(Action action) => Engine.EachFrame(() => { action(); return true; });
 	}

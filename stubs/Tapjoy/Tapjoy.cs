@@ -34,20 +34,9 @@ namespace TapjoyUnity.Internal
 
 namespace TapjoyUnity.Internal.UnityCompat
 {
+	// What the scene hooks would hand to the native side; nothing reads it here.
 	public class SceneCompat
 	{
-		public readonly Scene scene;
-		public readonly bool isValid;
-		public readonly int buildIndex;
-		public readonly string name, path;
-
-		public SceneCompat(Scene scene, bool isValid, int buildIndex, string name, string path)
-		{
-			this.scene = scene;
-			this.isValid = isValid;
-			this.buildIndex = buildIndex;
-			this.name = name;
-			this.path = path;
-		}
+		public SceneCompat(Scene scene, bool isValid, int buildIndex, string name, string path) { }
 	}
 }

@@ -21,9 +21,7 @@ namespace UnityEngine
 			return ContentLoader.Later(request, () => request.assetBundle = Open(path));
 		}
 
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-
-		public Object LoadAsset(string name, Type type)
+		Object LoadAsset(string name, Type type)
 		{
 			var o = folder == null ? null : ContentLoader.Load(Path.Combine(folder, name));
 			if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) o = go.GetComponent(type);

@@ -14,7 +14,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SpriteMeshType { FullRect, Tight }
+	public enum SpriteMeshType { Tight }
 
 	public class Sprite : Object
 	{
@@ -23,17 +23,16 @@ namespace UnityEngine
 		/// <summary>In pixels from the rect's corner, as Unity gives it.</summary>
 		public Vector2 pivot;
 		public float pixelsPerUnit = 100f;
-		public Vector4 border;
 
 		/// <summary>pivot is normalized (0..1 across rect); the sprite takes the texture's name.</summary>
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, default(Vector4));
+			return new Sprite { name = texture.name, texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
 		}
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
 		{
-			return new Sprite { name = texture.name, texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, border = border };
+			return Create(texture, rect, pivot, pixelsPerUnit);
 		}
 	}
 

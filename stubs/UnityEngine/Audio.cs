@@ -6,8 +6,7 @@ namespace UnityEngine
 	public enum AudioRolloffMode
 	{
 		Logarithmic,
-		Linear,
-		Custom
+		Linear
 	}
 
 	public class AudioSource : Behaviour
@@ -22,7 +21,6 @@ namespace UnityEngine
 		public float spatialBlend;
 		public float dopplerLevel = 1f;
 		public AudioMixerGroup outputAudioMixerGroup;
-		public bool playOnAwake = true;
 		bool playing;
 
 		public bool isPlaying { get { return playing && clip != null; } }

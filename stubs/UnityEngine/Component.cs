@@ -50,8 +50,6 @@ namespace UnityEngine
 		internal bool awoken, started, onEnabled;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
 	public class Transform : Component, IEnumerable

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float timeScale = 1f;
-
 		public static float deltaTime { get; private set; }
 
 		public static float time { get; private set; }
@@ -18,7 +16,7 @@ namespace UnityEngine
 
 		internal static void Advance(float seconds)
 		{
-			deltaTime = seconds * timeScale;
+			deltaTime = seconds;
 			time += deltaTime;
 			frameCount++;
 		}
@@ -27,17 +25,13 @@ namespace UnityEngine
 		{
 			deltaTime = time = 0f;
 			frameCount = 0;
-			timeScale = 1f;
 		}
 	}
 
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Return = 13,
-		Escape = 27,
-		Space = 32
+		Escape = 27
 	}
 
 	/// <summary>Holds the input the player gives for the current frame.</summary>
@@ -76,17 +70,11 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public static float Abs(float f) { return Math.Abs(f); }
-
 		public static int Abs(int i) { return Math.Abs(i); }
 
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 
 		public static int Min(int a, int b) { return Math.Min(a, b); }
-
-		public static float Max(float a, float b) { return Math.Max(a, b); }
-
-		public static int Max(int a, int b) { return Math.Max(a, b); }
 
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 
@@ -100,10 +88,8 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error,
-		Assert,
 		Warning,
-		Log,
-		Exception
+		Log
 	}
 
 	/// <summary>Logs go to standard error, so the screen on standard output stays readable.</summary>
@@ -134,8 +120,7 @@ namespace UnityEngine
 
 	public enum SystemLanguage
 	{
-		English = 10,
-		French = 14
+		English = 10
 	}
 
 	public static class Application
@@ -150,11 +135,7 @@ namespace UnityEngine
 
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
-		public static string dataPath { get { return Engine.DataPath; } }
-
 		public static string streamingAssetsPath { get { return Engine.DataPath + "/StreamingAssets"; } }
-
-		public static string persistentDataPath { get { return Engine.PersistentDataPath; } }
 
 		/// <summary>There is no browser here: the address is printed.</summary>
 		public static void OpenURL(string url)

@@ -1,14 +1,10 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, WaitForSeconds, Coroutine, CustomYieldInstruction, AsyncOperation.
+// Stand-in for Unity's coroutine types: WaitForSeconds, Coroutine, CustomYieldInstruction, AsyncOperation.
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 
@@ -26,17 +22,14 @@ namespace UnityEngine
 		public void Reset() { }
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal bool done;
-		internal float progressValue;
 
 		public bool isDone { get { return done; } }
-
-		public float progress { get { return done ? 1f : progressValue; } }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();

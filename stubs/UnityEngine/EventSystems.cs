@@ -3,24 +3,19 @@ namespace UnityEngine.EventSystems
 {
 	public class PointerEventData
 	{
-		public GameObject pointerEnter;
 	}
 
-	public interface IEventSystemHandler
-	{
-	}
-
-	public interface IPointerEnterHandler : IEventSystemHandler
+	public interface IPointerEnterHandler
 	{
 		void OnPointerEnter(PointerEventData eventData);
 	}
 
-	public interface IPointerExitHandler : IEventSystemHandler
+	public interface IPointerExitHandler
 	{
 		void OnPointerExit(PointerEventData eventData);
 	}
 
-	public interface IPointerDownHandler : IEventSystemHandler
+	public interface IPointerDownHandler
 	{
 		void OnPointerDown(PointerEventData eventData);
 	}

@@ -13,8 +13,6 @@ namespace UnityEngine
 		internal SceneData sceneData;
 		internal bool active = true;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components) : this(name, false)
 		{
 			Engine.AddRoot(this);
@@ -106,17 +104,9 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			foreach (var go in Engine.AllSceneObjects())
-				if (go.activeInHierarchy && Matches(go.transform, name))
+				if (go.activeInHierarchy && go.name == name)
 					return go;
 			return null;
-		}
-
-		static bool Matches(Transform t, string path)
-		{
-			var parts = path.Trim('/').Split('/');
-			for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
-				if (t == null || t.name != parts[i]) return false;
-			return !path.StartsWith("/") || t == null;
 		}
 	}
 }

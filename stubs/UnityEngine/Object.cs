@@ -40,8 +40,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
-
 		public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
 
 		public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
@@ -52,8 +50,6 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)))
-				return Engine.LiveScriptableObjects.OfType<T>().ToArray();
 			var found = new List<T>();
 			foreach (var go in Engine.AllSceneObjects())
 				if (go.activeInHierarchy)

@@ -11,7 +11,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 
@@ -31,17 +30,13 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool HasKey(string key) { return Prefs.ints.ContainsKey(key) || Prefs.floats.ContainsKey(key) || Prefs.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return Prefs.ints.ContainsKey(key) || Prefs.strings.ContainsKey(key); }
 
 		public static int GetInt(string key, int defaultValue = 0) { return Prefs.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-
-		public static float GetFloat(string key, float defaultValue = 0f) { return Prefs.floats.TryGetValue(key, out var v) ? v : defaultValue; }
 
 		public static string GetString(string key, string defaultValue = "") { return Prefs.strings.TryGetValue(key, out var v) ? v : defaultValue; }
 
 		public static void SetInt(string key, int value) { Set(key, Prefs.ints, value); }
-
-		public static void SetFloat(string key, float value) { Set(key, Prefs.floats, value); }
 
 		public static void SetString(string key, string value) { Set(key, Prefs.strings, value); }
 
@@ -62,7 +57,6 @@ namespace UnityEngine
 		static void Remove(string key)
 		{
 			Prefs.ints.Remove(key);
-			Prefs.floats.Remove(key);
 			Prefs.strings.Remove(key);
 		}
 

@@ -21,7 +21,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = string.Empty;
-		public Color color = Color.white;
 	}
 
 	public class Animation : Behaviour

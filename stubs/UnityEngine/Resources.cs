@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Resources: assets from Assets/Resources/<path>.json through the content loader.
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine.StandIn;
@@ -9,15 +8,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) { return ContentLoader.Load(Path.Combine(Engine.DataPath, "Resources", path)); }
-
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-		public static Object Load(string path, Type type)
-		{
-			var o = Load(path);
-			if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) o = go.GetComponent(type);
-			return type.IsInstanceOfType(o) ? o : null;
-		}
 
 		/// <summary>Loaded assets and live objects, active or not.</summary>
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object

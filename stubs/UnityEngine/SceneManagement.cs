@@ -21,15 +21,12 @@ namespace UnityEngine.SceneManagement
 
 		public string path { get { return data == null ? string.Empty : "Assets/Scenes/" + data.name + ".unity"; } }
 
-		public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
+		/// <summary>No scene is in the build settings here.</summary>
+		public int buildIndex { get { return -1; } }
 
 		public bool isLoaded { get { return data != null && data.loaded; } }
 
-		public int rootCount { get { return data == null ? 0 : data.roots.Count; } }
-
 		public bool IsValid() { return data != null; }
-
-		public GameObject[] GetRootGameObjects() { return data.roots.ToArray(); }
 
 		public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
 

@@ -6,11 +6,9 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
-		public static ScriptableObject CreateInstance(Type type)
+		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			var so = (T)Activator.CreateInstance(typeof(T), true);
 			so.name = string.Empty;
 			Engine.Loaded(so);
 			return so;

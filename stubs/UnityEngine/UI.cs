@@ -10,24 +10,19 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	/// <summary>A call stored with the event: a method of a target object, with an optional argument.</summary>
+	/// <summary>A call stored with the event: a method of a target object, given the event's argument if it takes one.</summary>
 	[Serializable]
 	public class PersistentCall
 	{
 		public Object target;
 		public string method;
-		public string argument;
 
 		internal void Invoke(object dynamicArgument)
 		{
 			if (!target) return;
 			foreach (var m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)) {
 				if (m.Name != method || m.GetParameters().Length > 1) continue;
-				var ps = m.GetParameters();
-				object arg = ps.Length == 0 ? null : argument == null ? dynamicArgument
-					: ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
-					: Convert.ChangeType(argument, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
-				m.Invoke(target, ps.Length == 0 ? null : new[] { arg });
+				m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { dynamicArgument });
 				return;
 			}
 			Debug.LogError("No method " + method + " on " + target.name);
@@ -41,8 +36,6 @@ namespace UnityEngine.Events
 		[NonSerialized] UnityAction listeners;
 
 		public void AddListener(UnityAction call) { listeners += call; }
-
-		public void RemoveAllListeners() { listeners = null; }
 
 		public void Invoke()
 		{
@@ -88,7 +81,6 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct ColorBlock
 	{
-		public Color normalColor, highlightedColor, pressedColor, disabledColor;
 	}
 
 	public class Selectable : MonoBehaviour
@@ -187,13 +179,5 @@ namespace UnityEngine.UI
 	public class GridLayoutGroup : LayoutGroup
 	{
 		public Vector2 cellSize = new Vector2(100f, 100f);
-	}
-
-	public class HorizontalLayoutGroup : LayoutGroup
-	{
-	}
-
-	public class VerticalLayoutGroup : LayoutGroup
-	{
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.StandIn
 		static int handles;
 		public readonly int handle = ++handles;
 		public string name;
-		public int buildIndex = -1;
 		public bool loaded = true;
 		public readonly List<GameObject> roots = new List<GameObject>();
 	}
@@ -142,17 +141,17 @@ namespace UnityEngine.StandIn
 		}
 
 		/// <summary>Calls a Unity message (private ones too) if the object's class declares it.</summary>
-		internal static object Send(Object target, string message, params object[] args)
+		internal static object Send(Object target, string message)
 		{
 			var type = target.GetType();
 			if (!messages.TryGetValue((type, message), out var method)) {
 				for (var t = type; method == null && !Serialization.IsEngineBase(t); t = t.BaseType)
 					method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-						null, args.Select(a => a.GetType()).ToArray(), null);
+						null, Type.EmptyTypes, null);
 				messages[(type, message)] = method;
 			}
 			if (method == null) return null;
-			try { return method.Invoke(target, args); }
+			try { return method.Invoke(target, null); }
 			catch (TargetInvocationException e) { Debug.LogError(e.InnerException.ToString()); }
 			return null;
 		}
@@ -307,11 +306,6 @@ namespace UnityEngine.StandIn
 			coroutines.Add(c);
 			Advance(c);
 			return c;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (var c in coroutines.Where(c => c.owner == owner)) c.finished = true;
 		}
 
 		static bool Ready(Coroutine c)

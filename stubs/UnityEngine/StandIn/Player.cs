@@ -11,7 +11,7 @@ namespace UnityEngine.StandIn
 {
 	public static class Player
 	{
-		public static float FrameTime = 1f / 30f;
+		const float FrameTime = 1f / 30f;
 
 		public static void Frames(int count)
 		{
@@ -26,7 +26,7 @@ namespace UnityEngine.StandIn
 			var go = Resolve(target);
 			Input.mouseDown = true;
 			Engine.Step(FrameTime, () => {
-				Handlers<IPointerDownHandler>(go).ForEach(h => h.OnPointerDown(new PointerEventData { pointerEnter = go }));
+				Handlers<IPointerDownHandler>(go).ForEach(h => h.OnPointerDown(new PointerEventData()));
 				Message(go, "OnMouseDown");
 			});
 			Input.mouseUp = true;
@@ -45,15 +45,15 @@ namespace UnityEngine.StandIn
 			var path = targets.Select(Resolve).ToList();
 			Input.mouseDown = true;
 			Engine.Step(FrameTime, () => {
-				Handlers<IPointerDownHandler>(path[0]).ForEach(h => h.OnPointerDown(new PointerEventData { pointerEnter = path[0] }));
+				Handlers<IPointerDownHandler>(path[0]).ForEach(h => h.OnPointerDown(new PointerEventData()));
 				Message(path[0], "OnMouseDown");
 			});
 			for (int i = 1; i < path.Count; i++) {
 				var from = path[i - 1];
 				var to = path[i];
 				Engine.Step(FrameTime, () => {
-					Handlers<IPointerExitHandler>(from).ForEach(h => h.OnPointerExit(new PointerEventData { pointerEnter = from }));
-					Handlers<IPointerEnterHandler>(to).ForEach(h => h.OnPointerEnter(new PointerEventData { pointerEnter = to }));
+					Handlers<IPointerExitHandler>(from).ForEach(h => h.OnPointerExit(new PointerEventData()));
+					Handlers<IPointerEnterHandler>(to).ForEach(h => h.OnPointerEnter(new PointerEventData()));
 					Message(to, "OnMouseEnter");
 				});
 			}
