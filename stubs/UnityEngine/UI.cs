@@ -10,19 +10,24 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	/// <summary>A call stored with the event: a method of a target object, given the event's argument if it takes one.</summary>
+	/// <summary>A call stored with the event: a method of a target object, with an optional argument.</summary>
 	[Serializable]
 	public class PersistentCall
 	{
 		public Object target;
 		public string method;
+		public string argument;
 
 		internal void Invoke(object dynamicArgument)
 		{
 			if (!target) return;
 			foreach (var m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)) {
 				if (m.Name != method || m.GetParameters().Length > 1) continue;
-				m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { dynamicArgument });
+				var ps = m.GetParameters();
+				object arg = ps.Length == 0 ? null : argument == null ? dynamicArgument
+					: ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
+					: Convert.ChangeType(argument, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
+				m.Invoke(target, ps.Length == 0 ? null : new[] { arg });
 				return;
 			}
 			Debug.LogError("No method " + method + " on " + target.name);

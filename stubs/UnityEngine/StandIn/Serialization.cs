@@ -26,7 +26,7 @@ namespace UnityEngine.StandIn
 			var list = new List<FieldInfo>();
 			for (var t = type; !IsEngineBase(t); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && !f.IsNotSerialized && IsSerializable(f.FieldType)
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && IsSerializable(f.FieldType)
 						&& (f.IsPublic || IsStandIn(t) || f.IsDefined(typeof(SerializeField), true)))
 						list.Add(f);
 			return cache[type] = list.ToArray();
