@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.PlayerPrefs: kept in playerprefs.json under Application.persistentDataPath.
+// Stand-in for Unity's UnityEngine.PlayerPrefs: kept in playerprefs.json in the persistent data folder (Engine.PersistentDataPath).
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
