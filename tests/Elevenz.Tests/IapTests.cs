@@ -64,17 +64,23 @@ public class IapTests : System.IDisposable
 		Assert.Equal(new[] { "banner hidden", "banner hidden", "banner shown" }, Banner());
 	}
 
+	/// <summary>Clicks a buy button with billing set to pay, for this click only.</summary>
+	static string Paid(string button)
+	{
+		Billing.Pay = true;
+		try {
+			return Game.Open(button);
+		} finally {
+			Billing.Pay = false;
+		}
+	}
+
 	[Fact]
 	public void PaidNoAdsRemovesTheAdsForGood()
 	{
 		var folder = Game.Home();
 		Game.Open("btn_RemoveAds");
-		Billing.Pay = true;
-		try {
-			Assert.Contains("Ads removed. Thank you!", Game.Open("btn_BuyNoAds"));
-		} finally {
-			Billing.Pay = false;
-		}
+		Assert.Contains("Ads removed. Thank you!", Paid("btn_BuyNoAds"));
 		Assert.True(PlayerDataManager.Instance.OwnsNoAds && PlayerDataManager.Instance.HasKey("noads"));
 		Assert.Equal(new[] { "banner shown", "banner hidden", "banner destroyed" }, Banner());
 		Game.Open("btn_Ok");
@@ -92,12 +98,7 @@ public class IapTests : System.IDisposable
 	{
 		var folder = Game.Home();
 		Game.Open("btn_BuyCoinDoubler");
-		Billing.Pay = true;
-		try {
-			Assert.Contains("Coin Doubler bought!", Game.Open("btn_BuyDoubler"));
-		} finally {
-			Billing.Pay = false;
-		}
+		Assert.Contains("Coin Doubler bought!", Paid("btn_BuyDoubler"));
 		Assert.True(PlayerDataManager.Instance.OwnsCoinDoubler);
 		Assert.False(PlayerDataManager.Instance.OwnsNoAds);
 		var screen = Game.Open("btn_Ok");
