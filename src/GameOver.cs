@@ -66,7 +66,7 @@ public class GameOver : MenuHandler
 
     public void CoinScoreLoaded(SelvaVik_DataField dataField, object obj = null)
     {
-        dsp.OnRefresh(mainMenuDDS, "CoinsEarned");
+        dsp.OnRefresh(mainMenuDDS, "CoinsEarnedText");
         // Unsubscribes so a later load of the same field does not refresh again.
         dataField.asyncLoadComplete -= CoinScoreLoaded;
     }

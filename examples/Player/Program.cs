@@ -15,7 +15,7 @@ public static class Program
 		Run(Console.In, Console.Out);
 	}
 
-	/// <summary>Starts the game afresh at a scene; each scene is the object the game's SceneInit expects.</summary>
+	/// <summary>Starts the game afresh at a scene and runs its first frame; each scene is the object the game's SceneInit expects.</summary>
 	public static void Start(string scene, string persistentDataPath = null)
 	{
 		if (persistentDataPath != null) Engine.PersistentDataPath = persistentDataPath;
@@ -23,6 +23,7 @@ public static class Program
 		Directory.CreateDirectory(Engine.PersistentDataPath);
 		Engine.SceneBuilder = name => new GameObject("SceneInit", typeof(SceneInit)).GetComponent<SceneInit>().SceneObjectInstantiator = "Scenes/" + name;
 		SceneManager.LoadScene(scene);
+		Player.Frames(1);
 	}
 
 	/// <summary>One command a line: click, drag, key, wait, frames, screen, quit.</summary>
