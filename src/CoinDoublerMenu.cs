@@ -77,6 +77,7 @@ public class CoinDoublerMenu : MenuHandler {
     }
 
     void OnPlayAdClick() {
+        SingletonBehaviour<AdManager>.Instance.ShowVideoAd(VideoAdSuccessCallback, VideoAdFailCallback);
     }
 
     /// <summary>
@@ -151,6 +152,7 @@ public class CoinDoublerMenu : MenuHandler {
                         KillBuyPanelPrefab();
                         mainMenuDDS.SetData("CoinDoublerBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("CDBuy") as SolberexPrefab);
                         dsp.OnTrigger(mainMenuDDS, "CoinDoublerBuyPanel", null);
+                        SingletonBehaviour<AdManager>.Instance.RequestVideoAd(AdManager.VideoType.COINDOUBLER);
 
                         string price = SingletonBehaviour<IAPManager>.Instance.GetLocalisedPriceForIapByKey("coindoubler");
                         mainMenuDDS.SetData("CoinDoublerPrice", price);

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plugin (GoogleMobileAds.Api): ads load and show on the next frame, no network; settings in Ads.
 using System;
+using System.Collections.Generic;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.StandIn;
 using UnityEngine;
@@ -70,7 +71,7 @@ namespace GoogleMobileAds.Api
 		public void Show() => Present(() =>
 		{
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
-			OnAdRewarded?.Invoke(this, new Reward { Type = Ads.DefaultReward.Type, Amount = Ads.DefaultReward.Amount });
+			OnAdRewarded?.Invoke(this, Ads.Rewards[unitId]);
 		});
 	}
 }
@@ -80,7 +81,11 @@ namespace GoogleMobileAds.StandIn
 	public static class Ads
 	{
 		public static bool Fill = true; // false: every load fails with "No fill"
-		public static Reward DefaultReward = new Reward { Type = "currency", Amount = 15 };
+		// Each rewarded video unit's reward, as the ad network's unit settings give it.
+		public static readonly Dictionary<string, Reward> Rewards = new Dictionary<string, Reward> {
+			["YOUR_COIN_VIDEO_AD_UNIT_ID"] = new Reward { Type = "currency", Amount = 15 },
+			["YOUR_COIN_DOUBLER_VIDEO_AD_UNIT_ID"] = new Reward { Type = "seconds", Amount = 300 },
+		};
 	}
 
 	// What the three ad kinds share: loading and showing an ad unit.

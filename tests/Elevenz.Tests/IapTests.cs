@@ -132,19 +132,33 @@ public class IapTests : System.IDisposable
 			Assert.Equal(15, PlayerDataManager.Instance.currency);
 			Assert.Contains("txt_Coins: \"15\"", Player.Screen());
 
-			Ads.DefaultReward = new Reward { Type = "seconds", Amount = 125 };
-			Player.Click("hlg_Buttons_Row02");
-			Player.Wait(1);
-			var screen = Player.Screen();
-			Assert.Matches("txt_DoublerStatus: \"x2 2:0[0-5]\"", screen);
-			Assert.DoesNotContain("btn_BuyCoinDoubler", screen);
-			Assert.Equal(15, PlayerDataManager.Instance.currency);
-
 			Game.Reset(folder);
 			Assert.Equal(15, SingletonBehaviour<PlayerDataManager>.Instance.currency);
 		} finally {
 			Ads.Fill = true;
-			Ads.DefaultReward = new Reward { Type = "currency", Amount = 15 };
 		}
+	}
+
+	[Fact]
+	public void TheCoinDoublerVideoStartsTheTimedDoublerShownOnTheHomeMenu()
+	{
+		Game.Home();
+		Ads.Fill = false;
+		try {
+			Game.Open("btn_BuyCoinDoubler");
+			Player.Click("btn_PlayAd");
+			Player.Wait(1);
+			Assert.Contains("ShowVideoAd called but no video available to show", logs);
+			Assert.False(PlayerDataManager.Instance.OwnsCoinDoubler);
+		} finally {
+			Ads.Fill = true;
+		}
+		Game.Open("btn_Home");
+		Game.Open("btn_BuyCoinDoubler");
+		Assert.Contains("Thanks for watching! Your coins are doubled for a while.", Game.Open("btn_PlayAd"));
+		var screen = Game.Open("btn_Ok");
+		Assert.Matches("txt_DoublerStatus: \"x2 [45]:[0-5][0-9]\"", screen);
+		Assert.DoesNotContain("btn_BuyCoinDoubler", screen);
+		Assert.Equal(0, PlayerDataManager.Instance.currency);
 	}
 }
