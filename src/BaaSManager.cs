@@ -83,6 +83,8 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	{
 		AndroidJNIHelper.debug = false;
 		GS.GameSparksAvailable += GsServiceHandler;
+		// Initialised once here, as the leaderboard's Facebook connect takes the SDK as ready.
+		Facebook.Unity.FB.Init(null);
 
 		CrankUpFireBase ( );
 	}

@@ -126,26 +126,33 @@ public class LeaderboardTests
 	}
 
 	[Fact]
-	public void WithoutASignInTheWelcomesFacebookButtonAndTheBoardEndInConnectionFailed()
+	public void AFreshInstallConnectsFacebookFromTheWelcomeAndARefusedLoginEndsInConnectionFailed()
 	{
 		var device = FacebookUser.Device;
 		using var log = new Logs();
 		try {
-			// Facebook was never initialised: device authentication starts and the sign-in fails.
+			// The game initialised Facebook as it started: the welcome's button signs in and posts the high score.
 			var folder = Home();
+			PlayerDataManager.Instance.highScore = 40;
 			Game.Open("btn_Leaderboard");
-			log.Clear();
+			Assert.Equal("", Rows());
 			Player.Click("btn_Facebook");
 			Player.Wait(1);
-			Assert.Contains("Attempting Device Authentication...", log);
-			Assert.Contains("txt_Message: \"Connection failed\"", Player.Screen());
+			Assert.Contains("ZUCKED", log);
 			Assert.DoesNotContain("LeaderboardPopup", Player.Screen());
+			Game.Open("btn_Home");
+			Game.Open("btn_Leaderboard");
+			Assert.Equal("1 Alex 40", Rows());
+			Player.Click("btn_Friends");
+			Player.Wait(1);
+			Assert.Equal("global ", Tabs());
 
-			// A kept Facebook connect whose login is now refused leaves the player signed in nowhere:
-			// the board fails, is tried five times more, and the failure shows.
-			PlayerPrefs.SetString("fbconnected", "yes");
+			// The connect is kept: a later start signs in through Facebook. With the login now refused
+			// the player is signed in nowhere: the board fails, is tried five times more, and the failure shows.
 			FacebookUser.Device = null;
+			log.Clear();
 			Game.Home(folder);
+			Assert.Contains("Connecting Facebook With GameSparks...", log);
 			log.Clear();
 			Game.Open("btn_Leaderboard");
 			Assert.Equal(6, log.Count(l => l.StartsWith("Exception while connecting and loading leaderboard")));
