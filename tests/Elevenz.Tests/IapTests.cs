@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GoogleMobileAds.Api;
 using GoogleMobileAds.StandIn;
 using UnityEngine;
 using UnityEngine.Purchasing.Security;
