@@ -57,13 +57,17 @@ public class CoinDoublerMenu : MenuHandler {
         }
     }
 
+    /// <summary>
+    /// The other screens' video is the coin video, so it replaces a doubler video left unwatched.
+    /// </summary>
     void OnHomeClick() {
+        SingletonBehaviour<AdManager>.Instance.RequestVideoAd(AdManager.VideoType.COINAGE);
         SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
     }
 
     void OnBuyCoinDoublerClick() {
         if (alreadyGotCoinDoubler) {
-            SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+            OnHomeClick();
             return;
         }
 

@@ -123,6 +123,9 @@ public class IapTests : System.IDisposable
 			Player.Frames(2);
 			Assert.Contains("hlg_Buttons_Row02: button", Player.Screen());
 			Assert.DoesNotContain("hlg_Buttons_Row02: button (", Player.Screen());
+			// The doubler screen's video, left unwatched, gives way to the coin video again.
+			Assert.Contains("btn_PlayAd", Game.Open("btn_BuyCoinDoubler"));
+			Game.Open("btn_Home");
 
 			Player.Click("hlg_Buttons_Row02");
 			Player.Wait(1);
