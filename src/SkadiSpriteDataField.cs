@@ -66,9 +66,9 @@ public class SkadiSpriteDataField : SelvaVik_DataField
                 float sourceFillRatio = mySprite.fillAmount;
                 try
                 {
-                    // Convert.ToSingle uses the current culture, so the expected decimal separator
-                    // depends on it. A failed parse leaves the previous fill.
-                    sourceFillRatio = System.Convert.ToSingle(fillRatio);
+                    // Read with the invariant culture, as the text is written. A failed parse leaves
+                    // the previous fill.
+                    sourceFillRatio = System.Convert.ToSingle(fillRatio, System.Globalization.CultureInfo.InvariantCulture);
                     mySprite.fillAmount = sourceFillRatio;
                 }
                 catch

@@ -103,6 +103,21 @@ public class GameTests
 		Assert.DoesNotContain("New high score!", Player.Screen());
 	}
 
+	[Fact]
+	public void TheTimerBarShowsTheTimeLeftOnADecimalCommaMachine()
+	{
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try {
+			Game.Home();
+			Player.Click("btn_Play");
+			Player.Wait(6);
+			Assert.Equal(TimeLeft(), Player.Find("img_Timer").GetComponent<Image>().fillAmount, 5);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
 	/// <summary>Sets the squares' numbers, enters them as a chain and releases.</summary>
 	static bool Play(GameBoard board, params (int at, int value)[] chain)
 	{
