@@ -7,6 +7,9 @@ using UnityEngine.UI;
 /// </summary>
 public class GridDataField : SelvaVik_DataField
 {
+    // Counts the SetSource calls, so a load can tell that a later call has replaced it.
+    private int sourceSets;
+
     public override void OnAwake(DynamicDataSource source, GameObject obj = null)
     {
         SetSource(source);
@@ -30,6 +33,7 @@ public class GridDataField : SelvaVik_DataField
     private void SetSource(DynamicDataSource source)
     {
         ReadyToDisplay = false;
+        int sourceSet = ++sourceSets;
         LayoutGroup myGroup = GetComponent<LayoutGroup>();
         ScriptableObjectDataSourceType objDataSource = source.GetDataSourceType<ScriptableObject>(sourceField) as ScriptableObjectDataSourceType;
         if (objDataSource != null) {
@@ -53,7 +57,7 @@ public class GridDataField : SelvaVik_DataField
                     gridData.prefab.SetAssetAsync((o) =>
                     {
                         // Check if we are still the valid call
-                        if (dataKey != gridData.key) {
+                        if (dataKey != gridData.key || sourceSet != sourceSets) {
                             // A stale callback returns before counting, so that run never reaches
                             // completion.
                             return;

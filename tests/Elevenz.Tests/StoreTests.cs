@@ -60,6 +60,12 @@ public class StoreTests
 		Assert.Contains("img_Background: image bg_dark", Player.Screen());
 		Assert.Contains("btn_BuyUse: button (not interactable)", Row(2));
 		Assert.DoesNotContain("coinIcon", Row(0));
+
+		// Two skins used in quick succession rebuild the rows once.
+		Player.Click("Skins/0/btn_BuyUse");
+		Player.Click("Skins/1/btn_BuyUse");
+		Player.Wait(3);
+		Assert.Equal(3, Player.Find("Skins").transform.childCount);
 	}
 
 	[Fact]
