@@ -315,6 +315,12 @@ public class DLCManager : SingletonBehaviour<DLCManager>
             yield return null; // wait for AB to complete
 		}
 
+        // A missing or unreadable bundle is retried, as a failed download is.
+        if (bundleRequest.assetBundle == null)
+        {
+            RetryOnError (new System.Exception("assetBundle is null, bundle url: " + fullPath + " for bundle.name: " + bundle.name));
+            yield break;
+        }
         // unload asset bundle...
         bundleRequest.assetBundle.Unload(false);
         // add to dictionary..
