@@ -45,9 +45,14 @@ public class GridDataField : SelvaVik_DataField
             GridLayoutData gridData = objDataSource.Value as GridLayoutData;
             // Shared by every callback below. Completion fires once this many loads have landed.
             int completedCount = 0;
+            // With no grid or an empty data list no callback runs, so the field is ready here.
+            if (gridData == null || gridData.data.Count == 0) {
+                if (asyncLoadComplete != null) {
+                    asyncLoadComplete.Invoke(this, null);
+                }
+                ReadyToDisplay = true;
+            }
             if (gridData != null) {
-                // With an empty data list no callback runs, so ReadyToDisplay stays false and
-                // asyncLoadComplete never fires.
                 for (int i = 0; i < gridData.data.Count; ++i) {
                     // Copy of i for the closure. Capturing i itself would give every callback the
                     // final value, gridData.data.Count.

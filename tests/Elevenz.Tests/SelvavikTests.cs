@@ -99,6 +99,17 @@ public class SelvavikTests
 		Assert.Equal(3, cells.childCount);
 		Assert.Equal(new[] { 2, 2, 2 }, done);
 		Assert.Equal(2, loaded);
+
+		// An empty grid, or none yet, has nothing to load: the field is ready at once.
+		grid.data.Clear();
+		dsp.OnRefresh();
+		Player.Frames(2);
+		Assert.Equal(0, cells.childCount);
+		Assert.True(dsp.IsReady());
+		Assert.Equal(3, loaded);
+		dsp.SetSource(Data("Store"));
+		Player.Frames(2);
+		Assert.True(dsp.IsReady());
 	}
 
 	[Fact]
