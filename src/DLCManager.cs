@@ -611,7 +611,11 @@ public class DLCManager : SingletonBehaviour<DLCManager>
 			yield return StartCoroutine(request);
 		}
         Debug.Log("inited");
-        RemovePending ();
+        // SetManifestIfInCache loads the manifest without queueing it; only a queued one is removed.
+        if (PendingDLC.Count > 0 && PendingDLC[0] == bundle)
+        {
+            RemovePending ();
+        }
 		DLCProcessedCount = 0;
 
 		if (request != null)

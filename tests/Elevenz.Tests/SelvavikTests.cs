@@ -155,5 +155,15 @@ public class SelvavikTests
 		dlc.Download(new DLCBundle("art"));
 		Player.Wait(1);
 		Assert.Equal(1, first);
+
+		// A manifest not yet cached, set outside the queue, queues its bundles too.
+		Game.Reset();
+		AssetBundleManager.UnInitialize();
+		dlc = new GameObject("DLCManager", typeof(DLCManager)).GetComponent<DLCManager>();
+		dlc.SetDownloadCompleteCallback(() => first++);
+		dlc.StartCoroutine(dlc.SetManifestIfInCache(new DLCBundle(Utility.GetPlatformName(), true)));
+		Player.Wait(1);
+		Assert.Equal(2, first);
+		Assert.Equal(names.Append("Android").OrderBy(n => n), dlc.DLCBundles.Keys.OrderBy(n => n));
 	}
 }
