@@ -387,7 +387,7 @@ public class DLCManager : SingletonBehaviour<DLCManager>
 					if (_url == "INVALIDURL")
 					{
                         Debug.Log("GETDLCURL is FAIL");
-							reject (new Exception(response.Errors.JSON));
+							reject (new Exception("INVALIDURL for: " + bundle.name));
 						return;
 					}
                         Debug.Log("#DLC# url = " + _url);
