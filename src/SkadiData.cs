@@ -39,11 +39,10 @@ public class SkadiData : Skadi
     }
 
     /// <summary>
-    /// Convert.ChangeType needs T to be the object's own type or one it implements, otherwise it
-    /// throws.
+    /// A cast, so T may be the object's own type or any type it derives from or implements.
     /// </summary>
     public static T ConvertToScriptableObject<T>(UnityEngine.Object obj)
     {
-        return (T)Convert.ChangeType(obj, typeof(T));
+        return (T)(object)obj;
     }
 }
