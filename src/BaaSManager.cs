@@ -189,6 +189,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 
 			if (!fbauth_response.HasErrors)
 			{
+				connectedToGamesparks = true;
 				UserId = fbauth_response.UserId;
 				Facebook.Unity.FB.API("me?fields=first_name", Facebook.Unity.HttpMethod.GET, this.SetNameFromFBCallback);
 				connectedToFacebook = true;
@@ -224,6 +225,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	                    {
 	                        if (!fbauth_response.HasErrors)
 	                        {
+	                            connectedToGamesparks = true;
 	                            UserId = fbauth_response.UserId;
 	                            Facebook.Unity.FB.API("me?fields=first_name", Facebook.Unity.HttpMethod.GET,
 	                                this.SetNameFromFBCallback);

@@ -29,6 +29,7 @@ public class BackendTests
 		var ads = SingletonBehaviour<AdManager>.Instance;
 		Player.Frames(6);
 		Assert.True(baas.connectedToFacebook);
+		Assert.True(baas.Connected);
 		Assert.Equal("Alex", baas.socialPlayerName);
 		Assert.True(ads.VideoIsAvailable);
 		Server.SetAvailable(false);
