@@ -216,6 +216,11 @@ public class LeaderboardMenu : MenuHandler
         fetchedFriendInfo = fetchedFriendsP;
         mainMenu.Search<Transform>("LoadingText").gameObject.SetActive(false);
         LoadGlobalLeaderboard();
+        // An empty board builds no row, so no row sets canFetch.
+        if (playerGrid.data.Count == 0)
+        {
+            canFetch = true;
+        }
     }
 
     /// <summary>
@@ -326,13 +331,12 @@ public class LeaderboardMenu : MenuHandler
                         Debug.Log((object)"Panic");
                     });
                 }
-                // Only rows with an fbID and a live view are counted, so canFetch is set only if
-                // every row in the grid has an fbID.
-                playersLoaded++;
-                if (playersLoaded >= grid.data.Count)
-                {
-                    canFetch = true;
-                }
+            }
+            // Every row counts, with or without an fbID, so canFetch is set once all rows are built.
+            playersLoaded++;
+            if (playersLoaded >= grid.data.Count)
+            {
+                canFetch = true;
             }
         };
         grid.data.Add(item);

@@ -59,10 +59,15 @@ public class LeaderboardTests
 		Player.Click("btn_Close");
 		Player.Frames(1);
 		Assert.DoesNotContain("LeaderboardPopup", Player.Screen());
-		// No row has a Facebook id, so the tabs do not answer.
-		Player.Click("btn_Friends");
-		Player.Frames(2);
-		Assert.Equal("friends", Tabs());
+		// No row has a Facebook id, and the tabs answer all the same: Friends asks for the Facebook login (here refused).
+		var user = FacebookUser.Device;
+		FacebookUser.Device = null;
+		using (var log = new Logs()) {
+			Player.Click("btn_Friends");
+			Player.Wait(1);
+			FacebookUser.Device = user;
+			Assert.Contains("Facebook Login Failed:login cancelled", log);
+		}
 		Player.Key(KeyCode.Escape);
 		Player.Wait(1);
 		Assert.Contains("btn_Leaderboard", Player.Screen());
@@ -139,6 +144,7 @@ public class LeaderboardTests
 			Player.Click("btn_Facebook");
 			Player.Wait(1);
 			Assert.Contains("ZUCKED", log);
+			Assert.Equal("1 Alex 40", Rows());
 			Assert.DoesNotContain("LeaderboardPopup", Player.Screen());
 			Game.Open("btn_Home");
 			Game.Open("btn_Leaderboard");
