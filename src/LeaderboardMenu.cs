@@ -146,24 +146,24 @@ public class LeaderboardMenu : MenuHandler
                 return Promise.All(GetLeaderBoard(globalLeaderboard, false, GLOBAL_LIMIT), GetLeaderBoardAroundMe(aroundMeLeaderboard, false, GLOBAL_LIMIT), GetLeaderBoard(friendLeaderboard, true, FRIEND_LIMIT), GetLeaderBoardAroundMe(friendAroundLeaderboard, true, FRIEND_LIMIT)).Then(delegate
                 {
                     PostLoad(true);
-                }).Catch(delegate(Exception exception)
-                {
-                    Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
-                    // canRetry is cleared by a failed Facebook login so a refused login is not
-                    // retried. With limit 5, at most six attempts run in total.
-                    if (retryCount < 5 && canRetry)
-                    {
-                        retryCount++;
-                        // Rows from a partial load are dropped so the retry does not show
-                        // duplicates.
-                        ClearPlayers();
-                        ConnectToLeaderboards();
-                    }
-                    else
-                    {
-                        mainMenuDDS.SetData("Message", "Connection Failed");
-                    }
                 });
+            }
+        }).Catch(delegate(Exception exception)
+        {
+            Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
+            // canRetry is cleared by a failed Facebook login so a refused login is not
+            // retried. With limit 5, at most six attempts run in total.
+            if (retryCount < 5 && canRetry)
+            {
+                retryCount++;
+                // Rows from a partial load are dropped so the retry does not show
+                // duplicates.
+                ClearPlayers();
+                ConnectToLeaderboards();
+            }
+            else
+            {
+                mainMenuDDS.SetData("Message", "Connection Failed");
             }
         });
     }

@@ -59,7 +59,7 @@ public class LeaderboardTests
 		Player.Click("btn_Close");
 		Player.Frames(1);
 		Assert.DoesNotContain("LeaderboardPopup", Player.Screen());
-		// No row has a Facebook id, and the tabs answer all the same: Friends asks for the Facebook login (here refused).
+		// No row has a Facebook id, and the tabs answer all the same: Friends asks for the Facebook login; refused, it shows the failure.
 		var user = FacebookUser.Device;
 		FacebookUser.Device = null;
 		using (var log = new Logs()) {
@@ -68,6 +68,7 @@ public class LeaderboardTests
 			FacebookUser.Device = user;
 			Assert.Contains("Facebook Login Failed:login cancelled", log);
 		}
+		Assert.Contains("txt_Message: \"Connection failed\"", Player.Screen());
 		Player.Key(KeyCode.Escape);
 		Player.Wait(1);
 		Assert.Contains("btn_Leaderboard", Player.Screen());
