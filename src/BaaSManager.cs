@@ -744,8 +744,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
     }
 
 	/// <summary>
-	/// The promise resolves only when the response has no errors. On error it neither resolves nor
-	/// rejects and stays pending.
+	/// The promise resolves when the response has no errors and rejects on error.
 	/// </summary>
 	public IPromise<AccountDetails> FetchAccountDetails ()
 	{
@@ -772,6 +771,10 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	                    {
 	                        resolve(new AccountDetails(0, 0, string.Empty, string.Empty));
 	                    }
+	                }
+	                else
+	                {
+	                    reject(new Exception(adresponse.Errors.JSON));
 	                }
 	            });
 	    });

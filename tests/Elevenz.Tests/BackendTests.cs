@@ -34,6 +34,10 @@ public class BackendTests
 		Assert.True(ads.VideoIsAvailable);
 		Server.SetAvailable(false);
 		Assert.False(ads.VideoIsAvailable);
+		bool failed = false;
+		baas.FetchAccountDetails().Catch(e => failed = true);
+		Player.Frames(1);
+		Assert.True(failed);
 		Server.SetAvailable(true);
 		Assert.True(ads.VideoIsAvailable);
 	}
