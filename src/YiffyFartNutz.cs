@@ -169,19 +169,20 @@ public class YiffyFartNutz : MonoBehaviour {
         // the Facebook connect completes.
         sendScorePending = true;
         if (connectedToFartBook) {
-            // float.Parse uses the current culture and throws on empty or non-numeric input.
-            float score = float.Parse(scoreInput.text);
-
-            Debug.Log("Posting Score To Leaderboard...");
-            new LogEventRequest().SetEventKey("SUBMITSCORE")
-                .SetEventAttribute("SCORE", score.ToString())
-                .Send((response) => {
-                    if (!response.HasErrors) {
-                        Debug.Log("Score Posted Sucessfully...");
-                    } else {
-                        Debug.Log("Error Posting Score...");
-                    }
-                });
+            // float.TryParse uses the current culture; an empty or non-numeric field posts nothing.
+            float score;
+            if (float.TryParse(scoreInput.text, out score)) {
+                Debug.Log("Posting Score To Leaderboard...");
+                new LogEventRequest().SetEventKey("SUBMITSCORE")
+                    .SetEventAttribute("SCORE", score.ToString())
+                    .Send((response) => {
+                        if (!response.HasErrors) {
+                            Debug.Log("Score Posted Sucessfully...");
+                        } else {
+                            Debug.Log("Error Posting Score...");
+                        }
+                    });
+            }
             // The leaderboard request goes out without waiting for the score post's response.
             sendScorePending = false;
             GetLeaderBoard();

@@ -65,6 +65,13 @@ public class ExtrasTests
 		Player.Frames(3);
 		Player.Click("btn_SendScore");
 		Player.Frames(3);
+		// An emptied score field posts nothing, and the send still refreshes the board.
+		Object.FindObjectOfType<YiffyFartNutz>().scoreInput.text = "";
+		using (var log = new Logs()) {
+			Player.Click("btn_SendScore");
+			Player.Frames(2);
+			Assert.Equal(new[] { "Found Leaderboard Data...", "Rank:1 Name:Alex Moss \n Score:100" }, log);
+		}
 		Player.Click("btn_WipePrefs");
 		Player.Click("btn_TestStart");
 		Player.Frames(3);
