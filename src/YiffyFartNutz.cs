@@ -41,6 +41,11 @@ public class YiffyFartNutz : MonoBehaviour {
         GS.GameSparksAvailable += OnGameSparksConnectionChange;
     }
 
+    private void OnDestroy() {
+        NewHighScoreMessage.Listener -= HighScoreMessageHandler;
+        GS.GameSparksAvailable -= OnGameSparksConnectionChange;
+    }
+
     /// <summary>
     /// A player who has connected Facebook before goes straight to Facebook; everyone else gets
     /// device authentication.

@@ -4,6 +4,7 @@ using System.Reflection;
 using I2.Loc;
 using QConsole;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -78,6 +79,18 @@ public class ExtrasTests
 		var screen = Player.Screen();
 		Assert.Contains("txt_ConnectionInfo: \"GS device auth\"", screen);
 		Assert.Contains("txt_LeaderBoard: \"Rank:1 Name:Alex Moss \n Score:100\n\"", screen);
+
+		// The panel opened anew: a new best is told to the new panel only.
+		SceneManager.LoadScene("GameSparksTest");
+		Player.Frames(2);
+		Player.Click("btn_FacebookConnect");
+		Player.Frames(4);
+		Object.FindObjectOfType<YiffyFartNutz>().scoreInput.text = "150";
+		using (var log = new Logs()) {
+			Player.Click("btn_SendScore");
+			Player.Frames(2);
+			Assert.Single(log, l => l.StartsWith("NEW HIGH SCORE"));
+		}
 	}
 
 	[Fact]
