@@ -94,6 +94,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	    if (!available)
 	    {
 	        Debug.LogError("gs service connection lost");
+	        connectedToGamesparks = false;
 	        AdManager.Instance.TheInternetIsDown();
         }
 	    else
