@@ -690,6 +690,7 @@ public class LeaderboardMenu : MenuHandler
                 {
                     failCallback();
                 }
+                www.Dispose();
                 yield break;
             }
             else
