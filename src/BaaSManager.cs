@@ -94,6 +94,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	    if (!available)
 	    {
 	        Debug.LogError("gs service connection lost");
+	        connectedToGamesparks = false;
 	        AdManager.Instance.TheInternetIsDown();
         }
 	    else
@@ -189,6 +190,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 
 			if (!fbauth_response.HasErrors)
 			{
+				connectedToGamesparks = true;
 				UserId = fbauth_response.UserId;
 				Facebook.Unity.FB.API("me?fields=first_name", Facebook.Unity.HttpMethod.GET, this.SetNameFromFBCallback);
 				connectedToFacebook = true;
@@ -224,6 +226,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	                    {
 	                        if (!fbauth_response.HasErrors)
 	                        {
+	                            connectedToGamesparks = true;
 	                            UserId = fbauth_response.UserId;
 	                            Facebook.Unity.FB.API("me?fields=first_name", Facebook.Unity.HttpMethod.GET,
 	                                this.SetNameFromFBCallback);
@@ -742,8 +745,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
     }
 
 	/// <summary>
-	/// The promise resolves only when the response has no errors. On error it neither resolves nor
-	/// rejects and stays pending.
+	/// The promise resolves when the response has no errors and rejects on error.
 	/// </summary>
 	public IPromise<AccountDetails> FetchAccountDetails ()
 	{
@@ -770,6 +772,10 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 	                    {
 	                        resolve(new AccountDetails(0, 0, string.Empty, string.Empty));
 	                    }
+	                }
+	                else
+	                {
+	                    reject(new Exception(adresponse.Errors.JSON));
 	                }
 	            });
 	    });

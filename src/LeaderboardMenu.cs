@@ -146,24 +146,24 @@ public class LeaderboardMenu : MenuHandler
                 return Promise.All(GetLeaderBoard(globalLeaderboard, false, GLOBAL_LIMIT), GetLeaderBoardAroundMe(aroundMeLeaderboard, false, GLOBAL_LIMIT), GetLeaderBoard(friendLeaderboard, true, FRIEND_LIMIT), GetLeaderBoardAroundMe(friendAroundLeaderboard, true, FRIEND_LIMIT)).Then(delegate
                 {
                     PostLoad(true);
-                }).Catch(delegate(Exception exception)
-                {
-                    Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
-                    // canRetry is cleared by a failed Facebook login so a refused login is not
-                    // retried. With limit 5, at most six attempts run in total.
-                    if (retryCount < 5 && canRetry)
-                    {
-                        retryCount++;
-                        // Rows from a partial load are dropped so the retry does not show
-                        // duplicates.
-                        ClearPlayers();
-                        ConnectToLeaderboards();
-                    }
-                    else
-                    {
-                        mainMenuDDS.SetData("Message", "Connection Failed");
-                    }
                 });
+            }
+        }).Catch(delegate(Exception exception)
+        {
+            Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
+            // canRetry is cleared by a failed Facebook login so a refused login is not
+            // retried. With limit 5, at most six attempts run in total.
+            if (retryCount < 5 && canRetry)
+            {
+                retryCount++;
+                // Rows from a partial load are dropped so the retry does not show
+                // duplicates.
+                ClearPlayers();
+                ConnectToLeaderboards();
+            }
+            else
+            {
+                mainMenuDDS.SetData("Message", "Connection Failed");
             }
         });
     }
@@ -216,6 +216,11 @@ public class LeaderboardMenu : MenuHandler
         fetchedFriendInfo = fetchedFriendsP;
         mainMenu.Search<Transform>("LoadingText").gameObject.SetActive(false);
         LoadGlobalLeaderboard();
+        // An empty board builds no row, so no row sets canFetch.
+        if (playerGrid.data.Count == 0)
+        {
+            canFetch = true;
+        }
     }
 
     /// <summary>
@@ -326,13 +331,12 @@ public class LeaderboardMenu : MenuHandler
                         Debug.Log((object)"Panic");
                     });
                 }
-                // Only rows with an fbID and a live view are counted, so canFetch is set only if
-                // every row in the grid has an fbID.
-                playersLoaded++;
-                if (playersLoaded >= grid.data.Count)
-                {
-                    canFetch = true;
-                }
+            }
+            // Every row counts, with or without an fbID, so canFetch is set once all rows are built.
+            playersLoaded++;
+            if (playersLoaded >= grid.data.Count)
+            {
+                canFetch = true;
             }
         };
         grid.data.Add(item);
@@ -686,6 +690,7 @@ public class LeaderboardMenu : MenuHandler
                 {
                     failCallback();
                 }
+                www.Dispose();
                 yield break;
             }
             else

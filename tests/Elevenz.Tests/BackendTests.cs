@@ -29,10 +29,15 @@ public class BackendTests
 		var ads = SingletonBehaviour<AdManager>.Instance;
 		Player.Frames(6);
 		Assert.True(baas.connectedToFacebook);
+		Assert.True(baas.Connected);
 		Assert.Equal("Alex", baas.socialPlayerName);
 		Assert.True(ads.VideoIsAvailable);
 		Server.SetAvailable(false);
 		Assert.False(ads.VideoIsAvailable);
+		bool failed = false;
+		baas.FetchAccountDetails().Catch(e => failed = true);
+		Player.Frames(1);
+		Assert.True(failed);
 		Server.SetAvailable(true);
 		Assert.True(ads.VideoIsAvailable);
 	}

@@ -4,6 +4,7 @@ using System.Reflection;
 using I2.Loc;
 using QConsole;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -65,12 +66,31 @@ public class ExtrasTests
 		Player.Frames(3);
 		Player.Click("btn_SendScore");
 		Player.Frames(3);
+		// An emptied score field posts nothing, and the send still refreshes the board.
+		Object.FindObjectOfType<YiffyFartNutz>().scoreInput.text = "";
+		using (var log = new Logs()) {
+			Player.Click("btn_SendScore");
+			Player.Frames(2);
+			Assert.Equal(new[] { "Found Leaderboard Data...", "Rank:1 Name:Alex Moss \n Score:100" }, log);
+		}
 		Player.Click("btn_WipePrefs");
 		Player.Click("btn_TestStart");
 		Player.Frames(3);
 		var screen = Player.Screen();
 		Assert.Contains("txt_ConnectionInfo: \"GS device auth\"", screen);
 		Assert.Contains("txt_LeaderBoard: \"Rank:1 Name:Alex Moss \n Score:100\n\"", screen);
+
+		// The panel opened anew: a new best is told to the new panel only.
+		SceneManager.LoadScene("GameSparksTest");
+		Player.Frames(2);
+		Player.Click("btn_FacebookConnect");
+		Player.Frames(4);
+		Object.FindObjectOfType<YiffyFartNutz>().scoreInput.text = "150";
+		using (var log = new Logs()) {
+			Player.Click("btn_SendScore");
+			Player.Frames(2);
+			Assert.Single(log, l => l.StartsWith("NEW HIGH SCORE"));
+		}
 	}
 
 	[Fact]
