@@ -366,10 +366,8 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
         float randomValue = UnityEngine.Random.Range(0.0f, 1.0f);
         if (randomValue < chance)
         {
-            float puChance = UnityEngine.Random.Range(0.0f, 1.0f);
+            float puChance = UnityEngine.Random.Range(0.0f, 100.0f);
             string puToSpawn = string.Empty;
-            // bombChance and starChance are compared with a value from 0 to 1, so as set (33.33
-            // and 66.66) every spawn is a bomb.
             if (puChance <= bombChance)
             {
                 puToSpawn = "bomb";

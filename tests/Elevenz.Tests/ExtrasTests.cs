@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using I2.Loc;
 using QConsole;
@@ -27,7 +29,7 @@ public class ExtrasTests
 	static void Tune([DefaultValue(7)] int count, [CommandRange(2, 4)] float scale, bool loud, Speed speed) { ran = new object[] { count, scale, loud, speed }; }
 
 	[Fact]
-	public void ThePrototypeScoresAChainOfElevenAndABombTakesItsBlock()
+	public void ThePrototypeScoresAChainOfElevenABombTakesItsBlockAndEachPowerUpSpawns()
 	{
 		Game.Start("Prototype");
 		Player.Frames(2);
@@ -49,6 +51,17 @@ public class ExtrasTests
 		var screen = Player.Screen();
 		Assert.Contains("score: \"166\"", screen); // 4 + the bomb's 3x3 block: 9 squared, times 1 power-up times 2
 		Assert.Contains("timer: \"71\"", screen); // 60, less a third of a second, plus a second for each of the 11 squares
+
+		// A chain of five always spawns a power-up; with the default chances each kind comes up.
+		var spawned = new HashSet<string>();
+		UnityEngine.Random.InitState(5);
+		for (int n = 0; n < 12; n++) {
+			for (int x = 0; x < 5; x++) { At(x, 4).numValue = x == 4 ? 1 : x + 1; At(x, 4).powerUp = null; }
+			Player.Drag(Path(0, 4), Path(1, 4), Path(2, 4), Path(3, 4), Path(4, 4));
+			foreach (var square in space.GetComponentsInChildren<SquareProto>())
+				if (square.powerUp != null) { spawned.Add(square.powerUp); square.powerUp = null; }
+		}
+		Assert.Equal(new[] { "bomb", "double", "star" }, spawned.OrderBy(p => p));
 
 		Player.Click("ResetButton");
 		Assert.Contains("score: \"0\"", Player.Screen());
