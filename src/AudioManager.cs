@@ -202,27 +202,27 @@ public class AudioManager : SingletonBehaviour<AudioManager> {
 
     // We pass Source in as a ref, so it externally passes by reference rather than copying the structure
     // Sometimes we pass a ClipId in, and have Clips stored in the AudioManager/Library file so we can change audio files in one place - Only use this to set the properties - it DOESNT play the clip
-    private void SetPropertiesOnAudioSource(ref AudioSource src, string clipId, int clipIndex = -1, AudioMixerGroup audioMixerGroupToUse = null, float pitch = 1.0f) {
+    private bool SetPropertiesOnAudioSource(ref AudioSource src, string clipId, int clipIndex = -1, AudioMixerGroup audioMixerGroupToUse = null, float pitch = 1.0f) {
         if (src == null) {
-            return;     // can be null for offscreen rendered units
+            return false;     // can be null for offscreen rendered units
         }
 
         // If no audio required for unit, leaveause it actually means sound is set at zero
         if (string.IsNullOrEmpty(clipId)) {        
-            return;
+            return false;
         }
 
         AudioClipsDirectory.ClipResource cr = GetClipResource(clipId);
         if (cr == null) {
             MissingAudio("Missing ClipResource: " + clipId);
-            return;
+            return false;
         }
 
         // Index -1 or any out-of-range index picks a random clip from the resource.
         AudioClip foundClip = cr.GetClip(clipIndex);
         if (foundClip == null) {
             MissingAudio("Missing AudioClip, id: " + clipId + " index: " + clipIndex);
-            return;
+            return false;
         }
 
         if (audioMixerGroupToUse != null) {
@@ -235,15 +235,15 @@ public class AudioManager : SingletonBehaviour<AudioManager> {
 
         // highest = 0, lowest = 256, default 128
         src.priority = (int)cr.priority;
+        return true;
     }
     
 
     // Sets the clip, and plays
     public void PlayAudioOnSource(AudioSource src, string clipId, int clipIndex = -1, AudioMixerGroup audioMixerGroupToUse = null, float pitch = 1.0f) {
-        SetPropertiesOnAudioSource(ref src, clipId, clipIndex, audioMixerGroupToUse, pitch);
-        // Plays even when setup returned early, so the source replays whatever clip it already
-        // held.
-        src.Play();
+        if (SetPropertiesOnAudioSource(ref src, clipId, clipIndex, audioMixerGroupToUse, pitch)) {
+            src.Play();
+        }
     }
 
 

@@ -125,6 +125,7 @@ public class MenuTests
 		Assert.Equal(ids.TakeLast(pool.Count).Select(r => r.clipList[0]).OrderBy(c => c.name), pool.Select(s => s.clip).OrderBy(c => c.name));
 		audio.Play2DAudioOnSourcePool("NO_SUCH_SOUND");
 		Assert.Contains("Audio clip resource not found: NO_SUCH_SOUND", logs);
+		audio.PlayAudioOnSource(null, "BUTTON_TAP"); // a unit without a source plays nothing
 
 		audio.PlayAmbientTrack("AMBIENT_GAME");
 		Assert.Equal("ambient_game", audio.bgMusic.clip.name);
