@@ -114,7 +114,8 @@ public static partial class GameObjectExtensions
 
 		comps.AddRange(go.GetComponentsInChildren<TComponent>(includeInactive).ToList());
 
-		return comps.ToArray();
+		// The children search starts at the object itself, so its own components come twice.
+		return comps.Distinct().ToArray();
 	}
 	
 	// looks for component in self and children and then performs delegate

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using FullSerializer;
+using UnityEngine;
 using Xunit;
 
 public class LibsTests
@@ -14,6 +15,18 @@ public class LibsTests
 		Assert.Equal("Anonymous", LocalisationUtil.GetLocalizedString("MNU_Anonymous", 3));
 		Assert.Equal("NO_SUCH_TERM", StringUtil.TryGetLocalizedString("NO_SUCH_TERM"));
 		Assert.Equal("NO_SUCH_TERM", LocalisationUtil.TryGetLocalizedString("NO_SUCH_TERM"));
+	}
+
+	[Fact]
+	public void TheUtilitiesFindEachComponentOnce()
+	{
+		Game.Reset();
+		var parent = new GameObject("parent", typeof(AudioSource));
+		new GameObject("child", typeof(AudioSource)).transform.SetParent(parent.transform);
+		int played = 0;
+		parent.ForEachComponent<AudioSource>(s => played++);
+		Assert.Equal(2, played);
+		Assert.Equal(2, parent.GetComponentsWhere<AudioSource>(s => true).Length);
 	}
 
 	[Fact]
