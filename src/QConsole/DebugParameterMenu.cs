@@ -303,16 +303,13 @@ namespace QConsole
 		}
 
 		/// <summary>
-		/// Values are joined with a leading space each, e.g. 3 and true give " 3 True"; a null
-		/// value adds just the space.
+		/// The values are passed as they are held, so a string with spaces or left null stays one
+		/// argument.
 		/// </summary>
 		void ExecuteCommand()
 		{
 			//run command here
-			string parameter = string.Empty;
-			foreach ( object o in parameters )
-				parameter += " " + o;
-			command.Execute( parameter );
+			command.MethodInfo.Invoke( command.Target, parameters );
 		}
 
 		//modify right button for 'cancel'

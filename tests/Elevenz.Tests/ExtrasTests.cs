@@ -28,6 +28,8 @@ public class ExtrasTests
 
 	static void Tune([DefaultValue(7)] int count, [CommandRange(2, 4)] float scale, bool loud, Speed speed) { ran = new object[] { count, scale, loud, speed }; }
 
+	static void Greet(string name, string title) { ran = new object[] { name, title }; }
+
 	[Fact]
 	public void ThePrototypeScoresAChainOfElevenABombTakesItsBlockAndEachPowerUpSpawns()
 	{
@@ -105,11 +107,15 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void TheParameterMenuRunsItsCommandWithAnEditedInt()
+	public void TheParameterMenuRunsItsCommandWithAnEditedIntOrAStringWithSpaces()
 	{
 		Game.Reset();
-		var menu = ((GameObject)Object.Instantiate(Resources.Load("QConsole/DebugParameterMenu"))).GetComponent<DebugParameterMenu>();
-		menu.CreateModifiers(new Command("Tune", typeof(ExtrasTests).GetMethod("Tune", BindingFlags.Static | BindingFlags.NonPublic)));
+		DebugParameterMenu Menu(string command) {
+			var made = ((GameObject)Object.Instantiate(Resources.Load("QConsole/DebugParameterMenu"))).GetComponent<DebugParameterMenu>();
+			made.CreateModifiers(new Command(command, typeof(ExtrasTests).GetMethod(command, BindingFlags.Static | BindingFlags.NonPublic)));
+			return made;
+		}
+		var menu = Menu("Tune");
 		Assert.Equal(2f, menu.GetComponentInChildren<Slider>().minValue);
 		Player.Click("IntModifier(Clone)/btn_rightButton");
 		Assert.Contains("txt_parameter: \"8\"", Player.Screen());
@@ -118,6 +124,10 @@ public class ExtrasTests
 		Player.Click("ctn_twoButton/btn_leftButton");
 		Assert.Equal(new object[] { 8, 1f, false, Speed.Slow }, ran);
 		Assert.False(menu.gameObject.activeSelf);
+
+		Menu("Greet").GetComponentInChildren<InputField>().text = "Anne Marie";
+		Player.Click("ctn_twoButton/btn_leftButton");
+		Assert.Equal(new object[] { "Anne Marie", null }, ran); // the title left unedited
 	}
 
 	[Fact]
