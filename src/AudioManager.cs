@@ -30,9 +30,9 @@ public class AudioClipsDirectory : ScriptableObject {
     }
 
     public enum PRIORITY {
-        LOW = 64,
+        LOW = 192,
         MEDIUM = 128,
-        HIGH = 192
+        HIGH = 64
     }
 }
 

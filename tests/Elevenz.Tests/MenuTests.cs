@@ -126,6 +126,9 @@ public class MenuTests
 		audio.Play2DAudioOnSourcePool("NO_SUCH_SOUND");
 		Assert.Contains("Audio clip resource not found: NO_SUCH_SOUND", logs);
 		audio.PlayAudioOnSource(null, "BUTTON_TAP"); // a unit without a source plays nothing
+		ids[0].priority = AudioClipsDirectory.PRIORITY.HIGH;
+		audio.PlayAudioOnSource(audio.sfxAudioSource, ids[0].id);
+		Assert.InRange(audio.sfxAudioSource.priority, 0, 127); // Unity keeps the lower numbers when voices run out
 
 		audio.PlayAmbientTrack("AMBIENT_GAME");
 		Assert.Equal("ambient_game", audio.bgMusic.clip.name);
