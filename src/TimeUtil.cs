@@ -63,14 +63,19 @@ public static class TimeUtil
 	{
 		TimeSpan t = TimeSpan.FromSeconds(seconds);
 		string amPm = "am"; // 12 AM/PM Single Digit
-		// t.Hours wraps at 24, so 90000 seconds shows as "1:00:00". In 12-hour mode, hour 0 stays
-		// 0 and hour 12 stays "am".
+		// t.Hours wraps at 24, so 90000 seconds shows as "1:00:00". In 12-hour mode, hour 0 shows
+		// as 12 am and hour 12 as 12 pm.
 		int hours = t.Hours;
 		
-		if( ! use24hrFormat && hours > 12 )
+		if( ! use24hrFormat && hours >= 12 )
 		{
 			hours -= 12;
 			amPm = "pm";
+		}
+		
+		if( ! use24hrFormat && hours == 0 )
+		{
+			hours = 12;
 		}
 		
 		string niceTime;

@@ -18,9 +18,12 @@ public class LibsTests
 	}
 
 	[Fact]
-	public void TheUtilitiesFindEachComponentOnce()
+	public void TheUtilitiesTellTwelveHourTimeAndFindEachComponentOnce()
 	{
 		Game.Reset();
+		Assert.Equal("12:05:00 am", TimeUtil.SecondsToNiceClockString(300, false, true));
+		Assert.Equal("12:30:00 pm", TimeUtil.SecondsToNiceClockString(45000, false, true));
+
 		var parent = new GameObject("parent", typeof(AudioSource));
 		new GameObject("child", typeof(AudioSource)).transform.SetParent(parent.transform);
 		int played = 0;
