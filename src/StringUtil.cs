@@ -93,9 +93,8 @@ static class StringUtil
 		// "item10" and "a9" becomes "a10".
 		string nextNumber = Regex.Match (name, @"\d+").Value;
 		if (nextNumber.Length > 0) {
-			// Splitting on the digits also splits at any later copy of them, so only the text up
-			// to the next copy is kept after the number.
-			string[] splitByNum = name.Split(new string[]{nextNumber}, StringSplitOptions.None);
+			// Split at the first copy only, so a later copy of the digits stays in the tail.
+			string[] splitByNum = name.Split(new string[]{nextNumber}, 2, StringSplitOptions.None);
 			int number = Convert.ToInt32(nextNumber) + 1;
 
 			string formatNum = number.ToString ("D" + nextNumber.Length);

@@ -18,9 +18,11 @@ public class LibsTests
 	}
 
 	[Fact]
-	public void TheUtilitiesTellTwelveHourTimeAndFindEachComponentOnce()
+	public void TheUtilitiesIncrementANameTellTwelveHourTimeAndFindEachComponentOnce()
 	{
 		Game.Reset();
+		Assert.True(StringUtil.IncrementNameWIP("shot7_7.png", out string next));
+		Assert.Equal("shot8_7.png", next);
 		Assert.Equal("12:05:00 am", TimeUtil.SecondsToNiceClockString(300, false, true));
 		Assert.Equal("12:30:00 pm", TimeUtil.SecondsToNiceClockString(45000, false, true));
 
