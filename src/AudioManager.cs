@@ -338,9 +338,9 @@ public class AudioManager : SingletonBehaviour<AudioManager> {
                 mutedVolume = AudioListener.volume;
                 AudioListener.volume = 0f;
             }
-        } else {
-            // Without savePrefs the flag and prefs stay unchanged and mutedVolume is overwritten
-            // each call; a second call stores 0.
+        } else if (AudioListener.volume > 0f) {
+            // Without savePrefs the flag and prefs stay unchanged; a listener already silenced
+            // keeps the volume saved before, so a second call does not store 0.
             mutedVolume = AudioListener.volume;
             AudioListener.volume = 0f;
         }
