@@ -42,8 +42,9 @@ public class CoinDoublerMenu : MenuHandler {
         if (mainMenuDDS) {
             mainMenuDDS.RegisterUIInteraction("OnHomeClick", OnHomeClick);
             mainMenuDDS.RegisterUIInteraction("OnBuyCoinDoublerClick", OnBuyCoinDoublerClick);
-            // OK reuses the buy handler, which returns home once the upgrade is owned.
-            mainMenuDDS.RegisterUIInteraction("OnOkClick", OnBuyCoinDoublerClick);
+            // OK dismisses a message by returning home, so an error message does not start a new
+            // purchase.
+            mainMenuDDS.RegisterUIInteraction("OnOkClick", OnHomeClick);
             mainMenuDDS.RegisterUIInteraction("OnPlayAdClick", OnPlayAdClick);
         }
     }

@@ -54,9 +54,9 @@ public class NoAdsMenu : MenuHandler
         {
             mainMenuDDS.RegisterUIInteraction("OnHomeClick", OnHomeClick);
             mainMenuDDS.RegisterUIInteraction("OnBuyClick", OnBuyClick);
-            // The OK button shares the buy handler; once ad removal is owned that handler just
-            // returns home.
-            mainMenuDDS.RegisterUIInteraction("OnOkClick", OnBuyClick);
+            // OK dismisses a message by returning home, so an error message does not start a new
+            // purchase.
+            mainMenuDDS.RegisterUIInteraction("OnOkClick", OnHomeClick);
             mainMenuDDS.RegisterUIInteraction("OnPurchaseRestoreClick", OnPurchaseRestoreClick);
         }
     }
