@@ -35,8 +35,8 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
 	public float pupMultiplier = 2.0f;
 
 	/// <summary>
-	/// Field initialisers run before this body, so the timer starts from the default value, not any
-	/// Inspector value; Update only reloads startingTimeSeconds after the first run-out.
+	/// Field initialisers run before this body, so this sets the timer from the default value; Start
+	/// sets it again once Inspector values are in.
 	/// </summary>
 	public ComboTrackerProto()
 	{
@@ -82,6 +82,7 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
 	{
         playingSpace = GameObject.Find("PlayingField").GetComponent<PlayingSpace>();
         InputFriend.Instance.AddListener(this);
+        timeRemaining = startingTimeSeconds;
 	}
 
 	public void AddSquareDrag(SquareProto square)
