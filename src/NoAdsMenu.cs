@@ -23,6 +23,7 @@ public class NoAdsMenu : MenuHandler
         base.MenuLoaded(menu);
         SetDefaults();
         SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        sceneReady = true;
     }
    
     void SetDefaults()
