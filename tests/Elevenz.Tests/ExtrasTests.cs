@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using I2.Loc;
 using QConsole;
@@ -27,8 +29,10 @@ public class ExtrasTests
 
 	static void Tune([DefaultValue(7)] int count, [CommandRange(2, 4)] float scale, bool loud, Speed speed) { ran = new object[] { count, scale, loud, speed }; }
 
+	static void Greet(string name, string title) { ran = new object[] { name, title }; }
+
 	[Fact]
-	public void ThePrototypeScoresAChainOfElevenAndABombTakesItsBlock()
+	public void ThePrototypeScoresAChainOfElevenABombTakesItsBlockAndEachPowerUpSpawns()
 	{
 		Game.Start("Prototype");
 		Player.Frames(2);
@@ -50,6 +54,17 @@ public class ExtrasTests
 		var screen = Player.Screen();
 		Assert.Contains("score: \"166\"", screen); // 4 + the bomb's 3x3 block: 9 squared, times 1 power-up times 2
 		Assert.Contains("timer: \"71\"", screen); // 60, less a third of a second, plus a second for each of the 11 squares
+
+		// A chain of five always spawns a power-up; with the default chances each kind comes up.
+		var spawned = new HashSet<string>();
+		UnityEngine.Random.InitState(5);
+		for (int n = 0; n < 12; n++) {
+			for (int x = 0; x < 5; x++) { At(x, 4).numValue = x == 4 ? 1 : x + 1; At(x, 4).powerUp = null; }
+			Player.Drag(Path(0, 4), Path(1, 4), Path(2, 4), Path(3, 4), Path(4, 4));
+			foreach (var square in space.GetComponentsInChildren<SquareProto>())
+				if (square.powerUp != null) { spawned.Add(square.powerUp); square.powerUp = null; }
+		}
+		Assert.Equal(new[] { "bomb", "double", "star" }, spawned.OrderBy(p => p));
 
 		Player.Click("ResetButton");
 		Assert.Contains("score: \"0\"", Player.Screen());
@@ -112,11 +127,15 @@ public class ExtrasTests
 	}
 
 	[Fact]
-	public void TheParameterMenuRunsItsCommandWithAnEditedInt()
+	public void TheParameterMenuRunsItsCommandWithAnEditedIntOrAStringWithSpaces()
 	{
 		Game.Reset();
-		var menu = ((GameObject)Object.Instantiate(Resources.Load("QConsole/DebugParameterMenu"))).GetComponent<DebugParameterMenu>();
-		menu.CreateModifiers(new Command("Tune", typeof(ExtrasTests).GetMethod("Tune", BindingFlags.Static | BindingFlags.NonPublic)));
+		DebugParameterMenu Menu(string command) {
+			var made = ((GameObject)Object.Instantiate(Resources.Load("QConsole/DebugParameterMenu"))).GetComponent<DebugParameterMenu>();
+			made.CreateModifiers(new Command(command, typeof(ExtrasTests).GetMethod(command, BindingFlags.Static | BindingFlags.NonPublic)));
+			return made;
+		}
+		var menu = Menu("Tune");
 		Assert.Equal(2f, menu.GetComponentInChildren<Slider>().minValue);
 		Player.Click("IntModifier(Clone)/btn_rightButton");
 		Assert.Contains("txt_parameter: \"8\"", Player.Screen());
@@ -125,6 +144,10 @@ public class ExtrasTests
 		Player.Click("ctn_twoButton/btn_leftButton");
 		Assert.Equal(new object[] { 8, 1f, false, Speed.Slow }, ran);
 		Assert.False(menu.gameObject.activeSelf);
+
+		Menu("Greet").GetComponentInChildren<InputField>().text = "Anne Marie";
+		Player.Click("ctn_twoButton/btn_leftButton");
+		Assert.Equal(new object[] { "Anne Marie", null }, ran); // the title left unedited
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using FullSerializer;
+using UnityEngine;
 using Xunit;
 
 public class LibsTests
@@ -14,6 +15,23 @@ public class LibsTests
 		Assert.Equal("Anonymous", LocalisationUtil.GetLocalizedString("MNU_Anonymous", 3));
 		Assert.Equal("NO_SUCH_TERM", StringUtil.TryGetLocalizedString("NO_SUCH_TERM"));
 		Assert.Equal("NO_SUCH_TERM", LocalisationUtil.TryGetLocalizedString("NO_SUCH_TERM"));
+	}
+
+	[Fact]
+	public void TheUtilitiesIncrementANameTellTwelveHourTimeAndFindEachComponentOnce()
+	{
+		Game.Reset();
+		Assert.True(StringUtil.IncrementNameWIP("shot7_7.png", out string next));
+		Assert.Equal("shot8_7.png", next);
+		Assert.Equal("12:05:00 am", TimeUtil.SecondsToNiceClockString(300, false, true));
+		Assert.Equal("12:30:00 pm", TimeUtil.SecondsToNiceClockString(45000, false, true));
+
+		var parent = new GameObject("parent", typeof(AudioSource));
+		new GameObject("child", typeof(AudioSource)).transform.SetParent(parent.transform);
+		int played = 0;
+		parent.ForEachComponent<AudioSource>(s => played++);
+		Assert.Equal(2, played);
+		Assert.Equal(2, parent.GetComponentsWhere<AudioSource>(s => true).Length);
 	}
 
 	[Fact]
