@@ -19,7 +19,7 @@ public class AssetBundleManagerInitializer : MonoBehaviour
 
     protected IEnumerator Initialize()
     {
-        var assBunCreatoreObject = SingletonBehaviour<AssetBundles.AssetBundleManager>.Instance;
+        var assBunCreatoreObject = AssetBundles.AssetBundleManager.Instance;
         var trans = assBunCreatoreObject.transform;
         trans.localScale = Vector3.one;
 

@@ -62,7 +62,7 @@ public abstract class AuthenticationStep
 
 	protected void ManageRetries( string fabricAnswerLogStringOnClosingFailedDialog, string debugStatusInfo, int maxSilentRetries = 5, float timeToWaitBetweenRetries = 0f )
 	{
-		BaaSManager baasMan = SingletonBehaviour<BaaSManager>.Instance;
+		BaaSManager baasMan = BaaSManager.Instance;
 
 		// Queues a retry only while failures stay under the limit; past it the step is neither
 		// done nor retried.

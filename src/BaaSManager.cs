@@ -135,7 +135,7 @@ public class BaaSManager : SingletonBehaviour<BaaSManager>, IGameWorldStorage
 		{
 			Debug.Log("Initializing Facebook...");
 			Facebook.Unity.FB.Init(FacebookConnect); 
-			SingletonBehaviour<AnalyticsManager>.Instance.SendEvent("FBInit");
+			AnalyticsManager.Instance.SendEvent("FBInit");
 		}
 		else
 		{

@@ -15,11 +15,11 @@ public class CoinDoublerMenu : MenuHandler {
     protected override void MenuLoaded(GameObject menu) {
         base.MenuLoaded(menu);
         SetDefaults();
-        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        SceneLoader.Instance.SceneIsReady();
     }
 
     void SetDefaults() {
-        alreadyGotCoinDoubler = SingletonBehaviour<PlayerDataManager>.Instance.OwnsCoinDoubler;
+        alreadyGotCoinDoubler = PlayerDataManager.Instance.OwnsCoinDoubler;
 
         // Reset on each load so Update polls IAP readiness again.
         waitingForIapToInitialise = true;
@@ -62,8 +62,8 @@ public class CoinDoublerMenu : MenuHandler {
     /// The other screens' video is the coin video, so it replaces a doubler video left unwatched.
     /// </summary>
     void OnHomeClick() {
-        SingletonBehaviour<AdManager>.Instance.RequestVideoAd(AdManager.VideoType.COINAGE);
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        AdManager.Instance.RequestVideoAd(AdManager.VideoType.COINAGE);
+        SceneLoader.Instance.LoadScene("HomeScene");
     }
 
     void OnBuyCoinDoublerClick() {
@@ -74,7 +74,7 @@ public class CoinDoublerMenu : MenuHandler {
 
         // False means the purchase could not start. Otherwise the outcome arrives through
         // BuySucceed or BuyFail.
-        bool result = SingletonBehaviour<IAPManager>.Instance.BuyProductID(SingletonBehaviour<IAPManager>.Instance.GetProductIdByKey("coindoubler"), BuySucceed, BuyFail);
+        bool result = IAPManager.Instance.BuyProductID(IAPManager.Instance.GetProductIdByKey("coindoubler"), BuySucceed, BuyFail);
  
         if (result == false) {
             ShowMessage("MNU_IAPError", true);
@@ -82,7 +82,7 @@ public class CoinDoublerMenu : MenuHandler {
     }
 
     void OnPlayAdClick() {
-        SingletonBehaviour<AdManager>.Instance.ShowVideoAd(VideoAdSuccessCallback, VideoAdFailCallback);
+        AdManager.Instance.ShowVideoAd(VideoAdSuccessCallback, VideoAdFailCallback);
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ public class CoinDoublerMenu : MenuHandler {
     }
 
     void BuySucceed() {
-        SingletonBehaviour<PlayerDataManager>.Instance.OwnsCoinDoubler = true;
+        PlayerDataManager.Instance.OwnsCoinDoubler = true;
         alreadyGotCoinDoubler = true;
         ShowMessage("MNU_CoinDoublerSuccess", true);
     }
@@ -149,17 +149,17 @@ public class CoinDoublerMenu : MenuHandler {
             
             // Polls every frame until IAP reports ready, then runs this block once.
             if (waitingForIapToInitialise) { 
-                if (SingletonBehaviour<IAPManager>.Instance.IsInitialized()) {
+                if (IAPManager.Instance.IsInitialized()) {
                     waitingForIapToInitialise = false;
                     // Checks both the stored ownership and the local flag, so a purchase or ad
                     // reward on this screen keeps the buy panel away.
-                    if (!SingletonBehaviour<PlayerDataManager>.Instance.OwnsCoinDoubler && !alreadyGotCoinDoubler) {
+                    if (!PlayerDataManager.Instance.OwnsCoinDoubler && !alreadyGotCoinDoubler) {
                         KillBuyPanelPrefab();
                         mainMenuDDS.SetData("CoinDoublerBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("CDBuy") as SolberexPrefab);
                         dsp.OnTrigger(mainMenuDDS, "CoinDoublerBuyPanel", null);
-                        SingletonBehaviour<AdManager>.Instance.RequestVideoAd(AdManager.VideoType.COINDOUBLER);
+                        AdManager.Instance.RequestVideoAd(AdManager.VideoType.COINDOUBLER);
 
-                        string price = SingletonBehaviour<IAPManager>.Instance.GetLocalisedPriceForIapByKey("coindoubler");
+                        string price = IAPManager.Instance.GetLocalisedPriceForIapByKey("coindoubler");
                         mainMenuDDS.SetData("CoinDoublerPrice", price);
                     }
                 }

@@ -23,9 +23,9 @@ public class DLCMenu : MonoBehaviour {
         dsp = menu.GetComponent<DataSourceDynamicProvider>();
         dsp.SetSource(data);
 
-        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        SceneLoader.Instance.SceneIsReady();
 
-        DLCManager dlcManager = SingletonBehaviour<DLCManager>.Instance;
+        DLCManager dlcManager = DLCManager.Instance;
         // Without a DLCManager, bundlesLoading stays false and no progress is shown.
         if (dlcManager) {
             bundlesLoading = true;
@@ -43,14 +43,14 @@ public class DLCMenu : MonoBehaviour {
 
     void BundlesLoaded() {
         bundlesLoading = false;
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        SceneLoader.Instance.LoadScene("HomeScene");
     }
 
     void Update() {
         if (bundlesLoading) {
-            data.SetData("fillProgress", SingletonBehaviour<DLCManager>.Instance.CurrentBundleProgress.ToString());
+            data.SetData("fillProgress", DLCManager.Instance.CurrentBundleProgress.ToString());
             // Shown as processed over requested, e.g. "2/5".
-            data.SetData("bundleProgress", SingletonBehaviour<DLCManager>.Instance.BundlesProcessed + "/" + SingletonBehaviour<DLCManager>.Instance.TotalBundlesRequested);
+            data.SetData("bundleProgress", DLCManager.Instance.BundlesProcessed + "/" + DLCManager.Instance.TotalBundlesRequested);
         }
     }
 }

@@ -15,7 +15,7 @@ public class FTUEMenu : MenuHandler {
     protected override void MenuLoaded(GameObject menu) {
         base.MenuLoaded(menu);
         SetDefaults();
-        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        SceneLoader.Instance.SceneIsReady();
     }
 
     void SetDefaults() {
@@ -44,7 +44,7 @@ public class FTUEMenu : MenuHandler {
     }
 
     void OnHomeClick() {
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        SceneLoader.Instance.LoadScene("HomeScene");
     }
 
     void SetActivePage(int which) {
@@ -58,8 +58,8 @@ public class FTUEMenu : MenuHandler {
         pageIndex++;
         // Tapping on the last page (index 2 becoming 3) logs completion and loads HomeScene.
         if (pageIndex >= numPages) {
-            SingletonBehaviour<AnalyticsManager>.Instance.SendEvent("FTUEComplete");
-            SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+            AnalyticsManager.Instance.SendEvent("FTUEComplete");
+            SceneLoader.Instance.LoadScene("HomeScene");
         } else {
             SetActivePage(pageIndex);
         }
@@ -69,12 +69,12 @@ public class FTUEMenu : MenuHandler {
         base.Update();
 
         if (Input.GetKeyUp(KeyCode.Escape)) {
-            SingletonBehaviour<AnalyticsManager>.Instance.SendEvent("FTUEBackButton");
+            AnalyticsManager.Instance.SendEvent("FTUEBackButton");
 
             pageIndex--;
             // Escape on the first page (index 0 becoming -1) leaves to HomeScene.
             if (pageIndex < 0) {
-                SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+                SceneLoader.Instance.LoadScene("HomeScene");
             } else {
                 SetActivePage(pageIndex);
             }

@@ -16,6 +16,6 @@ public class FtueClicks : MonoBehaviour
 
     public void ClickedOnAThing() {
         // Any click on this object loads HomeScene through the SceneLoader singleton.
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");   
+        SceneLoader.Instance.LoadScene("HomeScene");   
     }
 }

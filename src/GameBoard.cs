@@ -127,7 +127,7 @@ public class GameBoard
             // plays the board-clear sound instead of the normal one.
             if (!CheckBoardUsage())
             {
-                SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("CHAIN_COMPLETED_CORRECT");
+                AudioManager.Instance.Play2DAudioOnSourcePool("CHAIN_COMPLETED_CORRECT");
             }
 
             // The chain length here includes any squares a bomb added.
@@ -137,7 +137,7 @@ public class GameBoard
         }
         else
         {
-            SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("CHAIN_COMPLETED_INCORRECT");
+            AudioManager.Instance.Play2DAudioOnSourcePool("CHAIN_COMPLETED_INCORRECT");
         }
 
         // The chain is always cleared. resetColor is set only when the sum missed the goal.
@@ -216,7 +216,7 @@ public class GameBoard
             // square pitch of 1.2.
             float pitch = data.GetClickPitchStart() + ((currentChain.Count - 1) * data.GetClickPitchIncrement());
 
-            SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("SQUARE_CLICK", pitch: pitch);
+            AudioManager.Instance.Play2DAudioOnSourcePool("SQUARE_CLICK", pitch: pitch);
 
             return true;
         }
@@ -359,7 +359,7 @@ public class GameBoard
 
             if (!playedHighScoreSound && TotalScore > highestScore)
             {
-                SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("NEW_HIGH_SCORE");
+                AudioManager.Instance.Play2DAudioOnSourcePool("NEW_HIGH_SCORE");
                 playedHighScoreSound = true;
             }
         }
@@ -398,7 +398,7 @@ public class GameBoard
                 return false;
         }
 
-        SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("BOARD_CLEAR");
+        AudioManager.Instance.Play2DAudioOnSourcePool("BOARD_CLEAR");
 
         // The multiplier rises by the increment on each full clear and stops at the configured
         // maximum.

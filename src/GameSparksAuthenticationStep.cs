@@ -32,7 +32,7 @@ public class GameSparksAuthenticationStep : AuthenticationStep
 			if ( OnSuccessCallback != null )
 				OnSuccessCallback( response );
 
-			SingletonBehaviour<BaaSManager>.Instance.UserId = response.UserId;
+			BaaSManager.Instance.UserId = response.UserId;
 			Answers.LogCustom( "AuthenticateDevice.GameSparksAuthStep.Success" );
 		}
 		else

@@ -59,7 +59,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
     protected virtual void InitGame()
     {
         //spawn a game board
-        board = new GameBoard(boardData, SingletonBehaviour<PlayerDataManager>.Instance.highScore);
+        board = new GameBoard(boardData, PlayerDataManager.Instance.highScore);
         board.AddListener(this);
 
         //put stuff onto the ddf template thing
@@ -74,15 +74,15 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
         dsp.SetSource(mainMenuDDS);
 
         //set up coin / shells shennanigans
-        SingletonBehaviour<PlayerDataManager>.Instance.currencyToEarn = 0;
+        PlayerDataManager.Instance.currencyToEarn = 0;
 
         //start getting an interstitial ready
-        SingletonBehaviour<AdManager>.Instance.RequestInterstitial();
+        AdManager.Instance.RequestInterstitial();
 
-        SingletonBehaviour<AudioManager>.Instance.StopAmbientTrack();
-        SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("START_COUNTDOWN");
+        AudioManager.Instance.StopAmbientTrack();
+        AudioManager.Instance.Play2DAudioOnSourcePool("START_COUNTDOWN");
 
-        coinDoublerActive = SingletonBehaviour<PlayerDataManager>.Instance.OwnsCoinDoubler;
+        coinDoublerActive = PlayerDataManager.Instance.OwnsCoinDoubler;
 
         timerBar = dsp.GetObjectWithSourceField("timer_base") as GameObject;
 
@@ -259,7 +259,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
             pauseMenu.Show();
             
             //doesnt display correctly if shown before hand
-            SingletonBehaviour<AdManager>.Instance.HideBanner();
+            AdManager.Instance.HideBanner();
         }
     }
 
@@ -348,7 +348,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
         {
             
             if (!gameIsReady && !isPaused) 
-                SingletonBehaviour<AudioManager>.Instance.PlayAmbientTrack("AMBIENT_GAME");
+                AudioManager.Instance.PlayAmbientTrack("AMBIENT_GAME");
             
             gameIsReady = true;
         }
@@ -376,13 +376,13 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
         float emergencyTime = board.data.GetEmergencyTimeRemaining();
 
         if (board.TimeRemaining <= emergencyTime && !wasInEmergencyZone) {
-            SingletonBehaviour<AudioManager>.Instance.countDownSource.Play();
+            AudioManager.Instance.countDownSource.Play();
             wasInEmergencyZone = true;
             timerBar.GetComponent<SkadiSpriteDataField>().styleSourceField = "TimerEmergency";
         }
 
         if(board.TimeRemaining > emergencyTime && wasInEmergencyZone) {
-            SingletonBehaviour<AudioManager>.Instance.countDownSource.Stop();
+            AudioManager.Instance.countDownSource.Stop();
             wasInEmergencyZone = false;
             timerBar.GetComponent<SkadiSpriteDataField>().styleSourceField = "Timer";
         }
@@ -390,15 +390,15 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
         //if time runs out, the game is over; we need to trigger the scene change here
         if (board.TimeRemaining <= 0f && !isGameOver) {
             GameOver();
-            SingletonBehaviour<AudioManager>.Instance.countDownSource.Stop();
+            AudioManager.Instance.countDownSource.Stop();
         }
     }
     
     private void GameOver() {
-        PlayerDataManager pdm = SingletonBehaviour<PlayerDataManager>.Instance;
+        PlayerDataManager pdm = PlayerDataManager.Instance;
         pdm.gameScore = board.TotalScore;
 
-        SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("GAME_OVER");
+        AudioManager.Instance.Play2DAudioOnSourcePool("GAME_OVER");
         
         if (board.TotalScore > pdm.highScore) {
             //new high score
@@ -408,20 +408,20 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
         }
 
         //coins and shellies
-        SingletonBehaviour<PlayerDataManager>.Instance.currencyToEarn += CalculateCoinsEarned(boardTimer);
+        PlayerDataManager.Instance.currencyToEarn += CalculateCoinsEarned(boardTimer);
 
         
 
         //now load the gameover scene
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("GameoverScene");
+        SceneLoader.Instance.LoadScene("GameoverScene");
 
         isGameOver = true;
 
         SendEndGameAnalytics();
-        SingletonBehaviour<AudioManager>.Instance.StopAmbientTrack();
+        AudioManager.Instance.StopAmbientTrack();
         
         //destroy the banner ad
-        SingletonBehaviour<AdManager>.Instance.HideBanner();
+        AdManager.Instance.HideBanner();
     }
 
     //puts everything back to how it started
@@ -452,8 +452,8 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
         gameIsReady = false;
         startingCountdown = boardData.GetPreCountdown();
 
-        SingletonBehaviour<AudioManager>.Instance.StopAmbientTrack();        
-        SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool("START_COUNTDOWN");
+        AudioManager.Instance.StopAmbientTrack();        
+        AudioManager.Instance.Play2DAudioOnSourcePool("START_COUNTDOWN");
 
     }
 
@@ -461,7 +461,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
 
     //analytics done through analytics manager only.
     private void SendEndGameAnalytics() {
-        AnalyticsManager am = SingletonBehaviour<AnalyticsManager>.Instance;
+        AnalyticsManager am = AnalyticsManager.Instance;
         if (am != null) {
             var evtParams = new Dictionary<string, object>();
             evtParams.Add("GameTime", boardTimer);
@@ -679,7 +679,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
             var audioKey = board.data.GetAudioForPowerup(square.powerUp.type);
 
             if (!audioKey.IsNullOrEmpty()) {
-                SingletonBehaviour<AudioManager>.Instance.Play2DAudioOnSourcePool(audioKey);
+                AudioManager.Instance.Play2DAudioOnSourcePool(audioKey);
                 hasPlayedPowerUpSound = true;
             }
         }
@@ -696,7 +696,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
 
             createdMultiplier = true;
         }
-        SingletonBehaviour<PlayerDataManager>.Instance.currencyToEarn++;
+        PlayerDataManager.Instance.currencyToEarn++;
         mainMenuDDS.SetData("ScoreMultiplier", "x" + board.boardMultiplier);
     }
     

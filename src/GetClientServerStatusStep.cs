@@ -3,7 +3,7 @@ public class GetClientServerStatusStep : AuthenticationStep
 	protected override void DoStep()
 	{
 		// The failure path retries with the default limit of five.
-		SingletonBehaviour<BaaSManager>.Instance.GetClientServerStatus( s =>
+		BaaSManager.Instance.GetClientServerStatus( s =>
 		{
 			// no maintenance menu/required version menu and server is ok
 			StepSuccessful();

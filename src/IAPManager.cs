@@ -72,8 +72,8 @@ public class IAPManager : SingletonBehaviour<IAPManager>, IStoreListener
         if(goToNoAdsScreenNextUpdate)
         {
             goToNoAdsScreenNextUpdate = false;
-            SingletonBehaviour<AdManager>.Instance.KillBanner();
-            SingletonBehaviour<SceneLoader>.Instance.LoadScene("NoAdsScene");
+            AdManager.Instance.KillBanner();
+            SceneLoader.Instance.LoadScene("NoAdsScene");
         }
     }
 
@@ -203,8 +203,8 @@ public class IAPManager : SingletonBehaviour<IAPManager>, IStoreListener
         {
             if (String.Equals(args.purchasedProduct.definition.id, buyable.productId))
             {
-                SingletonBehaviour<PlayerDataManager>.Instance.SetKey(buyable.prefsKey, "yabba dabba dooo");
-                SingletonBehaviour<PlayerDataManager>.Instance.RefreshIAP();
+                PlayerDataManager.Instance.SetKey(buyable.prefsKey, "yabba dabba dooo");
+                PlayerDataManager.Instance.RefreshIAP();
                 productFound = true;
 
                 // If we're restoring purchases, load the no ads screen on the next update
@@ -219,7 +219,7 @@ public class IAPManager : SingletonBehaviour<IAPManager>, IStoreListener
 
         if (successCB != null) successCB.Invoke();
 
-        SingletonBehaviour<AnalyticsManager>.Instance.SendPurchase(Convert.ToSingle(args.purchasedProduct.metadata.localizedPrice), args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.definition.id);
+        AnalyticsManager.Instance.SendPurchase(Convert.ToSingle(args.purchasedProduct.metadata.localizedPrice), args.purchasedProduct.metadata.isoCurrencyCode, args.purchasedProduct.definition.id);
 
         // Return a flag indicating whether this product has completely been received, or if the application needs 
         // to be reminded of this purchase at next app launch. Use PurchaseProcessingResult.Pending when still 

@@ -27,7 +27,7 @@ public class InitElevenz : MonoBehaviour
     void Update()
 	{
         // The flag makes the bundle load start only once, on the first frame the manager exists.
-        if( SingletonBehaviour<BaaSManager>.Instance && !loadingBundles )
+        if( BaaSManager.Instance && !loadingBundles )
         {
             GameObject msgObj = GameObject.Find("loadingmessage");
             msgObj.transform.GetComponentInChildren< TMPro.TextMeshProUGUI >().text = "loading themes...";
@@ -46,7 +46,7 @@ public class InitElevenz : MonoBehaviour
     }
     void LoadBundlesFromStreamingAssets()
     {
-        DLCManager dlcm = SingletonBehaviour<DLCManager>.Instance;
+        DLCManager dlcm = DLCManager.Instance;
         if( dlcm )
         {
             dlcm.SetDownloadCompleteCallback( BundlesLoaded );

@@ -76,7 +76,7 @@ public class LeaderboardMenu : MenuHandler
         base.MenuLoaded(menu);
         SetDefaults();
         InitLeaderboard();
-        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        SceneLoader.Instance.SceneIsReady();
     }
 
     /// <summary>
@@ -93,26 +93,26 @@ public class LeaderboardMenu : MenuHandler
         aroundMeLeaderboard = new List<EntryInfo>();
         friendLeaderboard = new List<EntryInfo>();
         friendAroundLeaderboard = new List<EntryInfo>();
-        mainMenuDDS.SetData("CurrencyAmount", SingletonBehaviour<PlayerDataManager>.Instance.currency.ToString());
+        mainMenuDDS.SetData("CurrencyAmount", PlayerDataManager.Instance.currency.ToString());
         playerGrid = new GridLayoutData();
         playerGrid.prefab = (mainMenuDDS.GetData<SkadiPrefab>("PlayerEntry") as SkadiPrefab);
         playerGrid.data.Clear();
         // Without GameSparks nothing is fetched, canFetch stays false and both tab buttons do
         // nothing.
-        if (SingletonBehaviour<BaaSManager>.Instance.GameSparksAvail())
+        if (BaaSManager.Instance.GameSparksAvail())
         {
             ConnectToLeaderboards();
         }
         // The welcome popup is shown once per player; the flag is set before the popup is closed,
         // so an early exit still counts as seen.
-        if (!SingletonBehaviour<PlayerDataManager>.Instance.SeenLeaderboard)
+        if (!PlayerDataManager.Instance.SeenLeaderboard)
         {
             dsp.OnTrigger(mainMenuDDS, "LeaderboardPopup", (GameObject obj) =>
             {
                 socialMessage = obj;
             });
             mainMenuDDS.SetData("SocialMessage", "MNU_SocialWelcome");
-            SingletonBehaviour<PlayerDataManager>.Instance.SeenLeaderboard = true;
+            PlayerDataManager.Instance.SeenLeaderboard = true;
         }
     }
 
@@ -355,7 +355,7 @@ public class LeaderboardMenu : MenuHandler
             }
             else
             {
-                SingletonBehaviour<BaaSManager>.Instance.AuthenticateViaDevice();
+                BaaSManager.Instance.AuthenticateViaDevice();
                 reject.Invoke(new Exception("FB Not Initialized"));
             }
         });
@@ -366,14 +366,14 @@ public class LeaderboardMenu : MenuHandler
     {
         Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
-            if (SingletonBehaviour<BaaSManager>.Instance.connectedToFacebook)
+            if (BaaSManager.Instance.connectedToFacebook)
             {
                 resolve.Invoke();
             }
             else
             {
                 // A refused login turns off retries so the user is not prompted again in a loop.
-                SingletonBehaviour<BaaSManager>.Instance.FacebookLogin().Then(resolve).Catch(delegate(Exception exception)
+                BaaSManager.Instance.FacebookLogin().Then(resolve).Catch(delegate(Exception exception)
                 {
                     canRetry = false;
                     reject.Invoke(exception);
@@ -429,7 +429,7 @@ public class LeaderboardMenu : MenuHandler
 
     private void OnHomeClick()
     {
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        SceneLoader.Instance.LoadScene("HomeScene");
     }
 
     private void OnGlobalClick()
@@ -495,9 +495,9 @@ public class LeaderboardMenu : MenuHandler
         Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
             // A zero high score is not submitted and counts as success, so later steps still run.
-            if (SingletonBehaviour<PlayerDataManager>.Instance.highScore > 0uL)
+            if (PlayerDataManager.Instance.highScore > 0uL)
             {
-                string score = SingletonBehaviour<PlayerDataManager>.Instance.highScore.ToString();
+                string score = PlayerDataManager.Instance.highScore.ToString();
                 Debug.Log((object)"Posting Score To Leaderboard...");
                 ((GSTypedRequest<GameSparks.Api.Requests.LogEventRequest, LogEventResponse>)new GameSparks.Api.Requests.LogEventRequest().SetEventKey("SUBMITSCORE").SetEventAttribute("SCORE", score)).Send(delegate(LogEventResponse response)
                 {
@@ -555,9 +555,9 @@ public class LeaderboardMenu : MenuHandler
                 else if (((GSTypedResponse)response).Errors.ContainsKey("currentUser") && ((GSTypedResponse)response).Errors.GetString("currentUser").Equals("NOTSOCIAL"))
                 {
                     int ownRank = 1;
-                    string playerName = SingletonBehaviour<BaaSManager>.Instance.socialPlayerName;
-                    string playerScore = SingletonBehaviour<PlayerDataManager>.Instance.highScore.ToString();
-                    string playerFbID = SingletonBehaviour<BaaSManager>.Instance.fbID;
+                    string playerName = BaaSManager.Instance.socialPlayerName;
+                    string playerScore = PlayerDataManager.Instance.highScore.ToString();
+                    string playerFbID = BaaSManager.Instance.fbID;
                     if (playerName.IsNullOrEmpty())
                     {
                         playerName = StringUtil.GetLocalizedString("MNU_You");
@@ -605,7 +605,7 @@ public class LeaderboardMenu : MenuHandler
                         {
                             // Reaching the player inside the top list stops the loop, so entries
                             // after them are not added.
-                            if (entryData.UserId == SingletonBehaviour<BaaSManager>.Instance.UserId)
+                            if (entryData.UserId == BaaSManager.Instance.UserId)
                             {
                                 break;
                             }

@@ -51,7 +51,7 @@ public class MenuHandler : MonoBehaviour
 
     protected virtual void LoadData(Action<DynamicDataSource> uponCreation = null)
     {
-        SkadiData skinSkadiData = SingletonBehaviour<SkinManager>.Instance.GetSkinSkadiData(dataID);
+        SkadiData skinSkadiData = SkinManager.Instance.GetSkinSkadiData(dataID);
         // If no skin data is found, uponCreation is never called and the menu never loads.
         if ((bool)skinSkadiData)
         {
@@ -85,7 +85,7 @@ public class MenuHandler : MonoBehaviour
         // Reports readiness once; subclasses that call SceneIsReady themselves may report twice.
         if (!sceneReady && (bool)dsp && dsp.IsReady())
         {
-            SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+            SceneLoader.Instance.SceneIsReady();
             sceneReady = true;
         }
     }

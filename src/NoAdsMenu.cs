@@ -22,13 +22,13 @@ public class NoAdsMenu : MenuHandler
     {
         base.MenuLoaded(menu);
         SetDefaults();
-        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        SceneLoader.Instance.SceneIsReady();
         sceneReady = true;
     }
    
     void SetDefaults()
     {
-        alreadyGotNoAds = SingletonBehaviour<PlayerDataManager>.Instance.OwnsNoAds;
+        alreadyGotNoAds = PlayerDataManager.Instance.OwnsNoAds;
         // Re-armed on every load so Update swaps in the buy panel once the store finishes
         // initialising.
         waitingForIapToInitialise = true;
@@ -40,7 +40,7 @@ public class NoAdsMenu : MenuHandler
         }
 
         // Clears any restore flag left over from an earlier screen.
-        SingletonBehaviour<IAPManager>.Instance.RestoringPurchases = false;
+        IAPManager.Instance.RestoringPurchases = false;
     }
 
     void SetEnableOkButton(bool enable)
@@ -75,7 +75,7 @@ public class NoAdsMenu : MenuHandler
 
     void OnHomeClick()
     {
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        SceneLoader.Instance.LoadScene("HomeScene");
     }
     
     /// <summary>
@@ -85,12 +85,12 @@ public class NoAdsMenu : MenuHandler
     {
         if (alreadyGotNoAds)
         {
-            SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+            SceneLoader.Instance.LoadScene("HomeScene");
         }
         else
         {
-            bool buySuccess = SingletonBehaviour<IAPManager>.Instance.BuyProductID(
-                        SingletonBehaviour<IAPManager>.Instance.GetProductIdByKey("noads"),
+            bool buySuccess = IAPManager.Instance.BuyProductID(
+                        IAPManager.Instance.GetProductIdByKey("noads"),
                         BuySucceed,
                         BuyFail);
 
@@ -106,7 +106,7 @@ public class NoAdsMenu : MenuHandler
 
     void OnPurchaseRestoreClick()
     {
-        SingletonBehaviour<IAPManager>.Instance.RestorePurchases();
+        IAPManager.Instance.RestorePurchases();
     }
 
     /// <summary>
@@ -115,9 +115,9 @@ public class NoAdsMenu : MenuHandler
     /// </summary>
     void BuySucceed()
     {
-        SingletonBehaviour<PlayerDataManager>.Instance.OwnsNoAds = true;
+        PlayerDataManager.Instance.OwnsNoAds = true;
         alreadyGotNoAds = true;
-        SingletonBehaviour<AdManager>.Instance.KillBanner();
+        AdManager.Instance.KillBanner();
 
         ShowMessage("MNU_NoAdsSuccess", true);
     }
@@ -170,13 +170,13 @@ public class NoAdsMenu : MenuHandler
             dsp.Update();
 
             // Runs once per menu load, on the first frame the store reports initialised.
-            if (waitingForIapToInitialise && SingletonBehaviour<IAPManager>.Instance.IsInitialized())
+            if (waitingForIapToInitialise && IAPManager.Instance.IsInitialized())
             {
                 waitingForIapToInitialise = false;
 
                 // Both flags are checked because a purchase or restore may have finished while
                 // waiting.
-                if(!SingletonBehaviour<PlayerDataManager>.Instance.OwnsNoAds && !alreadyGotNoAds)
+                if(!PlayerDataManager.Instance.OwnsNoAds && !alreadyGotNoAds)
                 {
                     KillBuyPanelPrefab();
                     mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("NoAdsBuy") as SolberexPrefab);
@@ -184,7 +184,7 @@ public class NoAdsMenu : MenuHandler
 
                     // Price comes from the store after initialisation so it is shown in the local
                     // currency.
-                    string priceString = SingletonBehaviour<IAPManager>.Instance.GetLocalisedPriceForIapByKey("noads");
+                    string priceString = IAPManager.Instance.GetLocalisedPriceForIapByKey("noads");
                     mainMenuDDS.SetData("NoAdsPrice", priceString);
                 }
             }

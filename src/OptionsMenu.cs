@@ -13,7 +13,7 @@ public class OptionsMenu : MenuHandler {
 	{
 		base.MenuLoaded(menu);
 		SetDefaults();
-        SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+        SceneLoader.Instance.SceneIsReady();
 	}
 
 	/// <summary>
@@ -21,7 +21,7 @@ public class OptionsMenu : MenuHandler {
 	/// </summary>
 	void SetDefaults()
 	{
-        bool isMuted = SingletonBehaviour<AudioManager>.Instance.Muted;
+        bool isMuted = AudioManager.Instance.Muted;
 
         if (isMuted)
         {
@@ -73,7 +73,7 @@ public class OptionsMenu : MenuHandler {
 	
 	void OnHomeClick()
 	{
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        SceneLoader.Instance.LoadScene("HomeScene");
 	}
 
     /// <summary>
@@ -81,7 +81,7 @@ public class OptionsMenu : MenuHandler {
     /// </summary>
     void OnHelpClick()
     {
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("FTUEScene");
+        SceneLoader.Instance.LoadScene("FTUEScene");
     }
 
     void OnFacebookClick()
@@ -99,25 +99,25 @@ public class OptionsMenu : MenuHandler {
     /// </summary>
     void OnSoundClick()
     {
-        bool isMuted = SingletonBehaviour<AudioManager>.Instance.Muted;
+        bool isMuted = AudioManager.Instance.Muted;
 
         if(isMuted)
         {
             mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOn") as SolberexSprite);
             // Refresh without a source redraws the current data, picking up the new icon.
             dsp.OnRefresh();
-            SingletonBehaviour<AudioManager>.Instance.UnmuteAudio(true);
+            AudioManager.Instance.UnmuteAudio(true);
         }
         else
         {
             mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOff") as SolberexSprite);
             dsp.OnRefresh();        
-            SingletonBehaviour<AudioManager>.Instance.MuteAudio(true);          
+            AudioManager.Instance.MuteAudio(true);          
         }
     }
 
     void OnPurchaseRestoreClick()
     {
-        SingletonBehaviour<IAPManager>.Instance.RestorePurchases();
+        IAPManager.Instance.RestorePurchases();
     }
 }

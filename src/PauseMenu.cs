@@ -34,7 +34,7 @@ public class PauseMenu : MenuHandler
 
     void SetDefaults()
     {
-        bool isMuted = SingletonBehaviour<AudioManager>.Instance.Muted;
+        bool isMuted = AudioManager.Instance.Muted;
 
         if (isMuted)
         {
@@ -97,8 +97,8 @@ public class PauseMenu : MenuHandler
 	void OnHomeClick()
 	{
         // Ambient track is stopped here because Show only paused it.
-        SingletonBehaviour<AudioManager>.Instance.StopAmbientTrack();
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        AudioManager.Instance.StopAmbientTrack();
+        SceneLoader.Instance.LoadScene("HomeScene");
 	}
 
     void OnRestartClick()
@@ -113,7 +113,7 @@ public class PauseMenu : MenuHandler
 
     public void Show()
 	{
-        SingletonBehaviour<AudioManager>.Instance.PauseAmbientMusic();
+        AudioManager.Instance.PauseAmbientMusic();
         // Brought to the front before activation so it draws over the game screen.
         UIUtils.MoveToFront(Menu);
         Menu.gameObject.SetActive(true);
@@ -126,19 +126,19 @@ public class PauseMenu : MenuHandler
 
     void OnSoundClick()
     {
-        bool isMuted = SingletonBehaviour<AudioManager>.Instance.Muted;
+        bool isMuted = AudioManager.Instance.Muted;
 
         if (isMuted)
         {
             mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOn") as SolberexSprite);
             dsp.OnRefresh();
-            SingletonBehaviour<AudioManager>.Instance.UnmuteAudio(true);
+            AudioManager.Instance.UnmuteAudio(true);
         }
         else
         {
             mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOff") as SolberexSprite);
             dsp.OnRefresh();
-            SingletonBehaviour<AudioManager>.Instance.MuteAudio(true);
+            AudioManager.Instance.MuteAudio(true);
         }
     }
 }

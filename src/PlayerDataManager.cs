@@ -150,14 +150,14 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>
 
             JsonUtility.FromJsonOverwrite(json, skins2);
 
-            SingletonBehaviour<SkinManager>.Instance.ownedSkins = skins2;
+            SkinManager.Instance.ownedSkins = skins2;
         }
 
         if (ZPlayerPrefs.HasKey(CURRENT_SKIN))
         {
             string skin = ZPlayerPrefs.GetString(CURRENT_SKIN); //sets current skin to skins array value
 
-            SingletonBehaviour<SkinManager>.Instance.SetSkin(skin);
+            SkinManager.Instance.SetSkin(skin);
         }
 
         if (ZPlayerPrefs.HasKey(BOUGHT_DOUBLER))
@@ -203,14 +203,14 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>
         ZPlayerPrefs.SetULong(HIGH_SCORE, highScore);
 
         // An empty owned list is not written, so stored skins are kept.
-        if (SingletonBehaviour<SkinManager>.Instance.ownedSkins.skins.Count > 0)
+        if (SkinManager.Instance.ownedSkins.skins.Count > 0)
         {
-            string json = JsonUtility.ToJson(SingletonBehaviour<SkinManager>.Instance.ownedSkins);
+            string json = JsonUtility.ToJson(SkinManager.Instance.ownedSkins);
 
             ZPlayerPrefs.SetString(PLAYER_SKINS, json);
         }
 
-        ZPlayerPrefs.SetString(CURRENT_SKIN, SingletonBehaviour<SkinManager>.Instance.currentSkin);
+        ZPlayerPrefs.SetString(CURRENT_SKIN, SkinManager.Instance.currentSkin);
 
 
         ZPlayerPrefs.SetDouble(DOUBLER_END, doublerClockEndTime);

@@ -27,7 +27,7 @@ public class SceneLoader : SingletonBehaviour<SceneLoader>
         if (name.IsNullOrEmpty()){
 			return;
         }
-		SingletonBehaviour<AnalyticsManager>.Instance.SendEvent("LoadScene","scenename",name);
+		AnalyticsManager.Instance.SendEvent("LoadScene","scenename",name);
         
 		activeSceneName = name;
 		listOfScenesToLoad.Add(name);

@@ -75,7 +75,7 @@ public class ScopedSingleton <T> where T : ScopedSingleton <T>, IScopedSingleton
 				Debug.Log ("#SCOPEDSINGLETON#Create Instance ScopedSingleton: " + typeof(T).Name);
 				_instance = new T ();
 
-				Singleton<ScopedSingletonManager>.Instance.RegisterScopedSingleton (_instance);
+				ScopedSingletonManager.Instance.RegisterScopedSingleton (_instance);
 			}
 			return _instance;
 		}
@@ -87,7 +87,7 @@ public class ScopedSingleton <T> where T : ScopedSingleton <T>, IScopedSingleton
 			if (_instance == null) {
 				Debug.Log ("#SCOPEDSINGLETON#Create InstanceForBracketMethodCalls: " + typeof(T).Name);
 				_instance = new T ();
-				Singleton<ScopedSingletonManager>.Instance.RegisterScopedSingleton (_instance);
+				ScopedSingletonManager.Instance.RegisterScopedSingleton (_instance);
 			}
 			return _instance;
 		}

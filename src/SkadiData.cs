@@ -13,7 +13,7 @@ public class SkadiData : Skadi
         bool isBundleBuild = true;
         if (isBundleBuild) // local load, or bundle load?
         {
-            SingletonBehaviour<AssetBundleManager>.Instance.LoadAssetFromBundle(typeof(T), assetBundle, name, (obj) =>
+            AssetBundleManager.Instance.LoadAssetFromBundle(typeof(T), assetBundle, name, (obj) =>
             {
 
                 if (obj == null)

@@ -12,7 +12,7 @@ public class SkadiPrefab : Skadi
         bool isBundleBuild = true;
         if (isBundleBuild) // local load, or bundle load?
         {
-            SingletonBehaviour<AssetBundleManager>.Instance.LoadAssetFromBundle(typeof(GameObject), assetBundle, name, (obj) =>
+            AssetBundleManager.Instance.LoadAssetFromBundle(typeof(GameObject), assetBundle, name, (obj) =>
             {
 
                 if (obj == null)

@@ -19,7 +19,7 @@ public class SkadiSprite : Skadi
         bool isBundleBuild = true;
         if (isBundleBuild) // local load, or bundle load?
         {
-            SingletonBehaviour<AssetBundleManager>.Instance.LoadAssetFromBundle(typeof(Sprite), assetBundle, name, (obj) =>
+            AssetBundleManager.Instance.LoadAssetFromBundle(typeof(Sprite), assetBundle, name, (obj) =>
             {
 
                 if (obj == null)

@@ -36,7 +36,7 @@ public class StoreMenu : MenuHandler
     	
 	void InitStoreMenu()
 	{
-		mainMenuDDS.SetData("CurrencyAmount", SingletonBehaviour<PlayerDataManager>.Instance.currency.ToString() );
+		mainMenuDDS.SetData("CurrencyAmount", PlayerDataManager.Instance.currency.ToString() );
 	}
 
 	protected override void RegisterUIInteractions()
@@ -64,7 +64,7 @@ public class StoreMenu : MenuHandler
         // store never appears half-built.
         if (doneLoading && !sceneReady && dsp && dsp.IsReady())
 		{
-		    SingletonBehaviour<SceneLoader>.Instance.SceneIsReady();
+		    SceneLoader.Instance.SceneIsReady();
             sceneReady = true;
 		}
 		
@@ -79,7 +79,7 @@ public class StoreMenu : MenuHandler
 
 	void OnHomeClick()
 	{
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("HomeScene");
+        SceneLoader.Instance.LoadScene("HomeScene");
     }
     
 	/// <summary>
@@ -88,11 +88,11 @@ public class StoreMenu : MenuHandler
 	/// </summary>
 	void LoadSkinData()
 	{
-		if(createdSkinEntries < SingletonBehaviour<SkinManager>.Instance.skinList.skinList.Count)
+		if(createdSkinEntries < SkinManager.Instance.skinList.skinList.Count)
 		{
 			// Copied so the async callback keeps this entry's index.
 			int index = createdSkinEntries;
-            SolberexData skinsToLoad = SingletonBehaviour<SkinManager>.Instance.GetSkinSkadiDataByIndex(index, "Store");
+            SolberexData skinsToLoad = SkinManager.Instance.GetSkinSkadiDataByIndex(index, "Store");
 			skinsToLoad.SetAssetAsync<DynamicDataSource>((o) =>
 			{
 				LoadSkinEntryData(index, o as DynamicDataSource);
@@ -133,9 +133,9 @@ public class StoreMenu : MenuHandler
 	{
         for (int i = 0; i < grid.data.Count; i++)
 		{
-            Skin skinObject = SingletonBehaviour<SkinManager>.Instance.GetSkinByIndex(i);
+            Skin skinObject = SkinManager.Instance.GetSkinByIndex(i);
 
-            if(SingletonBehaviour<SkinManager>.Instance.OwnsSkin(skinObject.name))
+            if(SkinManager.Instance.OwnsSkin(skinObject.name))
             {
                 int index = i;
                 grid.data[i].dds.SetData("BuyUse", grid.data[i].dds.GetData<string>("Use") as string);
@@ -169,7 +169,7 @@ public class StoreMenu : MenuHandler
 
                 grid.data[i].dds.SetData("BuyUse", costString);
 
-                bool canBuySkin = SingletonBehaviour<PlayerDataManager>.Instance.CanAfford(iCost);
+                bool canBuySkin = PlayerDataManager.Instance.CanAfford(iCost);
 
                 GameObject dataSourceObject = grid.data[i].obj;                         
 
@@ -213,28 +213,28 @@ public class StoreMenu : MenuHandler
 	/// </summary>
 	void PurchaseSkin(int index, int cost)
 	{        
-        if (SingletonBehaviour<PlayerDataManager>.Instance.SpendCurrency(cost))
+        if (PlayerDataManager.Instance.SpendCurrency(cost))
         {
             HideCoin(index);
-            SingletonBehaviour<SkinManager>.Instance.UnlockSkinByIndex(index);
-            SingletonBehaviour<PlayerDataManager>.Instance.Save();
-            mainMenuDDS.SetData("CurrencyAmount", SingletonBehaviour<PlayerDataManager>.Instance.currency.ToString());
+            SkinManager.Instance.UnlockSkinByIndex(index);
+            PlayerDataManager.Instance.Save();
+            mainMenuDDS.SetData("CurrencyAmount", PlayerDataManager.Instance.currency.ToString());
             // Entries are checked again so the bought skin shows Use and other entries match the
             // new balance.
             CheckEntries();
 
-            SingletonBehaviour<AnalyticsManager>.Instance.SendEvent("PurchaseSkin", "skinname", SingletonBehaviour<SkinManager>.Instance.GetSkinByIndex(index).name);
+            AnalyticsManager.Instance.SendEvent("PurchaseSkin", "skinname", SkinManager.Instance.GetSkinByIndex(index).name);
         }
     }
 
     void UseSkin(int index)
     {
         Debug.Log(__FUNCTION_._ + " USE pressed index: " + index);
-        SingletonBehaviour<SkinManager>.Instance.SetSkinByIndex(index);
+        SkinManager.Instance.SetSkinByIndex(index);
         // Reloads the menu data for the new skin; NewSkinLoaded swaps it in.
         LoadData(NewSkinLoaded);
-        SingletonBehaviour<PlayerDataManager>.Instance.Save();
-        SingletonBehaviour<AnalyticsManager>.Instance.SendEvent("UseSkin", "skinname", SingletonBehaviour<SkinManager>.Instance.GetSkinByIndex(index).name);
+        PlayerDataManager.Instance.Save();
+        AnalyticsManager.Instance.SendEvent("UseSkin", "skinname", SkinManager.Instance.GetSkinByIndex(index).name);
     }
 
     void NewSkinLoaded(DynamicDataSource dds)
@@ -246,7 +246,7 @@ public class StoreMenu : MenuHandler
         RegisterUIInteractions();
 
         mainMenuDDS.SetData("Skins", grid);
-        mainMenuDDS.SetData("CurrencyAmount", SingletonBehaviour<PlayerDataManager>.Instance.currency.ToString());
+        mainMenuDDS.SetData("CurrencyAmount", PlayerDataManager.Instance.currency.ToString());
 
         StartCoroutine(SkinTransitionIn());
     }
@@ -267,7 +267,7 @@ public class StoreMenu : MenuHandler
     /// </summary>
     IEnumerator SkinTransitionIn()
     {
-        FadeSprite blackScreen = SingletonBehaviour<SceneLoader>.Instance.GetFader();
+        FadeSprite blackScreen = SceneLoader.Instance.GetFader();
 
         if (blackScreen != null)
         {
@@ -285,7 +285,7 @@ public class StoreMenu : MenuHandler
 
     IEnumerator SkinTransissionOut()
     {
-        FadeSprite blackScreen = SingletonBehaviour<SceneLoader>.Instance.GetFader();
+        FadeSprite blackScreen = SceneLoader.Instance.GetFader();
 
         if (blackScreen != null)
         {
@@ -313,7 +313,7 @@ public class StoreMenu : MenuHandler
 	void SkinEntryCreated()
 	{
 		createdSkinEntries++;
-        if (createdSkinEntries >= SingletonBehaviour<SkinManager>.Instance.skinList.skinList.Count)
+        if (createdSkinEntries >= SkinManager.Instance.skinList.skinList.Count)
         {
             mainMenuDDS.SetData("Skins", grid);
             dsp.SetSource(mainMenuDDS);
@@ -329,7 +329,7 @@ public class StoreMenu : MenuHandler
 
     void OnCoinDoublerClick()
 	{
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene("CoinDoublerScene");
+        SceneLoader.Instance.LoadScene("CoinDoublerScene");
 	}
 	
 }

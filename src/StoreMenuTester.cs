@@ -13,7 +13,7 @@ public class StoreMenuTester : StoreMenu
     public void Awake()
     {
         // Set in Awake so the list is in place before Start loads entries.
-        SingletonBehaviour<SkinManager>.Instance.skinList = skins;
+        SkinManager.Instance.skinList = skins;
     }
 
 	protected override void Start()

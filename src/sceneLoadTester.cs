@@ -27,7 +27,7 @@ public class sceneLoadTester : MonoBehaviour {
     }
 
     void LoadScene() {
-        SingletonBehaviour<SceneLoader>.Instance.LoadScene(scenes[i]);
+        SceneLoader.Instance.LoadScene(scenes[i]);
         i++;
         if(i >= scenes.Count) {
             i = 0;
@@ -35,6 +35,6 @@ public class sceneLoadTester : MonoBehaviour {
     }
 
     void LoadScenes() {
-        SingletonBehaviour<SceneLoader>.Instance.LoadScenes(scenes);
+        SceneLoader.Instance.LoadScenes(scenes);
     }
 }
