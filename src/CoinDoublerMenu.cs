@@ -123,7 +123,7 @@ public class CoinDoublerMenu : MenuHandler {
 
         // Message and the OK button are set only inside the callback, after the IAPMessage prefab
         // exists.
-        mainMenuDDS.SetData("CoinDoublerBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("IAPMessage") as SolberexPrefab);
+        mainMenuDDS.SetData("CoinDoublerBuyPanel", mainMenuDDS.GetData<SkadiPrefab>("IAPMessage") as SkadiPrefab);
         dsp.OnTrigger(mainMenuDDS, "CoinDoublerBuyPanel", (GameObject obj) => {
             buyPanelLoaded = true;
 
@@ -155,7 +155,7 @@ public class CoinDoublerMenu : MenuHandler {
                     // reward on this screen keeps the buy panel away.
                     if (!PlayerDataManager.Instance.OwnsCoinDoubler && !alreadyGotCoinDoubler) {
                         KillBuyPanelPrefab();
-                        mainMenuDDS.SetData("CoinDoublerBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("CDBuy") as SolberexPrefab);
+                        mainMenuDDS.SetData("CoinDoublerBuyPanel", mainMenuDDS.GetData<SkadiPrefab>("CDBuy") as SkadiPrefab);
                         dsp.OnTrigger(mainMenuDDS, "CoinDoublerBuyPanel", null);
                         AdManager.Instance.RequestVideoAd(AdManager.VideoType.COINDOUBLER);
 

@@ -14,7 +14,7 @@ public class GridDataObject
 /// </summary>
 public class GridLayoutData : ScriptableObject
 {
-    public SolberexPrefab prefab;
+    public SkadiPrefab prefab;
     public List<GridDataObject> data;
 
     public string key = string.Empty;

@@ -147,7 +147,7 @@ public class NoAdsMenu : MenuHandler
     void ShowMessage(string message, bool showOkButton)
     {  
         KillBuyPanelPrefab();
-        mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("IAPMessage") as SolberexPrefab);
+        mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SkadiPrefab>("IAPMessage") as SkadiPrefab);
         dsp.OnTrigger(mainMenuDDS, "NoAdsBuyPanel", (obj) =>
         {
             buyPanelLoaded = true;
@@ -179,7 +179,7 @@ public class NoAdsMenu : MenuHandler
                 if(!PlayerDataManager.Instance.OwnsNoAds && !alreadyGotNoAds)
                 {
                     KillBuyPanelPrefab();
-                    mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SolberexPrefab>("NoAdsBuy") as SolberexPrefab);
+                    mainMenuDDS.SetData("NoAdsBuyPanel", mainMenuDDS.GetData<SkadiPrefab>("NoAdsBuy") as SkadiPrefab);
                     dsp.OnTrigger(mainMenuDDS, "NoAdsBuyPanel", null);
 
                     // Price comes from the store after initialisation so it is shown in the local

@@ -25,11 +25,11 @@ public class OptionsMenu : MenuHandler {
 
         if (isMuted)
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOff") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOff") as SkadiSprite);
         }
         else
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOn") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOn") as SkadiSprite);
         }
 
 		dsp.OnRefresh(mainMenuDDS);
@@ -103,14 +103,14 @@ public class OptionsMenu : MenuHandler {
 
         if(isMuted)
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOn") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOn") as SkadiSprite);
             // Refresh without a source redraws the current data, picking up the new icon.
             dsp.OnRefresh();
             AudioManager.Instance.UnmuteAudio(true);
         }
         else
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOff") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOff") as SkadiSprite);
             dsp.OnRefresh();        
             AudioManager.Instance.MuteAudio(true);          
         }

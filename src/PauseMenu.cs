@@ -38,11 +38,11 @@ public class PauseMenu : MenuHandler
 
         if (isMuted)
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOff") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOff") as SkadiSprite);
         }
         else
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOn") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOn") as SkadiSprite);
         }
 
         dsp.OnRefresh(mainMenuDDS);
@@ -130,13 +130,13 @@ public class PauseMenu : MenuHandler
 
         if (isMuted)
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOn") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOn") as SkadiSprite);
             dsp.OnRefresh();
             AudioManager.Instance.UnmuteAudio(true);
         }
         else
         {
-            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SolberexSprite>("SoundIconOff") as SolberexSprite);
+            mainMenuDDS.SetData("SoundIcon", mainMenuDDS.GetData<SkadiSprite>("SoundIconOff") as SkadiSprite);
             dsp.OnRefresh();
             AudioManager.Instance.MuteAudio(true);
         }

@@ -5,14 +5,14 @@ using UnityEngine;
 public class PowerUpSpriteLink
 {
     public PowerUpType type;
-    public SolberexSprite sprite;
+    public SkadiSprite sprite;
 }
 
 public class PowerUpTable : ScriptableObject
 {
     public List<PowerUpSpriteLink> Table;
 
-    public SolberexSprite GetSprite(PowerUpType type)
+    public SkadiSprite GetSprite(PowerUpType type)
     {
         for (int i = 0; i < Table.Count; i++)
         {

@@ -92,7 +92,7 @@ public class StoreMenu : MenuHandler
 		{
 			// Copied so the async callback keeps this entry's index.
 			int index = createdSkinEntries;
-            SolberexData skinsToLoad = SkinManager.Instance.GetSkinSkadiDataByIndex(index, "Store");
+            SkadiData skinsToLoad = SkinManager.Instance.GetSkinSkadiDataByIndex(index, "Store");
 			skinsToLoad.SetAssetAsync<DynamicDataSource>((o) =>
 			{
 				LoadSkinEntryData(index, o as DynamicDataSource);
@@ -102,7 +102,7 @@ public class StoreMenu : MenuHandler
 	
 	void LoadSkinEntryData(int index, DynamicDataSource dds)
 	{
-		SolberexData skinEntryData = dds.GetData<ScriptableObject>("SkinEntryData") as SolberexData;
+		SkadiData skinEntryData = dds.GetData<ScriptableObject>("SkinEntryData") as SkadiData;
 		skinEntryData.SetAssetAsync<DynamicDataSource>((o) =>
 		{
 			CreateSkinList(index, o as DynamicDataSource);
@@ -112,7 +112,7 @@ public class StoreMenu : MenuHandler
 	void CreateSkinList(int index, DynamicDataSource dds)
 	{
 		// Every entry sets the same prefab field, so the last loaded one wins.
-		grid.prefab = dds.GetData<SolberexPrefab>("SkinEntryPrefab") as SolberexPrefab;
+		grid.prefab = dds.GetData<SkadiPrefab>("SkinEntryPrefab") as SkadiPrefab;
 		CreateSkinEntry(index, dds);
 	}
 	
