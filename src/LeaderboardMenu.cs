@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
+using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
 using LitJson;
@@ -30,8 +31,7 @@ public class LeaderboardMenu : MenuHandler
     private int retryCount = 0;
 
     /// <summary>
-    /// Mirrors the literal 5 in both retry checks; changing one without the others makes them
-    /// disagree.
+    /// A failed load is retried at most this many times.
     /// </summary>
     private const int RETRY_LIMIT = 5;
 
@@ -85,17 +85,17 @@ public class LeaderboardMenu : MenuHandler
     private void InitLeaderboard()
     {
         fbImageCache = new Dictionary<string, Sprite>();
-        friendButton = (dsp.GetObjectWithSourceField("OnFriendsClick") as GameObject);
-        globalButton = (dsp.GetObjectWithSourceField("OnGlobalClick") as GameObject);
-        ((Selectable)globalButton.GetComponent<Button>()).interactable = false;
-        ((Selectable)friendButton.GetComponent<Button>()).interactable = true;
+        friendButton = dsp.GetObjectWithSourceField("OnFriendsClick");
+        globalButton = dsp.GetObjectWithSourceField("OnGlobalClick");
+        globalButton.GetComponent<Button>().interactable = false;
+        friendButton.GetComponent<Button>().interactable = true;
         globalLeaderboard = new List<EntryInfo>();
         aroundMeLeaderboard = new List<EntryInfo>();
         friendLeaderboard = new List<EntryInfo>();
         friendAroundLeaderboard = new List<EntryInfo>();
         mainMenuDDS.SetData("CurrencyAmount", PlayerDataManager.Instance.currency.ToString());
         playerGrid = new GridLayoutData();
-        playerGrid.prefab = (mainMenuDDS.GetData<SkadiPrefab>("PlayerEntry") as SkadiPrefab);
+        playerGrid.prefab = mainMenuDDS.GetData<SkadiPrefab>("PlayerEntry") as SkadiPrefab;
         playerGrid.data.Clear();
         // Without GameSparks nothing is fetched, canFetch stays false and both tab buttons do
         // nothing.
@@ -136,7 +136,7 @@ public class LeaderboardMenu : MenuHandler
         ClearLeaderboards();
         // Order matters: the score must be posted before reading boards, or the player's new best
         // would be missing from them.
-        Promise.Sequence(new Func<IPromise>[4]
+        Promise.Sequence(new Func<IPromise>[]
         {
             FacebookInitialized,
             FacebookLoggedIn,
@@ -150,10 +150,10 @@ public class LeaderboardMenu : MenuHandler
             }
         }).Catch(delegate(Exception exception)
         {
-            Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
+            Debug.Log("Exception while connecting and loading leaderboard:" + exception.Message);
             // canRetry is cleared by a failed Facebook login so a refused login is not
             // retried. With limit 5, at most six attempts run in total.
-            if (retryCount < 5 && canRetry)
+            if (retryCount < RETRY_LIMIT && canRetry)
             {
                 retryCount++;
                 // Rows from a partial load are dropped so the retry does not show
@@ -179,10 +179,10 @@ public class LeaderboardMenu : MenuHandler
         GetLeaderBoard(globalLeaderboard, false, GLOBAL_LIMIT).Then(delegate
         {
             PostLoad(false);
-        }).Catch((Action<Exception>)delegate(Exception exception)
+        }).Catch(delegate(Exception exception)
         {
-            Debug.Log((object)("Exception while connecting and loading leaderboard:" + exception.Message));
-            if (retryCount < 5 && canRetry)
+            Debug.Log("Exception while connecting and loading leaderboard:" + exception.Message);
+            if (retryCount < RETRY_LIMIT && canRetry)
             {
                 retryCount++;
                 ClearPlayers();
@@ -237,8 +237,8 @@ public class LeaderboardMenu : MenuHandler
         }
         for (int j = 0; j < aroundMeLeaderboard.Count; j++)
         {
-            EntryInfo entry2 = aroundMeLeaderboard[j];
-            AddPlayerToList(playerGrid, entry2.rank, entry2.name, entry2.score, entry2.fbID);
+            EntryInfo entry = aroundMeLeaderboard[j];
+            AddPlayerToList(playerGrid, entry.rank, entry.name, entry.score, entry.fbID);
         }
         mainMenuDDS.SetData("players", playerGrid);
         dsp.OnRefresh(null);
@@ -254,8 +254,8 @@ public class LeaderboardMenu : MenuHandler
         }
         for (int j = 0; j < friendAroundLeaderboard.Count; j++)
         {
-            EntryInfo entry2 = friendAroundLeaderboard[j];
-            AddPlayerToList(playerGrid, entry2.rank, entry2.name, entry2.score, entry2.fbID);
+            EntryInfo entry = friendAroundLeaderboard[j];
+            AddPlayerToList(playerGrid, entry.rank, entry.name, entry.score, entry.fbID);
         }
         mainMenuDDS.SetData("players", playerGrid);
         dsp.OnRefresh(null);
@@ -276,59 +276,59 @@ public class LeaderboardMenu : MenuHandler
     private void AddPlayerToList(GridLayoutData grid, string rankP, string nameP, string scoreP, string fbID)
     {
         DynamicDataSource dynamicDataSource = new DynamicDataSource();
-        StringDataSourceType stringDataSourceType = new StringDataSourceType();
-        stringDataSourceType.Key = "Rank";
-        stringDataSourceType.Value = rankP;
-        stringDataSourceType.Updatable = true;
-        dynamicDataSource.stringFields.Add(stringDataSourceType);
-        StringDataSourceType stringDataSourceType2 = new StringDataSourceType();
-        stringDataSourceType2.Key = "Name";
-        stringDataSourceType2.Value = nameP;
-        stringDataSourceType2.Updatable = true;
-        dynamicDataSource.stringFields.Add(stringDataSourceType2);
-        StringDataSourceType stringDataSourceType3 = new StringDataSourceType();
-        stringDataSourceType3.Key = "Score";
-        stringDataSourceType3.Value = scoreP;
-        stringDataSourceType3.Updatable = true;
-        dynamicDataSource.stringFields.Add(stringDataSourceType3);
-        ColourDataSourceType colourDataSourceType = new ColourDataSourceType();
-        colourDataSourceType.Key = "BoardNumber";
-        colourDataSourceType.Value = mainMenuDDS.GetColourData("BoardNumber");
-        dynamicDataSource.colourFields.Add(colourDataSourceType);
-        ColourDataSourceType colourDataSourceType2 = new ColourDataSourceType();
-        colourDataSourceType2.Key = "BoardSquare";
-        colourDataSourceType2.Value = mainMenuDDS.GetColourData("BoardSquare");
-        dynamicDataSource.colourFields.Add(colourDataSourceType2);
-        ColourDataSourceType colourDataSourceType3 = new ColourDataSourceType();
-        colourDataSourceType3.Key = "BoardSquareUsed";
-        colourDataSourceType3.Value = mainMenuDDS.GetColourData("BoardSquareUsed");
-        dynamicDataSource.colourFields.Add(colourDataSourceType3);
+        StringDataSourceType rankField = new StringDataSourceType();
+        rankField.Key = "Rank";
+        rankField.Value = rankP;
+        rankField.Updatable = true;
+        dynamicDataSource.stringFields.Add(rankField);
+        StringDataSourceType nameField = new StringDataSourceType();
+        nameField.Key = "Name";
+        nameField.Value = nameP;
+        nameField.Updatable = true;
+        dynamicDataSource.stringFields.Add(nameField);
+        StringDataSourceType scoreField = new StringDataSourceType();
+        scoreField.Key = "Score";
+        scoreField.Value = scoreP;
+        scoreField.Updatable = true;
+        dynamicDataSource.stringFields.Add(scoreField);
+        ColourDataSourceType numberColour = new ColourDataSourceType();
+        numberColour.Key = "BoardNumber";
+        numberColour.Value = mainMenuDDS.GetColourData("BoardNumber");
+        dynamicDataSource.colourFields.Add(numberColour);
+        ColourDataSourceType squareColour = new ColourDataSourceType();
+        squareColour.Key = "BoardSquare";
+        squareColour.Value = mainMenuDDS.GetColourData("BoardSquare");
+        dynamicDataSource.colourFields.Add(squareColour);
+        ColourDataSourceType usedSquareColour = new ColourDataSourceType();
+        usedSquareColour.Key = "BoardSquareUsed";
+        usedSquareColour.Value = mainMenuDDS.GetColourData("BoardSquareUsed");
+        dynamicDataSource.colourFields.Add(usedSquareColour);
         GridDataObject item = new GridDataObject();
         item.dds = dynamicDataSource;
         // Runs once the row's view exists; the view may already be gone, hence the null check.
         item.ToDoWhenFinished = delegate
         {
-            if ((UnityEngine.Object)item.obj != null && !fbID.IsNullOrEmpty())
+            if (item.obj != null && !fbID.IsNullOrEmpty())
             {
                 string key = fbID;
-                Transform transform = item.obj.Search<Transform>("img_PlayerSprite");
+                Transform playerSprite = item.obj.Search<Transform>("img_PlayerSprite");
                 // Cached sprites are shown at full alpha; otherwise the picture is requested and
                 // the image stays as is until it arrives.
                 if (fbImageCache.ContainsKey(key))
                 {
-                    transform.gameObject.SetImageOnComponent("img_PlayerSprite", fbImageCache[key], false);
-                    Color color = transform.gameObject.GetComponent<Image>().color;
-                    transform.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 1f);
+                    playerSprite.gameObject.SetImageOnComponent("img_PlayerSprite", fbImageCache[key], false);
+                    Color color = playerSprite.gameObject.GetComponent<Image>().color;
+                    playerSprite.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 1f);
                 }
                 else
                 {
                     // With redirect=false the Graph API returns JSON holding the real picture URL
                     // rather than the image, which ImageRequestCoroutine parses.
                     string url = "https://graph.facebook.com/" + key + "/picture?g&redirect=false&type=large";
-                    Debug.Log((object)("Getting from ID:" + url));
-                    ImageRequest(url, key, ((Component)transform).gameObject, "img_PlayerSprite", false, delegate
+                    Debug.Log("Getting from ID:" + url);
+                    ImageRequest(url, key, playerSprite.gameObject, "img_PlayerSprite", false, delegate
                     {
-                        Debug.Log((object)"Panic");
+                        Debug.Log("Panic");
                     });
                 }
             }
@@ -347,28 +347,28 @@ public class LeaderboardMenu : MenuHandler
     /// </summary>
     private IPromise FacebookInitialized()
     {
-        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        Promise promise = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
             if (FB.IsInitialized)
             {
-                resolve.Invoke();
+                resolve();
             }
             else
             {
                 BaaSManager.Instance.AuthenticateViaDevice();
-                reject.Invoke(new Exception("FB Not Initialized"));
+                reject(new Exception("FB Not Initialized"));
             }
         });
-        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+        return promise.WithDefaultErrorHandling();
     }
 
     private IPromise FacebookLoggedIn()
     {
-        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        Promise promise = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
             if (BaaSManager.Instance.connectedToFacebook)
             {
-                resolve.Invoke();
+                resolve();
             }
             else
             {
@@ -376,11 +376,11 @@ public class LeaderboardMenu : MenuHandler
                 BaaSManager.Instance.FacebookLogin().Then(resolve).Catch(delegate(Exception exception)
                 {
                     canRetry = false;
-                    reject.Invoke(exception);
+                    reject(exception);
                 });
             }
         });
-        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+        return promise.WithDefaultErrorHandling();
     }
 
     private void SetDefaults()
@@ -437,8 +437,8 @@ public class LeaderboardMenu : MenuHandler
         if (canFetch)
         {
             LoadGlobalLeaderboard();
-            ((Selectable)globalButton.GetComponent<Button>()).interactable = false;
-            ((Selectable)friendButton.GetComponent<Button>()).interactable = true;
+            globalButton.GetComponent<Button>().interactable = false;
+            friendButton.GetComponent<Button>().interactable = true;
         }
     }
 
@@ -455,15 +455,15 @@ public class LeaderboardMenu : MenuHandler
             else
             {
                 LoadFriendLeaderboard();
-                ((Selectable)friendButton.GetComponent<Button>()).interactable = false;
-                ((Selectable)globalButton.GetComponent<Button>()).interactable = true;
+                friendButton.GetComponent<Button>().interactable = false;
+                globalButton.GetComponent<Button>().interactable = true;
             }
         }
     }
 
     private void OnPopupCloseClick()
     {
-        UnityEngine.Object.Destroy(socialMessage);
+        Destroy(socialMessage);
     }
 
     /// <summary>
@@ -472,71 +472,71 @@ public class LeaderboardMenu : MenuHandler
     /// </summary>
     private void OnPopupFacebookClick()
     {
-        UnityEngine.Object.Destroy(socialMessage);
+        Destroy(socialMessage);
         if (canFetch)
         {
             OnFriendsClick();
             return;
         }
-        Promise.Sequence(new Func<IPromise>[3]
+        Promise.Sequence(new Func<IPromise>[]
         {
             FacebookInitialized,
             FacebookLoggedIn,
             SendScore
         }).Catch(delegate(Exception exception)
         {
-            Debug.Log((object)("Exception while connecting to Facebook:" + exception.Message));
+            Debug.Log("Exception while connecting to Facebook:" + exception.Message);
             mainMenuDDS.SetData("Message", "Connection Failed");
         });
     }
 
     public IPromise SendScore()
     {
-        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        Promise promise = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
             // A zero high score is not submitted and counts as success, so later steps still run.
-            if (PlayerDataManager.Instance.highScore > 0uL)
+            if (PlayerDataManager.Instance.highScore > 0)
             {
                 string score = PlayerDataManager.Instance.highScore.ToString();
-                Debug.Log((object)"Posting Score To Leaderboard...");
-                ((GSTypedRequest<GameSparks.Api.Requests.LogEventRequest, LogEventResponse>)new GameSparks.Api.Requests.LogEventRequest().SetEventKey("SUBMITSCORE").SetEventAttribute("SCORE", score)).Send(delegate(LogEventResponse response)
+                Debug.Log("Posting Score To Leaderboard...");
+                new LogEventRequest().SetEventKey("SUBMITSCORE").SetEventAttribute("SCORE", score).Send(delegate(LogEventResponse response)
                 {
-                    if (!((GSTypedResponse)response).HasErrors)
+                    if (!response.HasErrors)
                     {
-                        Debug.Log((object)"Score Posted Sucessfully...");
-                        resolve.Invoke();
+                        Debug.Log("Score Posted Sucessfully...");
+                        resolve();
                     }
                     else
                     {
-                        Debug.Log((object)"Error Posting Score...");
-                        reject.Invoke(new Exception("Error posting score"));
+                        Debug.Log("Error Posting Score...");
+                        reject(new Exception("Error posting score"));
                     }
                 });
             }
             else
             {
-                resolve.Invoke();
+                resolve();
             }
         });
-        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+        return promise.WithDefaultErrorHandling();
     }
 
     public IPromise GetLeaderBoard(List<EntryInfo> listToAddTo, bool friendsOnly, long amount)
     {
-        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        Promise promise = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
-            ((GSTypedRequest<GameSparks.Api.Requests.LeaderboardDataRequest, GameSparks.Api.Responses.LeaderboardDataResponse>)new GameSparks.Api.Requests.LeaderboardDataRequest().SetSocial(friendsOnly).SetLeaderboardShortCode("SCORE").SetEntryCount(amount)).Send(delegate(LeaderboardDataResponse response)
+            new LeaderboardDataRequest().SetSocial(friendsOnly).SetLeaderboardShortCode("SCORE").SetEntryCount(amount).Send(delegate(LeaderboardDataResponse response)
             {
-                if (!((GSTypedResponse)response).HasErrors)
+                if (!response.HasErrors)
                 {
-                    Debug.Log((object)"Found Leaderboard Data...");
-                    foreach (GameSparks.Api.Responses.LeaderboardDataResponse._LeaderboardData entryData in response.Data)
+                    Debug.Log("Found Leaderboard Data...");
+                    foreach (LeaderboardDataResponse._LeaderboardData entryData in response.Data)
                     {
                         // Rank is read with .Value, so an entry without a rank throws inside the
                         // callback.
                         int rankNumber = (int)entryData.Rank.Value;
                         string userName = entryData.UserName;
-                        string score = ((IDictionary<string, object>)((GSTypedResponse)entryData).JSONData)["SCORE"].ToString();
+                        string score = entryData.JSONData["SCORE"].ToString();
                         if (userName.IsNullOrEmpty())
                         {
                             userName = StringUtil.GetLocalizedString("MNU_Anonymous");
@@ -544,15 +544,15 @@ public class LeaderboardMenu : MenuHandler
                         string fbID = string.Empty;
                         if (entryData.ExternalIds.ContainsKey("FB"))
                         {
-                            fbID = ((IDictionary<string, object>)entryData.ExternalIds.BaseData)["FB"].ToString();
+                            fbID = entryData.ExternalIds.BaseData["FB"].ToString();
                         }
                         EntryInfo item = new EntryInfo(rankNumber.ToString(), userName, score, fbID);
                         listToAddTo.Add(item);
-                        Debug.Log((object)("Rank:" + rankNumber + " Name:" + userName + " \n Score:" + score));
+                        Debug.Log("Rank:" + rankNumber + " Name:" + userName + " \n Score:" + score);
                     }
-                    resolve.Invoke();
+                    resolve();
                 }
-                else if (((GSTypedResponse)response).Errors.ContainsKey("currentUser") && ((GSTypedResponse)response).Errors.GetString("currentUser").Equals("NOTSOCIAL"))
+                else if (response.Errors.ContainsKey("currentUser") && response.Errors.GetString("currentUser").Equals("NOTSOCIAL"))
                 {
                     int ownRank = 1;
                     string playerName = BaaSManager.Instance.socialPlayerName;
@@ -564,17 +564,17 @@ public class LeaderboardMenu : MenuHandler
                     }
                     EntryInfo ownEntry = new EntryInfo(ownRank.ToString(), playerName, playerScore, playerFbID);
                     listToAddTo.Add(ownEntry);
-                    Debug.Log((object)("Rank:" + ownRank + " Name:" + playerName + " \n Score:" + playerScore));
-                    resolve.Invoke();
+                    Debug.Log("Rank:" + ownRank + " Name:" + playerName + " \n Score:" + playerScore);
+                    resolve();
                 }
                 else
                 {
-                    Debug.Log((object)"Error Retrieving Leaderboard Data...");
-                    reject.Invoke(new Exception("Error Retrieving Leaderboard Data..."));
+                    Debug.Log("Error Retrieving Leaderboard Data...");
+                    reject(new Exception("Error Retrieving Leaderboard Data..."));
                 }
             });
         });
-        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+        return promise.WithDefaultErrorHandling();
     }
 
     /// <summary>
@@ -583,25 +583,24 @@ public class LeaderboardMenu : MenuHandler
     /// </summary>
     public IPromise GetLeaderBoardAroundMe(List<EntryInfo> listToAddTo, bool friendsOnly, long globalAmount)
     {
-        Promise val = new Promise(delegate(Action resolve, Action<Exception> reject)
+        Promise promise = new Promise(delegate(Action resolve, Action<Exception> reject)
         {
-            ((GSTypedRequest<GameSparks.Api.Requests.AroundMeLeaderboardRequest, AroundMeLeaderboardResponse>)new GameSparks.Api.Requests.AroundMeLeaderboardRequest().SetSocial(friendsOnly).SetLeaderboardShortCode("SCORE").SetEntryCount(1L)).Send(delegate(AroundMeLeaderboardResponse response)
+            new AroundMeLeaderboardRequest().SetSocial(friendsOnly).SetLeaderboardShortCode("SCORE").SetEntryCount(1).Send(delegate(AroundMeLeaderboardResponse response)
             {
-                if (!((GSTypedResponse)response).HasErrors)
+                if (!response.HasErrors)
                 {
-                    Debug.Log((object)"Found Leaderboard Data...");
-                    foreach (GameSparks.Api.Responses.AroundMeLeaderboardResponse._LeaderboardData entryData in response.Data)
+                    Debug.Log("Found Leaderboard Data...");
+                    foreach (AroundMeLeaderboardResponse._LeaderboardData entryData in response.Data)
                     {
                         int rankNumber = (int)entryData.Rank.Value;
                         string userName = entryData.UserName;
-                        string score = ((IDictionary<string, object>)((GSTypedResponse)entryData).JSONData)["SCORE"].ToString();
+                        string score = entryData.JSONData["SCORE"].ToString();
                         string fbID = string.Empty;
                         if (entryData.ExternalIds.ContainsKey("FB"))
                         {
-                            fbID = ((IDictionary<string, object>)entryData.ExternalIds.BaseData)["FB"].ToString();
+                            fbID = entryData.ExternalIds.BaseData["FB"].ToString();
                         }
-                        long? rank = entryData.Rank;
-                        if (rank.HasValue && rank.GetValueOrDefault() <= globalAmount)
+                        if (entryData.Rank <= globalAmount)
                         {
                             // Reaching the player inside the top list stops the loop, so entries
                             // after them are not added.
@@ -615,22 +614,22 @@ public class LeaderboardMenu : MenuHandler
                             EntryInfo item = new EntryInfo(rankNumber.ToString(), userName, score, fbID);
                             listToAddTo.Add(item);
                         }
-                        Debug.Log((object)("Rank:" + rankNumber + " Name:" + userName + " \n Score:" + score));
+                        Debug.Log("Rank:" + rankNumber + " Name:" + userName + " \n Score:" + score);
                     }
-                    resolve.Invoke();
+                    resolve();
                 }
-                else if ((((GSTypedResponse)response).Errors.ContainsKey("currentUser") && ((GSTypedResponse)response).Errors.GetString("currentUser").Equals("NOTSOCIAL")) || (((GSTypedResponse)response).Errors.ContainsKey("leaderboardShortCode") && ((GSTypedResponse)response).Errors.GetString("leaderboardShortCode").Equals("NO_ENTRY")))
+                else if ((response.Errors.ContainsKey("currentUser") && response.Errors.GetString("currentUser").Equals("NOTSOCIAL")) || (response.Errors.ContainsKey("leaderboardShortCode") && response.Errors.GetString("leaderboardShortCode").Equals("NO_ENTRY")))
                 {
-                    resolve.Invoke();
+                    resolve();
                 }
                 else
                 {
-                    Debug.Log((object)"Error Retrieving Leaderboard Data...");
-                    reject.Invoke(new Exception("Error Retrieving Leaderboard Data..."));
+                    Debug.Log("Error Retrieving Leaderboard Data...");
+                    reject(new Exception("Error Retrieving Leaderboard Data..."));
                 }
             });
         });
-        return SelvavikPromiseExtension.WithDefaultErrorHandling(val);
+        return promise.WithDefaultErrorHandling();
     }
 
     public void ImageRequest(string url, string fbID, GameObject container, string target, bool disableContainer = false, Action failCallback = null)
@@ -646,10 +645,10 @@ public class LeaderboardMenu : MenuHandler
     {
         using (UnityWebRequest www = UnityWebRequest.Get(url))
         {
-            yield return (object)www.Send();
+            yield return www.Send();
             if (www.isNetworkError || www.isHttpError)
             {
-                Debug.Log((object)www.error);
+                Debug.Log(www.error);
             }
             else
             {
@@ -677,7 +676,7 @@ public class LeaderboardMenu : MenuHandler
         WWW www = new WWW(url);
         yield return www;
         // The row may be destroyed while downloading; a dead container skips the update.
-        if ((bool)container)
+        if (container)
         {
             Color color = container.GetComponent<Image>().color;
             // Hidden first, so a failed download leaves the image transparent instead of showing a
@@ -685,7 +684,7 @@ public class LeaderboardMenu : MenuHandler
             container.GetComponent<Image>().color = new Color(color.r, color.g, color.b, 0f);
             if (www.texture == null || www.texture.width == 0 || www.texture.height == 0)
             {
-                Debug.LogError((object)("SetImageToSocialAvatarCoroutine failed to acquire valid texture from url: " + url));
+                Debug.LogError("SetImageToSocialAvatarCoroutine failed to acquire valid texture from url: " + url);
                 if (failCallback != null)
                 {
                     failCallback();
@@ -695,8 +694,8 @@ public class LeaderboardMenu : MenuHandler
             }
             else
             {
-                Debug.Log((object)("avatar received for:" + url));
-                Rect position = new Rect(0f, 0f, (float)www.texture.width, (float)www.texture.height);
+                Debug.Log("avatar received for:" + url);
+                Rect position = new Rect(0f, 0f, www.texture.width, www.texture.height);
                 // Pivot at the centre, 100 pixels per unit.
                 Sprite sprite = Sprite.Create(www.texture, position, new Vector2(0.5f, 0.5f), 100f);
                 // Cached only on success, so a failed ID is requested again next time its row is
