@@ -173,10 +173,10 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
         // The end bounds are exclusive, hence +2: a bomb at (1,1) covers x and y from 0 to 2, a
         // 3x3 block. Clamping to gridSize can still leave -1 off the edge only through
         // GetSquareAtPos rejecting it.
-        int xStart = (int)Mathf.Clamp(bombSquare.gridPos.x - 1, min, max);
-        int xEnd = (int)Mathf.Clamp(bombSquare.gridPos.x + 2, min, max);
-        int yStart = (int)Mathf.Clamp(bombSquare.gridPos.y - 1, min, max);
-        int yEnd = (int)Mathf.Clamp(bombSquare.gridPos.y + 2, min, max);
+        int xStart = Mathf.Clamp(bombSquare.gridPos.x - 1, min, max);
+        int xEnd = Mathf.Clamp(bombSquare.gridPos.x + 2, min, max);
+        int yStart = Mathf.Clamp(bombSquare.gridPos.y - 1, min, max);
+        int yEnd = Mathf.Clamp(bombSquare.gridPos.y + 2, min, max);
         for (int x = xStart; x < xEnd; x++)
         {
             for (int y = yStart; y < yEnd; y++)
@@ -247,7 +247,7 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
             }
         }
 
-        float finalScore = (float)baseScore;
+        float finalScore = baseScore;
 
         if(negatives > 0)
         {

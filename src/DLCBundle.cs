@@ -52,7 +52,7 @@ public class DLCBundle
 		{
 			// Debug builds use the current Unix seconds as the cache version, so each boot misses
 			// the cache and downloads again.
-			version = (int)(System.DateTime.UtcNow - new System.DateTime (1970, (int)1, (int)1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds; // testing, never cache, every boot
+			version = (int)(System.DateTime.UtcNow - new System.DateTime (1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds; // testing, never cache, every boot
 		}
 		else
 		{

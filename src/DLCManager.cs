@@ -128,7 +128,7 @@ public class DLCManager : SingletonBehaviour<DLCManager>
 
 		if (showTimeOutMessage || (retryOnError && retryCount > maxDLCRetries))
 		{
-            if (!(bool)RetryErrorMsg)
+            if (!RetryErrorMsg)
             {
             }
 		}
@@ -207,7 +207,7 @@ public class DLCManager : SingletonBehaviour<DLCManager>
 		else
 		{
 			currentBundleInProgress.progressTimeOut = 0;
-			if (showTimeOutMessage && (bool)RetryErrorMsg)
+			if (showTimeOutMessage && RetryErrorMsg)
 			{
 				showTimeOutMessage = false;
                 RetryErrorMsg = null;
@@ -442,7 +442,7 @@ public class DLCManager : SingletonBehaviour<DLCManager>
 
 		// The URL and version form the cache key; a different version makes a new download, and a
 		// CRC of 0 means no checksum check.
-		using (UnityWebRequest request = UnityWebRequest.GetAssetBundle(bundle.url, (uint)bundle.version, (uint)0))
+		using (UnityWebRequest request = UnityWebRequest.GetAssetBundle(bundle.url, (uint)bundle.version, 0))
 		{
 			// Exposed on the bundle so the progress and stall checks can read it while the
 			// download runs.

@@ -10,7 +10,7 @@ public class FTUEMenuTester : FTUEMenu {
     protected override void Start() {
         // this is done to get the DDS to catch the data that would normally be set from a scene coming up.
         // Thus these values don't have to be declared on the menu.
-        mainMenuDDS = (DynamicDataSource)Instantiate(dynamicDataSource);
+        mainMenuDDS = Instantiate(dynamicDataSource);
 
         MenuLoaded(dspExposed.gameObject);
     }

@@ -203,7 +203,7 @@ public class GameBoardData : ScriptableObject, IGameBoardData
     public float GetPupSpawnChance(int chainLength)
     {
         // The curve's x axis is the chain length and its y value is the spawn probability.
-        float pupChance = PowerUpSpawnChanceCurve.Evaluate((float)chainLength);
+        float pupChance = PowerUpSpawnChanceCurve.Evaluate(chainLength);
         return pupChance;
     }
 

@@ -84,7 +84,7 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
 
         coinDoublerActive = PlayerDataManager.Instance.OwnsCoinDoubler;
 
-        timerBar = dsp.GetObjectWithSourceField("timer_base") as GameObject;
+        timerBar = dsp.GetObjectWithSourceField("timer_base");
 
         startingCountdown = boardData.preCountdown;
     }
@@ -127,9 +127,9 @@ public class GamescreenOverlord : MenuHandler, IBoardEventListener
     {
         var size = boardData.GetGridSizeX();
 
-        var baseTransform = dsp.GetObjectWithSourceField("bases") as GameObject;
-        var effectTransform = dsp.GetObjectWithSourceField("effects") as GameObject;
-        var numberTransform = dsp.GetObjectWithSourceField("squares") as GameObject;
+        var baseTransform = dsp.GetObjectWithSourceField("bases");
+        var effectTransform = dsp.GetObjectWithSourceField("effects");
+        var numberTransform = dsp.GetObjectWithSourceField("squares");
 
         var min = Mathf.Min(baseTransform.GetComponent<RectTransform>().rect.width, baseTransform.GetComponent<RectTransform>().rect.height);
         

@@ -13,7 +13,7 @@ public class LeaderboardMenuTester : LeaderboardMenu
     protected override void Start()
     {
         // A copy, so runtime SetData calls do not change the asset.
-        mainMenuDDS = Object.Instantiate<DynamicDataSource>(dynamicDataSource);
+        mainMenuDDS = Instantiate(dynamicDataSource);
         MenuLoaded(dspExposed.gameObject);
     }
 }

@@ -29,7 +29,7 @@ public class MenuHandler : MonoBehaviour
     protected virtual void OnDestroy()
     {
         UnRegisterUIInteractions();
-        UnityEngine.Object.Destroy(mainMenu);
+        Destroy(mainMenu);
     }
 
     protected virtual void LoadMenu()
@@ -53,11 +53,11 @@ public class MenuHandler : MonoBehaviour
     {
         SkadiData skinSkadiData = SkinManager.Instance.GetSkinSkadiData(dataID);
         // If no skin data is found, uponCreation is never called and the menu never loads.
-        if ((bool)skinSkadiData)
+        if (skinSkadiData)
         {
             skinSkadiData.SetAssetAsync<DynamicDataSource>(delegate(DynamicDataSource o)
             {
-                DynamicDataSource arg = UnityEngine.Object.Instantiate(o);
+                DynamicDataSource arg = Instantiate(o);
                 if (uponCreation != null)
                 {
                     uponCreation(arg);
@@ -83,7 +83,7 @@ public class MenuHandler : MonoBehaviour
     protected virtual void Update()
     {
         // Reports readiness once; subclasses that call SceneIsReady themselves may report twice.
-        if (!sceneReady && (bool)dsp && dsp.IsReady())
+        if (!sceneReady && dsp && dsp.IsReady())
         {
             SceneLoader.Instance.SceneIsReady();
             sceneReady = true;

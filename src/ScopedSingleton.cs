@@ -185,6 +185,6 @@ public class ScopedSingletonBehaviour <T> : MonoBehaviour where T : ScopedSingle
 
 	protected void Destroy(){
 		Debug.Log ("#ScopedSingletonBehaviour#Destroy " + typeof(T).Name);
-		_instance = (T)null;
+		_instance = null;
 	}
 }

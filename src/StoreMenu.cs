@@ -179,7 +179,7 @@ public class StoreMenu : MenuHandler
                 {                       
                     DataSourceDynamicProvider dataSource = dataSourceObject.GetComponent<DataSourceDynamicProvider>();
                         
-                    GameObject buyButtonObject = dataSource.GetObjectWithSourceField("OnBuyClick") as GameObject;
+                    GameObject buyButtonObject = dataSource.GetObjectWithSourceField("OnBuyClick");
 
                     if (buyButtonObject != null)
                     {
