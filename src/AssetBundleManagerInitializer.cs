@@ -20,8 +20,7 @@ public class AssetBundleManagerInitializer : MonoBehaviour
     protected IEnumerator Initialize()
     {
         var assBunCreatoreObject = AssetBundles.AssetBundleManager.Instance;
-        var trans = assBunCreatoreObject.transform;
-        trans.localScale = Vector3.one;
+        assBunCreatoreObject.transform.localScale = Vector3.one;
 
         AssetBundles.AssetBundleLoadManifestOperation request = AssetBundles.AssetBundleManager.Initialize();
         // A null request means there is nothing to wait for.

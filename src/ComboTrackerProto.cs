@@ -362,8 +362,7 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
 
 	void TrySpawnPowerUp(int count)
 	{
-        int squareCount = count;
-        float chance = powerUpSpawnChances.Evaluate(squareCount);
+        float chance = powerUpSpawnChances.Evaluate(count);
         float randomValue = UnityEngine.Random.Range(0.0f, 1.0f);
         if (randomValue < chance)
         {

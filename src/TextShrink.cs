@@ -24,7 +24,7 @@ public class TextShrink : MonoBehaviour {
             Destroy(gameObject);
         }
         // Fires the trigger once, at the first frame where t reaches eventTiggerPoint.
-        if (eventTriggered == false && t >= 1f * eventTiggerPoint) {
+        if (eventTriggered == false && t >= eventTiggerPoint) {
             eventTriggered = true;
             if (trigger != null) {
                 trigger();
