@@ -102,7 +102,7 @@ public static class TimeUtil
 	/// not update these suffixes. Order must match scaleForPostfix.
 	/// </summary>
 	static string[] formatPostfix = new string[]{StringUtil.GetLocalizedString("MNU_Time_s"),StringUtil.GetLocalizedString("MNU_Time_m"),StringUtil.GetLocalizedString("MNU_Time_h"),StringUtil.GetLocalizedString("MNU_Time_d")};
-	static int[] scaleForPostfix = new int[]{1, 60, 3600, 86400};
+	static int[] scaleForPostfix = new int[]{1, SecondsPerMinute, SecondsPerHour, SecondsPerDay};
 
 	public static string GetPrettyDaysHoursFull(int seconds)
 	{
@@ -333,18 +333,18 @@ public static class TimeUtil
 	{
 		var toMidnight = DateTime.Now - DateTime.Today;
 		// Assumes a 24-hour day, so it is off on days when daylight saving time changes.
-		float d = 86400f - (float)toMidnight.TotalSeconds;
+		float d = SecondsPerDay - (float)toMidnight.TotalSeconds;
 		return d;
 	}
 
 	public static int RoundUpSecondsToMinute(int seconds)
 	{
-		int remainingSecs = seconds%60;
+		int remainingSecs = seconds%SecondsPerMinute;
 		if (remainingSecs > 0)
 		{
 			// For example 61 seconds becomes 120. Exact multiples of 60 and negative values are
 			// left unchanged.
-			return seconds + (60 - remainingSecs);
+			return seconds + (SecondsPerMinute - remainingSecs);
 		}
 
 		return seconds;
