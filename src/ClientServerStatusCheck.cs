@@ -57,9 +57,9 @@ public static class ClientServerStatusCheck
 	static ClientServerConfig MergeChangesToClientServerConfig( LogEventResponse response )
 	{
 		// The response must carry a data object, or the next line fails.
-		GSData soldCards = response.ScriptData.GetGSData( "data" );
+		GSData configChanges = response.ScriptData.GetGSData( "data" );
 
-		fsData parsedData = fsJsonParser.Parse( soldCards.JSON );
+		fsData parsedData = fsJsonParser.Parse( configChanges.JSON );
 
 		// The merged result replaces the shared config, so later reads see the server's changes.
 		ClientServerConfigExtensions.Merge( ClientServerConfig.singleton, parsedData, ref ClientServerConfig.singleton );

@@ -222,14 +222,14 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
         // becomes 64.
         int baseScore = squaresToScore.Count * squaresToScore.Count;
         int negatives = 0;
-        int pointUps = 0;
+        int powerUps = 0;
         int doubles = 1;
         for(int i =0; i < squaresToScore.Count; i++)
         {
             squaresToScore[i].hasBeenUsed = true;
             if (squaresToScore[i].powerUp != null)
             {
-                pointUps++;
+                powerUps++;
                 if (squaresToScore[i].powerUp == "double")
                 {
                     // Each doubler in the chain doubles the score again, so two doublers multiply
@@ -253,9 +253,9 @@ public class ComboTrackerProto : SingletonBehaviour<ComboTrackerProto>, ITouchUp
         {
 			finalScore = finalScore * negatives * negativeMultiplier;
         }
-        if(pointUps > 0)
+        if(powerUps > 0)
         {
-			finalScore = finalScore * pointUps * pupMultiplier;
+			finalScore = finalScore * powerUps * pupMultiplier;
         }
         if(doubleScore)
         {

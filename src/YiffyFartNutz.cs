@@ -100,14 +100,14 @@ public class YiffyFartNutz : MonoBehaviour {
         // only once the SDK is ready.
         if (!FB.IsInitialized) {
             Debug.Log("Initializing Facebook...");
-            FB.Init(ConnectGameSparksToGameSparks);
+            FB.Init(ConnectFacebookToGameSparks);
         }else{
-            ConnectGameSparksToGameSparks();
+            ConnectFacebookToGameSparks();
     }
         
     }
 
-    private void ConnectGameSparksToGameSparks() {
+    private void ConnectFacebookToGameSparks() {
 		// If the SDK is still not initialised, this goes back through FacebookConnect_bttn, which
 		// calls FB.Init again.
 		if (FB.IsInitialized){

@@ -142,9 +142,9 @@ namespace QConsole
 
 					parameterText.text = floatInput.ToString();
 					//setup slider
-					GameObject leftButton = menu.transform.Find( "sld_parameter" ).gameObject;
+					GameObject sliderObject = menu.transform.Find( "sld_parameter" ).gameObject;
 
-					Slider slider = leftButton.GetComponent<Slider>();
+					Slider slider = sliderObject.GetComponent<Slider>();
 
 					// Sets the range before the value, so the starting value is clamped into the
 					// attribute's range, not the slider's default one.
